@@ -1,0 +1,11 @@
+using UnityEngine;
+namespace ValvoVia
+{
+    /// <summary>
+    /// Declares no fields or methods beyond MonoBehaviour itself.
+    /// </summary>
+    public class MovementController : MonoBehaviour
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace ValvoVia {
+	public class PlayerTitlesZombie : MonoBehaviour {
+		public PlayerTitlesZombie() {
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace ValvoVia {
+	public class SceneLoader : MonoBehaviour
+	{
+		
+		public string levelToLoadName;
+		
+		void Start()
+		{
+			 Application.LoadLevel(levelToLoadName);
+		}
+	}
+}
