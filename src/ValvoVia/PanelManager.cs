@@ -115,7 +115,7 @@ namespace ValvoVia {
 			missionPanel.gameObject.SetActive(true);
 		}
 
-		public void ShowMissionPanel(string missionTitle, string missionDescription, float newTimeScale) {
+		public void ShowMissionPanel(string missionTitle, string missionDescription, float newTimeScale = 0f) {
 			HideHUDPanel();
 			Singleton<UIManager>.Instance.EnableInputControls(false);
 			Time.timeScale = newTimeScale;
@@ -124,7 +124,7 @@ namespace ValvoVia {
 			missionPanel.gameObject.SetActive(true);
 		}
 
-		public void HideMissionPanel(float newTimeScale) {
+		public void HideMissionPanel(float newTimeScale = 1f) {
 			Singleton<UIManager>.Instance.EnableInputControls(true);
 			ShowHUDPanel();
 			Time.timeScale = newTimeScale;
@@ -140,14 +140,14 @@ namespace ValvoVia {
 			levelSelectorPanel.gameObject.SetActive(true);
 		}
 
-		public void HideLevelSelectorPanel(float newTimeScale) {
+		public void HideLevelSelectorPanel(float newTimeScale = 1f) {
 			Singleton<UIManager>.Instance.EnableInputControls(true);
 			ShowHUDPanel();
 			Time.timeScale = newTimeScale;
 			levelSelectorPanel.gameObject.SetActive(false);
 		}
 
-		public void ShowLevelSelectorPanel(string levelName, string levelSelectorMessage, float newTimeScale, bool noStatus = true) {
+		public void ShowLevelSelectorPanel(string levelName, string levelSelectorMessage, float newTimeScale = 0f, bool noStatus = true) {
 			HideHUDPanel();
 			Singleton<UIManager>.Instance.EnableInputControls(false);
 			Time.timeScale = newTimeScale;
@@ -198,7 +198,7 @@ namespace ValvoVia {
 			gameOverPanel.gameObject.SetActive(true);
 		}
 
-		public void HideGameOverPanel(float newTimeScale) {
+		public void HideGameOverPanel(float newTimeScale = 1f) {
 			Singleton<UIManager>.Instance.EnableInputControls(true);
 			ShowHUDPanel();
 			Time.timeScale = newTimeScale;

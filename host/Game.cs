@@ -1,0 +1,136 @@
+// The host's game: starts the engine stand-in on a data folder, builds scenes from the scene table,
+// steps frames, and does what a player's touch would (call a button, enter a trigger, hit a target).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Host
+{
+    public class Game
+    {
+        public const float FrameStep = 0.05f;
+        public static readonly Assembly GameAssembly = typeof(ValvoVia.DataManager).Assembly;
+
+        public Game(string dataDir, int? seed = null)
+        {
+            Directory.CreateDirectory(dataDir);
+            Engine.Reset();
+            if (seed.HasValue) UnityEngine.Random.InitState(seed.Value);
+            PlayerPrefs.Path = Path.Combine(dataDir, "PlayerPrefs.json");
+            SIS.DBManager.Reload();
+            Scenes.ResetStatics();
+            Engine.SceneBuilder = Scenes.Build;
+        }
+
+        public bool Quit { get { return Engine.QuitRequested; } }
+        public string SceneName { get { return Engine.LoadedLevelName; } }
+
+        /// <summary>Loads a scene now (the first scene, or a screen no code loads).</summary>
+        public void Load(string scene)
+        {
+            Engine.BuildScene(scene);
+            Wait(FrameStep);
+        }
+
+        /// <summary>Runs frames of FrameStep until the seconds have passed (real time; paused game time stays).</summary>
+        public void Wait(float seconds)
+        {
+            int frames = Math.Max(1, (int)Math.Round(seconds / FrameStep));
+            for (int i = 0; i < frames && !Engine.QuitRequested; i++) Engine.Tick(FrameStep);
+        }
+
+        public static Component Find(string typeName)
+        {
+            return Engine.AllObjects().Where(g => g.activeInHierarchy)
+                .SelectMany(g => g.GetComponents<Component>())
+                .FirstOrDefault(c => c.GetType().Name == typeName);
+        }
+
+        static Type FindType(string typeName)
+        {
+            return GameAssembly.GetTypes().Concat(typeof(GameObject).Assembly.GetTypes()).FirstOrDefault(t => t.Name == typeName);
+        }
+
+        /// <summary>Calls "Type.Method" with the arguments (a button, slider or other UI event).</summary>
+        public object Call(string target, params string[] args)
+        {
+            int dot = target.LastIndexOf('.');
+            string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+            Component c = Find(typeName);
+            Type type = c != null ? c.GetType() : FindType(typeName);
+            if (type == null) throw new ArgumentException("no " + typeName + " in the scene");
+            MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy)
+                .Where(x => x.Name == methodName && x.GetParameters().Count(p => !p.IsOptional) <= args.Length && x.GetParameters().Length >= args.Length)
+                .OrderBy(x => x.GetParameters().Length).FirstOrDefault();
+            if (m == null) throw new ArgumentException("no " + target + " taking " + args.Length + " arguments");
+            if (!m.IsStatic && c == null) throw new ArgumentException("no active " + typeName + " in the scene");
+            ParameterInfo[] ps = m.GetParameters();
+            object[] values = ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+            object result;
+            try { result = m.Invoke(m.IsStatic ? null : c, values); }
+            catch (TargetInvocationException ex) { Engine.Errors.Add(ex.InnerException); Debug.LogError(ex.InnerException.ToString()); return null; }
+            if (result is System.Collections.IEnumerator e) ((MonoBehaviour)c).StartCoroutine(e);
+            Engine.EndOfFrame();
+            return result;
+        }
+
+        static object Convert(string s, Type t)
+        {
+            if (t == typeof(string)) return s;
+            if (t == typeof(int)) return int.Parse(s, CultureInfo.InvariantCulture);
+            if (t == typeof(float)) return float.Parse(s, CultureInfo.InvariantCulture);
+            if (t == typeof(bool)) return bool.Parse(s);
+            if (t.IsEnum) return Enum.Parse(t, s);
+            if (typeof(GameObject) == t) return GameObject.Find(s);
+            throw new ArgumentException("can't pass " + t.Name);
+        }
+
+        public static GameObject Player
+        {
+            get { return GameObject.FindGameObjectsWithTag("Player").FirstOrDefault(g => g.GetComponent<Collider>() != null); }
+        }
+
+        /// <summary>The player's collider enters that object's trigger.</summary>
+        public void Enter(string typeName) { Touch(typeName, "OnTriggerEnter"); }
+        /// <summary>The player's collider leaves that object's trigger.</summary>
+        public void Exit(string typeName) { Touch(typeName, "OnTriggerExit"); }
+
+        void Touch(string typeName, string message)
+        {
+            Component c = Find(typeName);
+            if (c == null) throw new ArgumentException("no active " + typeName + " in the scene");
+            GameObject player = Player;
+            Collider playerCollider = player == null ? null : player.GetComponent<Collider>();
+            foreach (MonoBehaviour mb in c.gameObject.GetComponents<MonoBehaviour>()) Engine.Call(mb, message, playerCollider);
+            Engine.EndOfFrame();
+        }
+
+        /// <summary>A projectile's damage to that object's Killable.</summary>
+        public void Hit(string typeName, int damage)
+        {
+            Component c = Find(typeName);
+            if (c == null) throw new ArgumentException("no active " + typeName + " in the scene");
+            Killable k = c.GetComponent<Killable>() ?? c.GetComponentInChildren<Killable>();
+            if (k == null) throw new ArgumentException(typeName + " has no Killable");
+            try { k.TakeDamage(damage); }
+            catch (Exception ex) { Engine.Errors.Add(ex); Debug.LogError(ex.ToString()); }
+            Engine.EndOfFrame();
+        }
+
+        /// <summary>The scene name and every active Text and UILabel as "object: text".</summary>
+        public string Screen()
+        {
+            List<string> lines = new List<string> { "scene: " + SceneName };
+            foreach (GameObject g in Engine.AllObjects().Where(g => g.activeInHierarchy))
+            {
+                foreach (UnityEngine.UI.Text t in g.GetComponents<UnityEngine.UI.Text>()) if (t.enabled && t.text.Length > 0) lines.Add(g.name + ": " + t.text);
+                foreach (UILabel l in g.GetComponents<UILabel>()) if (l.enabled && l.text.Length > 0) lines.Add(g.name + ": " + l.text);
+            }
+            return string.Join("\n", lines);
+        }
+    }
+}

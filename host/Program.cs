@@ -1,0 +1,44 @@
+// The start: `--data DIR`, then the Bootstrap scene and one command a line on stdin
+// (wait S, call Type.Method args, enter Type, exit Type, hit Type N, load NAME, show, quit).
+using System;
+using System.Linq;
+
+namespace Host
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            int i = Array.IndexOf(args, "--data");
+            string data = i >= 0 && i + 1 < args.Length ? args[i + 1] : "data";
+            Game game = new Game(data);
+            game.Load("Bootstrap");
+            string line;
+            while (!game.Quit && (line = Console.ReadLine()) != null)
+            {
+                string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 0) continue;
+                try
+                {
+                    switch (words[0])
+                    {
+                        case "wait": game.Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
+                        case "call": game.Call(words[1], words.Skip(2).ToArray()); break;
+                        case "enter": game.Enter(words[1]); break;
+                        case "exit": game.Exit(words[1]); break;
+                        case "hit": game.Hit(words[1], int.Parse(words[2])); break;
+                        case "load": game.Load(words[1]); break;
+                        case "show": Console.WriteLine(game.Screen()); break;
+                        case "quit": return 0;
+                        default: Console.WriteLine("unknown command: " + words[0]); break;
+                    }
+                }
+                catch (Exception ex) when (ex is ArgumentException || ex is FormatException || ex is IndexOutOfRangeException)
+                {
+                    Console.WriteLine("error: " + ex.Message);
+                }
+            }
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,3 @@
+// Imported by several scripts; holds no types.
+namespace AssemblyCSharp {
+}

@@ -1,0 +1,7 @@
+namespace ValvoVia {
+	public enum EnemyType {
+		Normal,
+		Armored,
+		HeavilyArmored
+	}
+}

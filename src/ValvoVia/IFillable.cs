@@ -1,0 +1,5 @@
+namespace ValvoVia {
+	public interface IFillable<T> {
+		void Fill(T amount);
+	}
+}

@@ -1,0 +1,5 @@
+namespace ValvoVia {
+	public interface IReceivable<T> {
+		void Receive(T amount);
+	}
+}

@@ -1,0 +1,5 @@
+namespace ValvoVia {
+	public interface IRepairable<T> {
+		void Repair(T amount);
+	}
+}

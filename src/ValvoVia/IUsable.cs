@@ -1,0 +1,5 @@
+namespace ValvoVia {
+	public interface IUsable {
+		void Use();
+	}
+}

@@ -1,0 +1,98 @@
+// Stand-in for the Master Audio package: no sound is heard. A played sound is a SoundGroupVariation
+// that "plays" for a short fixed time on the frame loop and then raises SoundFinished, so the game's
+// timed actions complete. Each play is printed to the console.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SoundGroupVariation
+{
+    public string soundName;
+    public bool isPlaying = true;
+    public event Action SoundFinished;
+
+    internal void Finish()
+    {
+        if (!isPlaying) return;
+        isPlaying = false;
+        Action finished = SoundFinished;
+        SoundFinished = null;
+        finished?.Invoke();
+    }
+    /// <summary>Stops it; SoundFinished is not raised.</summary>
+    public void Stop() { Stop(false); }
+    public void Stop(bool stopEndDetection) { isPlaying = false; SoundFinished = null; }
+}
+
+public class PlaySoundResult
+{
+    public bool SoundPlayed;
+    public SoundGroupVariation ActingVariation;
+}
+
+public class MasterAudio : MonoBehaviour
+{
+    /// <summary>How long every sound plays, in game seconds.</summary>
+    public const float SoundLength = 0.5f;
+    public static float MasterVolumeLevel = 1f;
+    public static float PlaylistMasterVolume = 1f;
+    public static readonly List<SoundGroupVariation> Playing = new List<SoundGroupVariation>();
+    /// <summary>Every sound name played, in order (what the console shows).</summary>
+    public static readonly List<string> Played = new List<string>();
+    static MasterAudio runner;
+
+    public static PlaySoundResult PlaySound(string soundName, float volumePercentage = 1f, float? pitch = null)
+    {
+        return Play(soundName, "");
+    }
+    public static PlaySoundResult PlaySound3DAtTransform(string soundName, Transform sourceTrans, float volumePercentage = 1f, float? pitch = null)
+    {
+        return Play(soundName, sourceTrans == null ? "" : " at " + sourceTrans.name);
+    }
+    public static PlaySoundResult PlaySound3DFollowTransform(string soundName, Transform sourceTrans, float volumePercentage = 1f, float? pitch = null)
+    {
+        return Play(soundName, sourceTrans == null ? "" : " following " + sourceTrans.name);
+    }
+    public static PlaySoundResult PlaySound3DAtVector3(string soundName, Vector3 position, float volumePercentage = 1f, float? pitch = null)
+    {
+        return Play(soundName, " at " + position);
+    }
+    public static void PlaySoundAndForget(string soundName) { Play(soundName, ""); }
+    public static void PlaySound3DAtTransformAndForget(string soundName, Transform sourceTrans) { PlaySound3DAtTransform(soundName, sourceTrans); }
+
+    static PlaySoundResult Play(string soundName, string where)
+    {
+        SoundGroupVariation v = new SoundGroupVariation { soundName = soundName };
+        Playing.Add(v);
+        Played.Add(soundName);
+        Debug.Log("Sound: " + soundName + where);
+        if (runner == null)
+        {
+            GameObject go = new GameObject("MasterAudio");
+            DontDestroyOnLoad(go);
+            runner = go.AddComponent<MasterAudio>();
+        }
+        runner.StartCoroutine(runner.FinishLater(v));
+        return new PlaySoundResult { SoundPlayed = true, ActingVariation = v };
+    }
+
+    IEnumerator FinishLater(SoundGroupVariation v)
+    {
+        yield return new WaitForSeconds(SoundLength);
+        Playing.Remove(v);
+        v.Finish();
+    }
+
+    public static void StopAllOfSound(string soundName)
+    {
+        foreach (SoundGroupVariation v in Playing.ToArray()) if (v.soundName == soundName) { v.Stop(); Playing.Remove(v); }
+    }
+    public static void StopEverything()
+    {
+        foreach (SoundGroupVariation v in Playing.ToArray()) v.Stop();
+        Playing.Clear();
+    }
+    public static void StartPlaylist(string playlistName) { Debug.Log("Playlist: " + playlistName); CurrentPlaylist = playlistName; }
+    public static string CurrentPlaylist = "";
+}
