@@ -19,6 +19,10 @@ namespace Host
             { "LoadingMainMenu", LoadingMainMenu },
             { "MainMenu", MainMenu },
             { "LoadingScreen", LoadingScreen },
+            { "Scene", World },
+            { "SceneBase", World },
+            { "SceneVillage", World },
+            { "SceneIsland", World },
         };
 
         /// <summary>Builds the named scene; false when the table has no such scene.</summary>
@@ -64,7 +68,8 @@ namespace Host
 
         /// <summary>
         /// A null public field of a Component or GameObject type gets the scene's existing component of
-        /// that game type, else a new child object (named as the field) with that component.
+        /// that game type, else a new child object (named as the field) with that component. Arrays and
+        /// strings left unset are empty, as the inspector leaves them.
         /// </summary>
         static void Wire(List<GameObject> created)
         {
@@ -77,6 +82,9 @@ namespace Host
                     if (f.DeclaringType.Assembly != Game.GameAssembly) continue;
                     if (f.GetValue(c) is UnityEngine.Object existing && existing) continue;
                     Type ft = f.FieldType;
+                    // As Unity's serializer: an unset array, list or string is empty, not null.
+                    if (f.GetValue(c) == null && ft.IsArray) { f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
+                    if (f.GetValue(c) == null && ft == typeof(string)) { f.SetValue(c, ""); continue; }
                     if (ft == typeof(GameObject)) { f.SetValue(c, Obj(f.Name, c.transform)); continue; }
                     if (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract) continue;
                     bool gameType = ft.Namespace == null || !ft.Namespace.StartsWith("UnityEngine");

@@ -123,13 +123,12 @@ namespace ValvoVia
 		{
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
 			
-			// Under 60, or exactly at an unwrapped 1440 boundary case, shows Midnight rather than
-			// 0 AM.
-			if(timeVal < 60.0f || timeVal > 1440.0f)
+			// Under 60, or at 1440 and above, shows Midnight rather than 0 AM.
+			if(timeVal < 60.0f || timeVal >= 1440.0f)
 			{
 				sb.Append("Midnight");
 			}
-			else if(timeVal > 720.0f && timeVal < 780.0f)
+			else if(timeVal >= 720.0f && timeVal < 780.0f)
 			{
 				sb.Append("Noon");
 			}

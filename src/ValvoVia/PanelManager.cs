@@ -185,6 +185,9 @@ namespace ValvoVia {
 			optionsPanel.SaveOptions();
 
 			Singleton<UIManager>.Instance.EnableInputControls(true);
+			if (touchLook) {
+				touchLook.isTouchLookEnabled = true;
+			}
 			ShowHUDPanel();
 			Time.timeScale = newTimeScale;
 			optionsPanel.gameObject.SetActive(false);

@@ -1,0 +1,185 @@
+// The world scene ("Scene", and the mission terrains that use the same builder): LevelManager with
+// its five levels, the player rig, the managers LevelManager.Init calls, the UI and the exits.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using ValvoVia;
+
+namespace Host
+{
+    public static partial class Scenes
+    {
+        static readonly string[] Levels = { "Badlands", "City", "Coast", "Underground", "Mission" };
+
+        static void World()
+        {
+            Transform managers = Obj("Managers").transform;
+            LevelManager levelManager = Add<LevelManager>("LevelManager", managers);
+            foreach (System.Type t in new[] { typeof(AudioManager), typeof(MusicManager), typeof(ArsenalManager), typeof(PlayerManager),
+                typeof(DayAndTimeManager), typeof(LoadoutManager), typeof(ArmorManager),
+                typeof(EnemiesManager), typeof(QuestManager), typeof(MissionTimer), typeof(StockpileManager) })
+                Obj(t.Name, managers).AddComponent(t);
+            levelManager.levelSettings = Add<LevelSettings>("LevelSettings", managers);
+            levelManager.wavePrefabPoolGroup = Add<WavePrefabPoolGroup>("WavePrefabPoolGroup", managers);
+            levelManager.wavePrefabPool = Add<WavePrefabPool>("WavePrefabPool", levelManager.wavePrefabPoolGroup.transform);
+            levelManager.runtimeDungeonGenerator = Add<RuntimeGeneratorBehaviour>("DungeonGenerator", managers);
+            levelManager.runtimeDungeonGenerator.callbackTarget = levelManager.gameObject;
+            Add<MissionManager>("MissionManager", managers).missionGameObjectList = new GameObject[0];
+            managers.Find("QuestManager").GetComponent<QuestManager>().questObjectsToMove = new GameObject[0];
+            foreach (string spawn in new[] { "PlayerSpawnBadlands", "PlayerSpawnCity", "PlayerSpawnCoast", "PlayerSpawnUnderground" })
+                Obj(spawn).transform.position = new Vector3(spawn.Length * 3, 0, 10);
+
+            PlayerRig();
+            UI();
+
+            List<Exit> exits = new List<Exit>();
+            levelManager.levels = Levels.Select(name => Obj(name)).ToArray();
+            Transform badlands = levelManager.levels[0].transform;
+            Add<BaseManager>("BaseManager", badlands);
+            foreach (string to in new[] { "City", "Coast", "Underground" }) exits.Add(ExitTo(to, badlands));
+            Transform city = levelManager.levels[1].transform;
+            CityLevel(city);
+            exits.Add(ExitTo("Badlands", city));
+            Transform coast = levelManager.levels[2].transform;
+            Add<OceanManager>("Ocean", coast);
+            exits.Add(ExitTo("Badlands", coast));
+            Transform underground = levelManager.levels[3].transform;
+            Obj("Entrance", underground).transform.position = new Vector3(40, 0, 40);
+            Obj("Exit", underground).transform.position = new Vector3(60, 0, 60);
+            exits.Add(ExitTo("Badlands", underground));
+            levelManager.exits = exits.ToArray();
+            levelManager.props = new Item[0];
+            BaseManager baseManager = badlands.GetComponentsInChildren<BaseManager>(true)[0];
+            baseManager.baseEquipment = new Item[0];
+            baseManager.waypoints = new GameObject[0];
+            baseManager.baseGates = new Gate[0];
+        }
+
+        static Exit ExitTo(string level, Transform parent)
+        {
+            Exit exit = Add<Exit>("ExitTo" + level, parent);
+            exit.levelName = level;
+            exit.levelSelectorMessage = "Travel to " + level + "?";
+            exit.trigger = exit.gameObject.AddComponent<Trigger>();
+            exit.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            return exit;
+        }
+
+        static void CityLevel(Transform city)
+        {
+            CityManager cityManager = Add<CityManager>("CityManager", city);
+            cityManager.startingPoint = Obj("CityStart", city).transform;
+            cityManager.lots = Enumerable.Range(0, 4).Select(i =>
+            {
+                Lot lot = Add<Lot>("Lot" + i, city);
+                lot.transform.position = new Vector3(i * 30, 0, 50);
+                lot.fullLot = Obj("FullLot", lot.transform);
+                lot.shortLot = Obj("ShortLot", lot.transform);
+                lot.isNorthFacing = lot.isEastFacing = true;
+                return lot;
+            }).ToArray();
+            cityManager.buildings = Enumerable.Range(0, 6).Select(i =>
+            {
+                House house = Add<House>("House" + i, city);
+                house.possessions = new GameObject[0];
+                house.gameObject.SetActive(false);
+                return house.gameObject;
+            }).ToArray();
+        }
+
+        static void PlayerRig()
+        {
+            Transform rig = Obj("PlayerRig").transform;
+            GameObject player = Obj("Player", rig);
+            player.tag = "Player";
+            player.layer = LayerMask.NameToLayer("Player");
+            player.AddComponent<Player>();
+            Killable killable = player.AddComponent<Killable>();
+            killable.despawnOnDeath = false;
+            player.AddComponent<PlayerKillableListener>();
+            player.AddComponent<CharacterController>();
+            player.AddComponent<Rigidbody>();
+            player.AddComponent<characterMove>();
+            player.AddComponent<Animator>();
+            PlayerManager playerManager = Object.FindObjectsOfType<PlayerManager>().FirstOrDefault() ?? Add<PlayerManager>("PlayerManager");
+            playerManager.playerKillable = killable;
+            Add<PlayerStats>("PlayerStats", rig).playerKillable = killable;
+
+            CarriedEquipmentManager carried = Add<CarriedEquipmentManager>("CarriedEquipmentManager", rig);
+            carried.equippedWeapons = Add<EquippedWeapons>("EquippedWeapons", player.transform);
+            carried.equippedArmor = Add<EquippedArmor>("EquippedArmor", player.transform);
+            Transform stowed = Obj("StowedWeapons", player.transform).transform;
+            foreach (var w in new[] { ("Machete", 8888), ("AK47", 2100), ("M4", 2500), ("M9", 1200), ("M79", 2900), ("AT4", 3000) })
+            {
+                CarriedWeapon(w.Item1, w.Item2, carried.equippedWeapons.transform);
+                carried.unequippedWeaponsList.Add(CarriedWeapon(w.Item1, w.Item2, stowed));
+            }
+            foreach (var a in new[] { ("KEVLAR", 10000), ("BODYARMORII", 11000) })
+            {
+                Armor armor = Add<Armor>(a.Item1, carried.equippedArmor.transform);
+                armor.productId = a.Item1;
+                armor.itemId = a.Item2;
+                armor.protectionLevel = 0.2f;
+            }
+            WeaponManager weaponManager = Add<WeaponManager>("WeaponManager", rig);
+            weaponManager.animator = player.GetComponent<Animator>();
+            Add<WeaponSpawner>("WeaponSpawner", rig);
+            Add<GrenadeSpawner>("GrenadeSpawner", rig);
+            Add<LauncherGrenadeSpawner>("LauncherGrenadeSpawner", rig);
+            Add<RocketSpawner>("RocketSpawner", rig);
+        }
+
+        static Weapon CarriedWeapon(string productId, int itemId, Transform parent)
+        {
+            Weapon weapon = Add<Weapon>(productId, parent);
+            weapon.productId = productId;
+            weapon.itemId = itemId;
+            weapon.weaponName = productId;
+            bool melee = productId == "Machete";
+            weapon.isMelee = melee;
+            weapon.isPistol = productId == "M9";
+            weapon.isLauncher = productId == "M79" || productId == "AT4";
+            weapon.isAutomatic = productId == "AK47" || productId == "M4";
+            weapon.magCapacity = melee ? 1 : weapon.isPistol ? 15 : weapon.isLauncher ? 1 : 30;
+            weapon.rateOfFire = 8f;
+            weapon.projectilesPerShot = 1;
+            weapon.damagePerProjectile = melee ? 3 : 1;
+            weapon.firingSoundName = melee ? "machete" : productId.ToLower() + "_fire";
+            return weapon;
+        }
+
+        static void UI()
+        {
+            Transform canvas = Obj("Canvas").transform;
+            UIManager ui = Add<UIManager>("UIManager", canvas);
+            ui.inputControls = new[] { Obj("Joystick", canvas), Obj("ButtonAttack", canvas) };
+            PanelManager panels = Add<PanelManager>("PanelManager", canvas);
+            ui.panelManager = panels;
+            panels.optionsPanel = OptionsPanel(canvas);
+            panels.hudPanel = Add<HUDPanel>("HUDPanel", canvas);
+            panels.hudPanel.weaponSprites = new Sprite[0];
+            panels.characterPanel = Add<CharacterPanel>("CharacterPanel", canvas);
+            panels.characterPanel.scrollRects = new[] { Add<ScrollRect>("ScrollQuests", panels.characterPanel.transform) };
+            panels.touchLook = Add<TouchLook>("TouchLook", canvas);
+            MenuManager menu = Add<MenuManager>("MenuManager", canvas);
+            ui.menuManager = menu;
+            menu.panelMenu = Obj("PanelMenu", canvas);
+            foreach (string b in new[] { "Examine", "Use", "Repair", "Receive", "Fill" })
+            {
+                GameObject button = Obj("Button" + b, menu.panelMenu.transform);
+                button.AddComponent<Text>().text = b;
+            }
+            menu.buttonExaminable = menu.panelMenu.transform.Find("ButtonExamine").gameObject;
+            menu.buttonUsable = menu.panelMenu.transform.Find("ButtonUse").gameObject;
+            menu.buttonRepairable = menu.panelMenu.transform.Find("ButtonRepair").gameObject;
+            menu.buttonReceivable = menu.panelMenu.transform.Find("ButtonReceive").gameObject;
+            menu.buttonFillable = menu.panelMenu.transform.Find("ButtonFill").gameObject;
+            menu.repairPoints = 100;
+            menu.receivePoints = 50;
+            menu.fillPoints = 50;
+            Camera camera = Add<Camera>("MainCamera");
+            camera.tag = "MainCamera";
+        }
+    }
+}
