@@ -31,3 +31,18 @@ namespace Game.Tests
         public static T Get<T>() where T : Component { return UnityEngine.Object.FindObjectOfType<T>(); }
     }
 }
+
+namespace Game.Tests
+{
+    public static class PlayExtensions
+    {
+        /// <summary>From the menu into the world scene.</summary>
+        public static Play ToWorld(this Play play)
+        {
+            play.Game.Call("MainMenuManager.Play");
+            play.Game.Wait(1);
+            Assert.Equal("Scene", play.Game.SceneName);
+            return play;
+        }
+    }
+}

@@ -1,0 +1,129 @@
+using UnityEngine;
+using ValvoVia;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class WorldTests
+    {
+        static HUDPanel Hud { get { return Play.Get<UIManager>().GetPanelManager().GetHUDPanel(); } }
+
+        [Fact]
+        public void WorldOpensTheSavedLevelWithTheHud()
+        {
+            Play play = new Play().ToWorld();
+            Assert.Equal("Badlands", Play.Get<LevelManager>().GetCurrentLevelName());
+            Assert.Equal(GameObject.Find("PlayerSpawnBadlands").transform.position, Host.Game.Player.transform.parent.position);
+            Assert.Contains("textCashAmt: $150", play.Screen);
+            Assert.Contains("textWaterAmt: 23", play.Screen);
+            Assert.Contains("textWeaponName: Machete", play.Screen);
+            Assert.Equal(0.5f, Hud.lifeBar.value, 2);
+            play.NoErrors();
+        }
+
+        [Fact]
+        public void APlayerSavedDeadRevivesNextDayAtNoon()
+        {
+            Play play = new Play().ToWorld();
+            Play.Get<PlayerStats>().SetCurrentHitpoints(0);
+            Play.Get<PlayerManager>().SaveAll();
+            play.Game.Call("PanelManager.QuitToMenu");
+            play.Game.Wait(1);
+            play.ToWorld();
+            Assert.Equal(75, Play.Get<PlayerStats>().playerKillable.CurrentHitPoints);
+            Assert.True(Play.Get<PlayerManager>().GetPlayer().GetIsAlive());
+            Assert.Equal(1, Play.Get<DayAndTimeManager>().GetDaysElapsed());
+            Assert.Contains("textTime: Noon", play.Screen);
+            Assert.Contains("textDays: 1", play.Screen);
+        }
+
+        [Fact]
+        public void TheClockRollsOverAtMidnightAndIsSaved()
+        {
+            Play play = new Play().ToWorld();
+            DayAndTimeManager clock = Play.Get<DayAndTimeManager>();
+            float start = clock.GetCurrentTime();
+            play.Game.Wait(2);
+            Assert.Equal(start + 4, clock.GetCurrentTime(), 0);
+            clock.SetCurrentTime(1436f);
+            play.Game.Wait(2);
+            Assert.Contains("textTime: Midnight", play.Screen);
+            play.Game.Wait(1);
+            Assert.Equal(1, clock.GetDaysElapsed());
+            Assert.True(clock.IsNightTime());
+            Assert.True(LevelSettings.WavesArePaused);
+            play.Game.Call("PanelManager.QuitToMenu");
+            play.Game.Wait(1);
+            Assert.Equal(1, Play.Get<DayAndTimeManager>().GetDaysElapsed());
+        }
+
+        [Fact]
+        public void ThirstLowersWaterAndDehydrationSlowsThePlayer()
+        {
+            Play play = new Play().ToWorld();
+            play.Game.Wait(46);
+            Assert.Equal(22, Play.Get<PlayerManager>().GetBackpack().GetWater());
+            Assert.Contains("textWaterAmt: 22", play.Screen);
+            Play.Get<PlayerManager>().GetBackpack().DecrementWater(22);
+            Assert.Contains("You are dehydrated", play.Screen);
+            Assert.Equal(3f, Play.Get<characterMove>().moveSpeed);
+        }
+
+        [Fact]
+        public void AnExitLeadsToTheCityWithItsBuildingsAndBack()
+        {
+            Play play = new Play().ToWorld();
+            play.Game.Enter("Exit");
+            play.Game.Call("Exit.Examine");
+            Assert.Contains("Travel to City?", play.Screen);
+            play.Game.Call("LevelManager.LoadLevel");
+            play.Game.Wait(1);
+            Assert.Equal("City", Play.Get<LevelManager>().GetCurrentLevelName());
+            CityManager city = Play.Get<CityManager>();
+            Assert.Equal(System.Linq.Enumerable.Count(city.lots, l => l.fullLot.activeSelf), Object.FindObjectsOfType<House>().Length);
+            Assert.Equal(Play.Get<CityManager>().startingPoint.position, Host.Game.Player.transform.parent.position);
+            play.Game.Call("LevelManager.LoadLevel");
+            play.Game.Wait(1);
+            Assert.Equal("Badlands", Play.Get<LevelManager>().GetCurrentLevelName());
+            play.NoErrors();
+        }
+
+        [Fact]
+        public void PanelsPauseAndQuitToMenuSaves()
+        {
+            Play play = new Play().ToWorld();
+            play.Game.Call("PanelManager.ShowCharacterPanel", "0");
+            Assert.Contains("Machete", play.Screen);
+            play.Game.Call("PanelManager.HideCharacterPanel", "1");
+            play.Game.Call("PanelManager.ShowHintsPanel");
+            Assert.Contains("Touch the left side to move", play.Screen);
+            play.Game.Call("PanelManager.HideHintsPanel");
+            play.Game.Call("PanelManager.OnOptionsButtonClick");
+            play.Game.Call("PanelManager.ShowOptionsPanel", "0");
+            Assert.Equal(0f, Time.timeScale);
+            play.Game.Call("PanelManager.HideOptionsPanel", "1");
+            Assert.True(Play.Get<TouchLook>().isTouchLookEnabled);
+            Play.Get<PlayerManager>().GetWallet().SetCash(321);
+            play.Game.Call("PanelManager.ShowQuitToMenuPanel");
+            play.Game.Call("PanelManager.QuitToMenu");
+            play.Game.Wait(1);
+            Assert.Equal("MainMenu", play.Game.SceneName);
+            play.ToWorld();
+            Assert.Contains("textCashAmt: $321", play.Screen);
+        }
+
+        [Fact]
+        public void ADragOnTheRightHalfTurnsTheView()
+        {
+            Play play = new Play().ToWorld();
+            TouchLook look = Play.Get<TouchLook>();
+            float yaw = look.transform.localEulerAngles.y;
+            Input.touches = new[] { new Touch { fingerId = 0, position = new Vector2(1000, 300), phase = TouchPhase.Began } };
+            play.Game.Wait(0.05f);
+            Input.touches = new[] { new Touch { fingerId = 0, position = new Vector2(1010, 300), deltaPosition = new Vector2(10, 0), deltaTime = 0.05f, phase = TouchPhase.Moved } };
+            play.Game.Wait(0.5f);
+            Input.touches = new Touch[0];
+            Assert.NotEqual(yaw, look.transform.localEulerAngles.y);
+        }
+    }
+}
