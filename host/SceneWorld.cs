@@ -50,10 +50,55 @@ namespace Host
             exits.Add(ExitTo("Badlands", underground));
             levelManager.exits = exits.ToArray();
             levelManager.props = new Item[0];
+            BadlandsProps(badlands, levelManager);
+        }
+
+        static T Prop<T>(string name, Transform parent) where T : Component
+        {
+            T prop = Add<T>(name, parent);
+            prop.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            return prop;
+        }
+
+        /// <summary>The base (its equipment, gates and door) and the props around it.</summary>
+        static void BadlandsProps(Transform badlands, LevelManager levelManager)
+        {
             BaseManager baseManager = badlands.GetComponentsInChildren<BaseManager>(true)[0];
-            baseManager.baseEquipment = new Item[0];
-            baseManager.waypoints = new GameObject[0];
-            baseManager.baseGates = new Gate[0];
+            Transform props = Obj("Props", badlands).transform;
+            SearchableItem crate = Prop<SearchableItem>("SupplyCrate", props);
+            crate.itemName = "Supply crate";
+            crate.isWaterContainer = crate.isFoodContainer = crate.isCashContainer = crate.isBatteriesContainer = crate.isAmmoContainer = true;
+            crate.defaultAmount = 5;
+            WaterBarrel barrel = Prop<WaterBarrel>("WaterBarrel", props);
+            FoodCrate food = Prop<FoodCrate>("FoodCrate", props);
+            Turret turret = Prop<Turret>("Turret", props);
+            Generator generator = Prop<Generator>("Generator", props);
+            generator.poweredDevice = turret.gameObject;
+            Gate gate = Prop<Gate>("Gate", props);
+            gate.gateName = "GateMain";
+            gate.gateObject = Obj("GateModel", gate.transform);
+            gate.brokenGateObject = Obj("GateBroken", gate.transform);
+            gate.killable = WoodKillable("GateWood", gate.gateObject.transform, 100);
+            gate.killable.gameObject.AddComponent<WoodKillableListener>().gate = gate;
+            BreakableDoor door = Prop<BreakableDoor>("Door", props);
+            door.killable = WoodKillable("DoorWood", door.transform, 100);
+            EquipmentStash stash = Prop<EquipmentStash>("EquipmentStash", props);
+            Radio radio = Prop<Radio>("Radio", props);
+            Prop<CashPickup>("CashPickup", props);
+            Prop<WoodPickup>("WoodPickup", props);
+            baseManager.baseEquipment = new Item[] { barrel, food, turret, generator, gate, door, stash, radio };
+            baseManager.waypoints = new[] { Obj("Waypoint", badlands) };
+            baseManager.baseGates = new[] { gate };
+            levelManager.props = new Item[] { crate };
+        }
+
+        static Killable WoodKillable(string name, Transform parent, int hitPoints)
+        {
+            Killable killable = Add<Killable>(name, parent);
+            killable.hitPoints = new KillerInt(hitPoints);
+            killable.maxHitPoints = new KillerInt(hitPoints);
+            killable.despawnOnDeath = false;
+            return killable;
         }
 
         static Exit ExitTo(string level, Transform parent)
@@ -101,7 +146,17 @@ namespace Host
             player.AddComponent<CharacterController>();
             player.AddComponent<Rigidbody>();
             player.AddComponent<characterMove>();
-            player.AddComponent<Animator>();
+            Animator animator = player.AddComponent<Animator>();
+            // The player's animator controller: where the triggers the weapon code waits on lead.
+            animator.currentState = "Idle";
+            animator.AddTransition("trUnequip", "Unequipped");
+            animator.AddTransition("trEquip", "Equip", 0.3f, "Idle");
+            animator.AddTransition("trReload", "Reload", 1f, "Idle");
+            foreach (string attack in new[] { "trAttack", "trAttackRifle", "trAttackRifleStrong", "trAttackMelee", "trMeleePistol", "trMeleeRifle", "trShotgunPump" })
+                animator.AddTransition(attack, "Recoil", 0.1f, "Idle");
+            Flashlight flashlight = Add<Flashlight>("Flashlight", player.transform);
+            flashlight.toggleButton = Add<Toggle>("ToggleFlashlight", player.transform);
+            flashlight.toggleButton.onValueChanged.AddListener(flashlight.ClickSwitch);
             PlayerManager playerManager = Object.FindObjectsOfType<PlayerManager>().FirstOrDefault() ?? Add<PlayerManager>("PlayerManager");
             playerManager.playerKillable = killable;
             Add<PlayerStats>("PlayerStats", rig).playerKillable = killable;

@@ -9,7 +9,7 @@ public class TreeKillableListener : KillableListener
 {
     public GameObject treeObject;
     public Transform logSpawnPoint;
-    private void OnSpawn()
+    private void OnSpawned()
     {
         // Random.Range excludes its int max, so each spawn gets 140 to 330 hit points.
         srcKillable.hitPoints.Value = Random.Range( 140, 331 );

@@ -291,7 +291,7 @@ namespace ValvoVia
 			catch(System.Collections.Generic.KeyNotFoundException kNFE)
 			{
 				kNFE.ToString();
-				newQuantity = ammoCount;
+				newQuantity = 0;
 				_ammoItemIdQuantityHash.Add(ammoItemId, newQuantity);
 			}
 

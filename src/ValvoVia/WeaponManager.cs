@@ -650,7 +650,7 @@ namespace ValvoVia
         public void SetActiveWeapon( int newWeaponId )
         {
             // scenario #1: sidearm is the requested weapon
-            if (sidearm.itemId == newWeaponId)
+            if (sidearm != null && sidearm.itemId == newWeaponId)
             {
                 activeWeapon = sidearm;
             }
@@ -1332,17 +1332,17 @@ namespace ValvoVia
             int switchWeaponId = activeWeapon.itemId;
 
             // scenario: currently have the sidearm drawn, switch back to last drawn rifle.
-            if (activeWeapon.itemId == sidearm.itemId)
+            if (sidearm != null && activeWeapon.itemId == sidearm.itemId)
             {
                 switchWeaponId = lastRifleWeapon.itemId;
             }
             // scenario: primary rifle drawn, switch to secondary rifle.
-            else if (activeWeapon.itemId == primaryWeapon.itemId)
+            else if (primaryWeapon != null && activeWeapon.itemId == primaryWeapon.itemId)
             {
                 switchWeaponId = secondaryWeapon.itemId;
             }
             // scenario: secondary rifle drawn, switch to the primary.
-            else if (activeWeapon.itemId == secondaryWeapon.itemId)
+            else if (secondaryWeapon != null && activeWeapon.itemId == secondaryWeapon.itemId)
             {
                 switchWeaponId = primaryWeapon.itemId;
             }
@@ -1408,7 +1408,7 @@ namespace ValvoVia
         public void DrawSidearm()
         {
             // no need to switch if already equipped
-            if (activeWeapon == sidearm)
+            if (sidearm == null || activeWeapon == sidearm)
             {
                 return;
             }

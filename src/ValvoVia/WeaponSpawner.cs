@@ -25,6 +25,7 @@ namespace ValvoVia
 
             foreach (Weapon weapon in weaponSpawnArray)
             {
+                weapon.Init();
                 weapon.gameObject.SetActive(false);
             }
         }

@@ -147,25 +147,49 @@ namespace UnityEngine
     {
         public bool IsName(string name) { return false; }
     }
-    /// <summary>Remembers parameters, triggers, layer weights and the last state crossfaded to.</summary>
+    /// <summary>
+    /// Remembers parameters, triggers, layer weights and the last state crossfaded to. The controller
+    /// asset is not here: the host's scene may say which state a trigger leads to and, after how
+    /// long, which state follows (AddTransition).
+    /// </summary>
     public class Animator : Behaviour
     {
+        class Transition { public string state, next; public float length; }
+        readonly Dictionary<string, Transition> transitions = new Dictionary<string, Transition>();
         public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public readonly List<string> triggers = new List<string>();
         public readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
         public string currentState = "";
+        string nextState;
+        float nextAt;
         public int layerCount = 8;
+        public void AddTransition(string trigger, string state, float length = 0f, string next = null)
+        {
+            transitions[trigger] = new Transition { state = state, length = length, next = next };
+        }
         public void SetBool(string name, bool v) { parameters[name] = v; }
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && (bool)v; }
+        public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
         public void SetFloat(string name, float v) { parameters[name] = v; }
         public void SetInteger(string name, int v) { parameters[name] = v; }
-        public void SetTrigger(string name) { triggers.Add(name); }
+        public void SetTrigger(string name)
+        {
+            triggers.Add(name);
+            Transition t;
+            if (!transitions.TryGetValue(name, out t)) return;
+            currentState = t.state;
+            nextState = t.next;
+            nextAt = Time.time + t.length;
+        }
         public void ResetTrigger(string name) { triggers.Remove(name); }
         public void SetLayerWeight(int layer, float w) { layerWeights[layer] = w; }
-        public void CrossFade(string state, float duration) { currentState = state; }
-        public void CrossFade(string state, float duration, int layer) { currentState = state; }
-        public void Play(string state) { currentState = state; }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { state = currentState }; }
+        public void CrossFade(string state, float duration) { currentState = state; nextState = null; }
+        public void CrossFade(string state, float duration, int layer) { CrossFade(state, duration); }
+        public void Play(string state) { CrossFade(state, 0f); }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
+        {
+            if (nextState != null && Time.time >= nextAt) { currentState = nextState; nextState = null; }
+            return new AnimatorStateInfo { state = currentState };
+        }
         public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layer) { return new AnimatorTransitionInfo(); }
     }
 
