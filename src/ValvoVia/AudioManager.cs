@@ -63,6 +63,7 @@ namespace ValvoVia {
         public static void PlaySoundConnection(string soundName)
         {
             if (AudioManager.isMute) return;
+            MasterAudio.PlaySoundAndForget(soundName);
         }
 
         public static PlaySoundResult PlaySound(string soundName)
@@ -82,18 +83,19 @@ namespace ValvoVia {
         public static void PlaySoundOnGameObject(string soundName, GameObject targetGameObject)
         {
             if (AudioManager.isMute) return;
+            MasterAudio.PlaySound3DAtTransformAndForget(soundName, targetGameObject.transform);
         }
 
         public static AudioSource PlayCappedSoundAtGameObjectLocation(string soundName, GameObject targetGameObject)
         {
             if (AudioManager.isMute) return null;
-            return null;
+            return MasterAudio.PlaySound3DAtTransform(soundName, targetGameObject.transform).ActingVariation.VarAudio;
         }
 
         public static AudioSource PlayCappedSound(string soundName)
         {
             if (AudioManager.isMute) return null;
-            return null;
+            return MasterAudio.PlaySound(soundName).ActingVariation.VarAudio;
         }
 
         public static void StopAllSounds()
@@ -108,26 +110,30 @@ namespace ValvoVia {
 
         public static void StopSoundOnGameObject(GameObject targetGameObject)
         {
-            
+            MasterAudio.StopAllSoundsOfTransform(targetGameObject.transform);
         }
 
         public static void StopSoundOfTransform(string soundName, Transform targetTransform)
         {
+            MasterAudio.StopSoundGroupOfTransform(targetTransform, soundName);
         }
 
         public static void PlaySoundAtGameObjectTransform(string soundName, Transform targetTransform)
         {
             if (AudioManager.isMute) return;
+            MasterAudio.PlaySound3DAtTransformAndForget(soundName, targetTransform);
         }
 
         public static void PlaySoundAtGameObjectFollowTransform(string soundName, Transform targetTransform)
         {
             if (AudioManager.isMute) return;
+            MasterAudio.PlaySound3DFollowTransformAndForget(soundName, targetTransform);
         }
 
         public static void PlaySoundAtLocation(string soundName, Vector3 targetLocation)
         {
             if (AudioManager.isMute) return;
+            MasterAudio.PlaySound3DAtVector3AndForget(soundName, targetLocation);
         }
 
         public void Serialize()

@@ -106,6 +106,7 @@ namespace ValvoVia {
 				// Five writes per half-cycle spaced pulsateTime / 5 apart; with 0.5 that is 0.1 s
 				// each, plus 0.02 s, about 0.52 s per half-cycle.
 				int cyclesPerTime = 5;
+				ColorHelper.LerpOverTime(UpdateLerpTarget, from, to, pulsateTime);
 				for(int i=0;i<cyclesPerTime;i++)
 				{
 				    yield return new WaitForSeconds(pulsateTime / cyclesPerTime);

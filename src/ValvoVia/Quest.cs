@@ -122,6 +122,9 @@ namespace ValvoVia
 				foreach (QuestItem qI in questItems) {
 					qI.Activate();
 				}
+				foreach (QuestPickup qP in questPickups) {
+					qP.Display();
+				}
 			}
 		}
 

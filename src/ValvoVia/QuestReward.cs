@@ -39,6 +39,7 @@ namespace ValvoVia {
             {
                 PlayerManager.Instance.GetWallet().IncrementCash(backupCashAmount);
                 UIManager.Instance.GetPanelManager().GetHUDPanel().DisplaySecondaryMessage("You got " + backupCashAmount + " cash", defaultMessageDuration);
+                UIManager.Instance.GetPanelManager().GetHUDPanel().SetCashAmount(PlayerManager.Instance.GetWallet().GetCash());
             }
             else
             {

@@ -226,10 +226,13 @@ namespace ValvoVia
 
 		void Purchase(string productId)
 		{
-			// Only purchases in the "Supplies" category mark the visit as modified.
+			// Only purchases in the "Supplies" category mark the visit as modified; a bought ammo pack
+			// goes into the arsenal.
 			if(categoryName.Equals("Supplies"))
 			{
 				IsModified = true;
+				ArsenalManager.Instance.IncrementQuantityOfAmmoProdId(productId, ArmsManifest.instance.GetPackOfAmmoProdId(productId));
+				RefreshIAPItem(productId);
 			}
 		}
 

@@ -9,7 +9,10 @@ using UnityEngine;
 public class SoundGroupVariation
 {
     public string soundName;
+    public Transform transform;
     public bool isPlaying = true;
+    /// <summary>No audio source plays here.</summary>
+    public AudioSource VarAudio;
     public event Action SoundFinished;
 
     internal void Finish()
@@ -44,26 +47,20 @@ public class MasterAudio : MonoBehaviour
 
     public static PlaySoundResult PlaySound(string soundName, float volumePercentage = 1f, float? pitch = null)
     {
-        return Play(soundName, "");
+        return Play(soundName, "", null);
     }
     public static PlaySoundResult PlaySound3DAtTransform(string soundName, Transform sourceTrans, float volumePercentage = 1f, float? pitch = null)
     {
-        return Play(soundName, sourceTrans == null ? "" : " at " + sourceTrans.name);
+        return Play(soundName, " at " + sourceTrans.name, sourceTrans);
     }
-    public static PlaySoundResult PlaySound3DFollowTransform(string soundName, Transform sourceTrans, float volumePercentage = 1f, float? pitch = null)
-    {
-        return Play(soundName, sourceTrans == null ? "" : " following " + sourceTrans.name);
-    }
-    public static PlaySoundResult PlaySound3DAtVector3(string soundName, Vector3 position, float volumePercentage = 1f, float? pitch = null)
-    {
-        return Play(soundName, " at " + position);
-    }
-    public static void PlaySoundAndForget(string soundName) { Play(soundName, ""); }
+    public static void PlaySoundAndForget(string soundName) { Play(soundName, "", null); }
     public static void PlaySound3DAtTransformAndForget(string soundName, Transform sourceTrans) { PlaySound3DAtTransform(soundName, sourceTrans); }
+    public static void PlaySound3DFollowTransformAndForget(string soundName, Transform sourceTrans) { Play(soundName, " following " + sourceTrans.name, sourceTrans); }
+    public static void PlaySound3DAtVector3AndForget(string soundName, Vector3 position) { Play(soundName, " at " + position, null); }
 
-    static PlaySoundResult Play(string soundName, string where)
+    static PlaySoundResult Play(string soundName, string where, Transform source)
     {
-        SoundGroupVariation v = new SoundGroupVariation { soundName = soundName };
+        SoundGroupVariation v = new SoundGroupVariation { soundName = soundName, transform = source };
         Playing.Add(v);
         Played.Add(soundName);
         Debug.Log("Sound: " + soundName + where);
@@ -87,6 +84,14 @@ public class MasterAudio : MonoBehaviour
     public static void StopAllOfSound(string soundName)
     {
         foreach (SoundGroupVariation v in Playing.ToArray()) if (v.soundName == soundName) { v.Stop(); Playing.Remove(v); }
+    }
+    public static void StopAllSoundsOfTransform(Transform sourceTrans)
+    {
+        foreach (SoundGroupVariation v in Playing.ToArray()) if (v.transform == sourceTrans) { v.Stop(); Playing.Remove(v); }
+    }
+    public static void StopSoundGroupOfTransform(Transform sourceTrans, string soundName)
+    {
+        foreach (SoundGroupVariation v in Playing.ToArray()) if (v.transform == sourceTrans && v.soundName == soundName) { v.Stop(); Playing.Remove(v); }
     }
     public static void StopEverything()
     {
