@@ -176,6 +176,7 @@ public class NPCKillableListener : KillableListener
             // have the NPC periodically check its distance to the player
             StartCoroutine( CoCheckVision() );
 
+            EnemiesManager.Instance.IncrementEnemiesCount();
             isInitialized = true;
         }
     }
@@ -294,6 +295,9 @@ public class NPCKillableListener : KillableListener
             PoolBoss.SpawnInPool(cashPrefab, transform.position + transform.up, transform.rotation );
         }
 
+        EnemiesManager.Instance.IncrementKills();
+        EnemiesManager.Instance.DecrementEnemiesCount();
+        ObjectivesManager.Instance.OnEnemyKilled();
         ObjectivesManager.Instance.OnVIPKilled();
 
         // Runs last. It clears isInitialized so the next OnSpawned runs Init again.

@@ -151,6 +151,8 @@ namespace ValvoVia
 					NGUITools.SetActive(labelMessage.gameObject, true);
 				} else {
 					NGUITools.SetActive(acceptButton.gameObject, true);
+					// The briefing loads the saved mission, so the one that can be accepted is saved.
+					currentMission.Save();
 				}
 		}
 

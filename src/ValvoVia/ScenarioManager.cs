@@ -1,3 +1,4 @@
+using SimpleJSON;
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
@@ -309,8 +310,30 @@ namespace ValvoVia
   			Singleton<PlayerManager>.Instance.GetPlayerStats().DecrementPlayerReputation(1);
         	}
 
+		SaveMissionResults(Singleton<ObjectivesManager>.Instance.IsAllExfilObjectivesMet());
 		OnGameOver();
 		}
+
+	/// <summary>
+	/// Writes the figures the mission debrief reads: this mission's result and counts, and the
+	/// career totals they add to. No shots are counted in this game, so shots stay 0.
+	/// </summary>
+	private void SaveMissionResults(bool isSuccess)
+	{
+		EnemiesManager enemies = Singleton<EnemiesManager>.Instance;
+		DBManager.SetPlayerData("LastResult", new JSONData(isSuccess ? "SUCCESS" : "FAILURE"));
+		DBManager.SetPlayerData("LastShots", new JSONData(0));
+		DBManager.SetPlayerData("LastHits", new JSONData(enemies.GetHits()));
+		DBManager.SetPlayerData("LastKills", new JSONData(enemies.GetKills()));
+		DBManager.SetPlayerData("LastHeadShots", new JSONData(enemies.GetHeadShots()));
+		DBManager.SetPlayerData("LastFormattedPercent", new JSONData("0.0%"));
+		DBManager.SetPlayerData("CareerHits", new JSONData(DBManager.GetPlayerData("CareerHits").AsInt + enemies.GetHits()));
+		DBManager.SetPlayerData("CareerKills", new JSONData(DBManager.GetPlayerData("CareerKills").AsInt + enemies.GetKills()));
+		DBManager.SetPlayerData("CareerHeadShots", new JSONData(DBManager.GetPlayerData("CareerHeadShots").AsInt + enemies.GetHeadShots()));
+		string countKey = isSuccess ? "NumSuccessfulMissions" : "NumFailedMissions";
+		DBManager.SetPlayerData(countKey, new JSONData(DBManager.GetPlayerData(countKey).AsInt + 1));
+		DBManager.SetPlayerData("PlayerReputation", new JSONData(Singleton<PlayerManager>.Instance.GetPlayerStats().GetPlayerReputation()));
+	}
 
 	public void OnGameOver()
 	{
