@@ -18,14 +18,23 @@ namespace Host
             LevelManager levelManager = Add<LevelManager>("LevelManager", managers);
             foreach (System.Type t in new[] { typeof(AudioManager), typeof(MusicManager), typeof(ArsenalManager), typeof(PlayerManager),
                 typeof(DayAndTimeManager), typeof(LoadoutManager), typeof(ArmorManager),
-                typeof(EnemiesManager), typeof(QuestManager), typeof(MissionTimer), typeof(StockpileManager) })
+                typeof(EnemiesManager), typeof(QuestManager), typeof(MissionTimer), typeof(StockpileManager), typeof(ObjectivesManager) })
                 Obj(t.Name, managers).AddComponent(t);
             levelManager.levelSettings = Add<LevelSettings>("LevelSettings", managers);
             levelManager.wavePrefabPoolGroup = Add<WavePrefabPoolGroup>("WavePrefabPoolGroup", managers);
             levelManager.wavePrefabPool = Add<WavePrefabPool>("WavePrefabPool", levelManager.wavePrefabPoolGroup.transform);
             levelManager.runtimeDungeonGenerator = Add<RuntimeGeneratorBehaviour>("DungeonGenerator", managers);
             levelManager.runtimeDungeonGenerator.callbackTarget = levelManager.gameObject;
-            Add<MissionManager>("MissionManager", managers).missionGameObjectList = new GameObject[0];
+            MissionManager missions = Add<MissionManager>("MissionManager", managers);
+            missions.missionGameObjectList = new[] { MissionType.Elimination, MissionType.Defense, MissionType.Assassination, MissionType.HostageRescue }.Select(type =>
+            {
+                ZombieMission mission = Add<ZombieMission>("ZombieMission" + type, missions.transform);
+                mission.zombieMissionType = type;
+                mission.zombieMissionTitle = type + " mission";
+                mission.zombieMissionDescription = "Survivors need help: " + type + ".";
+                mission.zombieTerrainType = TerrainType.Village;
+                return mission.gameObject;
+            }).ToArray();
             managers.Find("QuestManager").GetComponent<QuestManager>().questObjectsToMove = new GameObject[0];
             foreach (string spawn in new[] { "PlayerSpawnBadlands", "PlayerSpawnCity", "PlayerSpawnCoast", "PlayerSpawnUnderground" })
                 Obj(spawn).transform.position = new Vector3(spawn.Length * 3, 0, 10);
@@ -49,6 +58,7 @@ namespace Host
             Obj("Exit", underground).transform.position = new Vector3(60, 0, 60);
             exits.Add(ExitTo("Badlands", underground));
             levelManager.exits = exits.ToArray();
+            MissionLevel(levelManager.levels[4].transform);
             levelManager.props = new Item[0];
             BadlandsProps(badlands, levelManager);
         }
@@ -90,6 +100,106 @@ namespace Host
             baseManager.waypoints = new[] { Obj("Waypoint", badlands) };
             baseManager.baseGates = new[] { gate };
             levelManager.props = new Item[] { crate };
+            Zombie("Zombie", props, false).gameObject.SetActive(true);
+            ForestManager forest = Add<ForestManager>("Forest", badlands);
+            forest.trees = Enumerable.Range(0, 3).Select(i =>
+            {
+                GameObject tree = Obj("Tree" + i, forest.transform);
+                tree.AddComponent<Killable>().deathPrefab = Obj("Log", forest.transform).transform;
+                tree.GetComponent<Killable>().deathPrefab.gameObject.SetActive(false);
+                tree.GetComponent<Killable>().despawnOnDeath = false;
+                tree.AddComponent<Rigidbody>();
+                tree.AddComponent<TreeKillableListener>();
+                tree.SetActive(false);
+                return tree;
+            }).ToArray();
+        }
+
+        /// <summary>A zombie (inactive unless placed): the NPC parts its listener drives.</summary>
+        static NPCKillableListener Zombie(string name, Transform parent, bool asPrefab = true)
+        {
+            GameObject zombie = Obj(name, parent);
+            zombie.SetActive(false);
+            Killable killable = zombie.AddComponent<Killable>();
+            killable.hitPoints = new KillerInt(3);
+            killable.maxHitPoints = new KillerInt(20);
+            zombie.AddComponent<Animator>();
+            zombie.AddComponent<BreadcrumbAi.Ai>();
+            zombie.AddComponent<Flasher>();
+            zombie.AddComponent<CapsuleCollider>();
+            zombie.AddComponent<Rigidbody>();
+            NPCKillableListener listener = zombie.AddComponent<NPCKillableListener>();
+            listener.defaultTag = "Enemy";
+            listener.cashPrefab = Prop<CashPickup>("Cash", parent).transform;
+            listener.cashPrefab.gameObject.SetActive(false);
+            return listener;
+        }
+
+        /// <summary>The Mission level: the scenarios, their spawners and objectives, the farm and the extraction points.</summary>
+        static void MissionLevel(Transform level)
+        {
+            ScenarioManager scenario = Add<ScenarioManager>("ScenarioManager", level);
+            scenario.missionGround = Obj("MissionGround", level);
+            Transform prefabs = Obj("Prefabs", level).transform;
+            Transform zombie = Zombie("MissionZombie", prefabs).transform;
+
+            EliminationScenario elimination = Add<EliminationScenario>("EliminationScenario", level);
+            scenario.eliminationScenario = elimination;
+            elimination.eliminationObjective = Add<EliminationObjective>("EliminationObjective", elimination.transform);
+            elimination.eliminationObjective.gameObject.SetActive(false);
+            elimination.eliminationSpawner = Spawner("EliminationSpawner", elimination.transform, zombie, 3);
+            elimination.roads = new[] { Obj("Road", elimination.transform) };
+
+            DefenseScenario defense = Add<DefenseScenario>("DefenseScenario", level);
+            scenario.defenseScenario = defense;
+            defense.defenseSpawner = Spawner("DefenseSpawner", defense.transform, zombie, 2);
+            defense.playerSpawnPoints = new[] { Obj("DefenseSpawnPoint", defense.transform) };
+            defense.buildings = new[] { Obj("House", defense.transform) };
+            GameObject door = Obj("HouseDoor", defense.buildings[0].transform);
+            Killable doorKillable = door.AddComponent<Killable>();
+            doorKillable.hitPoints = new KillerInt(50);
+            doorKillable.despawnOnDeath = false;
+            door.AddComponent<KeepKillableAliveObjective>();
+            defense.doorTargets = new[] { door };
+            defense.waveInterval = 5f;
+
+            AssassinationScenario assassination = Add<AssassinationScenario>("AssassinationScenario", level);
+            scenario.assassinationScenario = assassination;
+            NPCKillableListener boss = Zombie("ZombieBoss", prefabs);
+            boss.GetComponent<Killable>().hitPoints = new KillerInt(10);
+            boss.gameObject.AddComponent<AssassinationObjective>();
+            assassination.boss = boss.gameObject;
+            assassination.spawnPointEnemies = new[] { Obj("BossSpawn", assassination.transform) };
+            assassination.roads = new[] { Obj("Road", assassination.transform) };
+
+            HostageScenario hostage = Add<HostageScenario>("HostageScenario", level);
+            scenario.hostageScenario = hostage;
+            GameObject survivor = Obj("Survivor", prefabs);
+            survivor.SetActive(false);
+            survivor.AddComponent<Killable>().hitPoints = new KillerInt(20);
+            survivor.GetComponent<Killable>().despawnOnDeath = false;
+            survivor.AddComponent<KeepKillableAliveObjective>();
+            survivor.AddComponent<ExfilObjective>();
+            survivor.AddComponent<VIP>();
+            hostage.hostage = survivor;
+            hostage.roads = new[] { Obj("Road", hostage.transform) };
+            hostage.missionTriggers = Obj("MissionTriggers", hostage.transform);
+            hostage.missionTriggers.SetActive(false);
+
+            FarmManager farm = Add<FarmManager>("FarmManager", level);
+            farm.rocks = new[] { Obj("Rock", farm.transform) };
+            farm.fields = new[] { Obj("Field", farm.transform) };
+            ExfilManager exfil = Add<ExfilManager>("ExfilManager", level);
+            Prop<ExtractionPoint>("ExtractionPointNorth", exfil.transform);
+            Prop<ExtractionPoint>("ExtractionPointSouth", exfil.transform);
+        }
+
+        static TriggeredSpawner Spawner(string name, Transform parent, Transform prefab, int quantity)
+        {
+            TriggeredSpawner spawner = Add<TriggeredSpawner>(name, parent);
+            spawner.itemsToSpawn.Add(prefab);
+            spawner.quantity = quantity;
+            return spawner;
         }
 
         static Killable WoodKillable(string name, Transform parent, int hitPoints)

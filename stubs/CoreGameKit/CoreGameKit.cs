@@ -177,7 +177,6 @@ public class TriggeredSpawner : MonoBehaviour
 
     public void ActivateCodeTriggeredEvent1()
     {
-        if (LevelSettings.WavesArePaused) return;
         for (int i = 0; i < quantity; i++)
             foreach (Transform prefab in itemsToSpawn)
             {
