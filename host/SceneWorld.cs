@@ -61,6 +61,8 @@ namespace Host
             MissionLevel(levelManager.levels[4].transform);
             levelManager.props = new Item[0];
             BadlandsProps(badlands, levelManager);
+            // The scene is saved with its levels off; LevelManager turns on the one it opens.
+            foreach (GameObject level in levelManager.levels) level.SetActive(false);
         }
 
         static T Prop<T>(string name, Transform parent) where T : Component
@@ -109,7 +111,9 @@ namespace Host
                 tree.GetComponent<Killable>().deathPrefab.gameObject.SetActive(false);
                 tree.GetComponent<Killable>().despawnOnDeath = false;
                 tree.AddComponent<Rigidbody>();
-                tree.AddComponent<TreeKillableListener>();
+                TreeKillableListener listener = tree.AddComponent<TreeKillableListener>();
+                listener.treeObject = tree;
+                listener.logSpawnPoint = Obj("LogSpawnPoint", tree.transform).transform;
                 tree.SetActive(false);
                 return tree;
             }).ToArray();
@@ -259,7 +263,7 @@ namespace Host
             Animator animator = player.AddComponent<Animator>();
             // The player's animator controller: where the triggers the weapon code waits on lead.
             animator.currentState = "Idle";
-            animator.AddTransition("trUnequip", "Unequipped");
+            animator.AddTransition("trUnequip", "Unequipped", 0.3f, "Idle");
             animator.AddTransition("trEquip", "Equip", 0.3f, "Idle");
             animator.AddTransition("trReload", "Reload", 1f, "Idle");
             foreach (string attack in new[] { "trAttack", "trAttackRifle", "trAttackRifleStrong", "trAttackMelee", "trMeleePistol", "trMeleeRifle", "trShotgunPump" })
@@ -289,7 +293,8 @@ namespace Host
             }
             WeaponManager weaponManager = Add<WeaponManager>("WeaponManager", rig);
             weaponManager.animator = player.GetComponent<Animator>();
-            Add<WeaponSpawner>("WeaponSpawner", rig);
+            WeaponSpawner spawner = Add<WeaponSpawner>("WeaponSpawner", rig);
+            foreach (string dropped in new[] { "AK47", "AK47", "M4", "M9" }) CarriedWeapon(dropped, 0, spawner.transform);
             Add<GrenadeSpawner>("GrenadeSpawner", rig);
             Add<LauncherGrenadeSpawner>("LauncherGrenadeSpawner", rig);
             Add<RocketSpawner>("RocketSpawner", rig);

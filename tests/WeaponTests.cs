@@ -1,0 +1,86 @@
+using System.Linq;
+using UnityEngine;
+using ValvoVia;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class WeaponTests
+    {
+        static WeaponManager Weapons { get { return Play.Get<WeaponManager>(); } }
+
+        /// <summary>A world start carrying an AK47 as primary (no sidearm) with 60 rounds in the arsenal.</summary>
+        static Play WithRifle()
+        {
+            Play play = new Play().ToWorld();
+            LoadoutManager.Instance.SetWeaponPrimary("AK47");
+            LoadoutManager.Instance.SetWeaponTypeLastUsed(WeaponType.PrimaryWeapon);
+            ArsenalManager.Instance.IncrementQuantityOfAmmoByWeaponProdId("AK47", 60);
+            play.Game.Call("WeaponManager.Reset");
+            play.Game.Wait(3);
+            return play;
+        }
+
+        [Fact]
+        public void FireReloadAndSwapWithTheDefaultLoadout()
+        {
+            Play play = WithRifle();
+            Assert.Equal("AK47", Weapons.GetActiveWeapon().productId);
+            Assert.Equal(30, Weapons.GetActiveWeapon().GetMagAmmo());
+            Assert.Equal(30, ArsenalManager.Instance.GetQuantityOfAmmoWeaponProdId("AK47"));
+            play.Game.Call("WeaponManager.Attack");
+            play.Game.Wait(0.5f);
+            Assert.Equal(29, Weapons.GetActiveWeapon().GetMagAmmo());
+            Assert.Contains("textAmmo: 29", play.Screen);
+            play.Game.Call("WeaponManager.Reload");
+            play.Game.Wait(3);
+            Assert.Equal(30, Weapons.GetActiveWeapon().GetMagAmmo());
+            Assert.Equal(29, ArsenalManager.Instance.GetQuantityOfAmmoWeaponProdId("AK47"));
+
+            play.Game.Call("WeaponManager.DrawSidearm");
+            play.Game.Call("WeaponManager.SwitchWeapon");
+            play.Game.Call("WeaponManager.SwapWeapon");
+            play.Game.Wait(3);
+            Assert.Equal("Machete", Weapons.GetActiveWeapon().productId);
+            Assert.Contains("textWeaponName: Machete", play.Screen);
+            play.Game.Call("WeaponManager.SwapWeapon");
+            play.Game.Wait(3);
+            Assert.Equal("AK47", Weapons.GetActiveWeapon().productId);
+            play.NoErrors();
+        }
+
+        [Fact]
+        public void AnEmptyMagazineWithNoAmmoLeftDoesNotFire()
+        {
+            Play play = WithRifle();
+            ArsenalManager.Instance.DecrementAmmoQuantByWeaponProdId("AK47", 30);
+            Weapons.GetActiveWeapon().SetMagAmmo(0);
+            play.Game.Call("WeaponManager.Attack");
+            play.Game.Wait(2);
+            Assert.Equal(0, Weapons.GetActiveWeapon().GetMagAmmo());
+            Assert.Contains("out_of_ammo_short", MasterAudio.Played);
+        }
+
+        [Fact]
+        public void DecrementingAnUnrecordedAmmoTypeAddsNothing()
+        {
+            new Play().ToWorld();
+            Assert.Equal(0, ArsenalManager.Instance.DecrementQuantityOfAmmoProdId("Grenade", 1));
+            Assert.Equal(0, ArsenalManager.Instance.GetQuantityOfAmmoProductId("Grenade"));
+        }
+
+        [Fact]
+        public void ADroppedWeaponKeepsItsMagazineAndCanBePickedUp()
+        {
+            Play play = WithRifle();
+            play.Game.Call("WeaponManager.DropPrimaryWeapon");
+            play.Game.Wait(2);
+            Weapon dropped = WeaponSpawner.instance.GetComponentsInChildren<Weapon>().Single();
+            Assert.Equal(30, dropped.GetMagAmmo());
+            Weapons.PickupWeapon(dropped.gameObject);
+            play.Game.Wait(3);
+            Assert.Equal("AK47", Weapons.GetActiveWeapon().productId);
+            play.NoErrors();
+        }
+    }
+}
