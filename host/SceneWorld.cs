@@ -41,6 +41,7 @@ namespace Host
 
             PlayerRig();
             UI();
+            Store(managers.Find("StockpileManager").GetComponent<StockpileManager>());
 
             List<Exit> exits = new List<Exit>();
             levelManager.levels = Levels.Select(name => Obj(name)).ToArray();
@@ -317,6 +318,37 @@ namespace Host
             weapon.damagePerProjectile = melee ? 3 : 1;
             weapon.firingSoundName = melee ? "machete" : productId.ToLower() + "_fire";
             return weapon;
+        }
+
+        /// <summary>
+        /// The stash shop: its products and prices in "cash", as the shop package's settings hold them,
+        /// and a row (title, buy button) for each inside the store window.
+        /// </summary>
+        static void Store(StockpileManager stockpile)
+        {
+            var products = new (string group, string id, int price)[]
+            {
+                ("WeaponPrimary", "NOPRIMARY", 0), ("WeaponPrimary", "AK47", 300), ("WeaponPrimary", "M4", 500),
+                ("Sidearm", "NOSIDEARM", 0), ("Sidearm", "M9", 150),
+                ("Armor", "NOARMOR", 0), ("Armor", "KEVLAR", 200), ("Armor", "BODYARMORII", 400),
+                ("Supplies", "7.62x39mm", 40), ("Supplies", "5.56x45mm", 40), ("Supplies", "9x19mm", 30), ("Supplies", "308", 40),
+            };
+            GameObject window = Obj("StoreWindow", GameObject.Find("Canvas").transform);
+            window.AddComponent<SIS.ShopManager>();
+            stockpile.storeWindow = window;
+            UpdateFunds funds = Add<UpdateFunds>("Funds", window.transform);
+            funds.currency = "cash";
+            funds.label = funds.gameObject.AddComponent<Text>();
+            foreach (var p in products)
+            {
+                bool supplies = p.group == "Supplies";
+                SIS.IAPManager.AddProduct(p.group, p.id, supplies ? SIS.IAPType.consumableVirtual : SIS.IAPType.nonConsumableVirtual, "cash", p.price);
+                SIS.IAPItem row = Add<SIS.IAPItem>("Row" + p.id, window.transform);
+                row.productId = p.id;
+                row.title = Label("Title", row.transform, p.id + " $" + p.price);
+                row.buyButton = Obj("BuyButton", row.transform);
+            }
+            window.SetActive(false);
         }
 
         static void UI()

@@ -1,0 +1,75 @@
+using SIS;
+using ValvoVia;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class StoreTests
+    {
+        static Play AtTheStash(int cash)
+        {
+            Play play = new Play().ToWorld();
+            Play.Get<PlayerManager>().GetWallet().SetCash(cash);
+            play.Game.Enter("EquipmentStash");
+            play.Game.Call("MenuManager.Use");
+            Assert.Contains("Funds: " + cash, play.Screen);
+            return play;
+        }
+
+        [Fact]
+        public void BuyingARifleAndItsAmmoEquipsItAndIsSaved()
+        {
+            Play play = AtTheStash(1000);
+            play.Game.Call("StockpileManager.SetCategory", "WeaponPrimary");
+            play.Game.Call("ShopManager.Purchase", "AK47");
+            play.Game.Call("ShopManager.Select", "AK47");
+            play.Game.Call("StockpileManager.SetCategory", "Supplies");
+            play.Game.Call("ShopManager.Purchase", "7.62x39mm");
+            Assert.Contains("7.62x39mm (50 owned)", play.Screen);
+            play.Game.Wait(3);
+            Assert.Contains("Funds: 660", play.Screen);
+            play.Game.Call("StockpileManager.CloseStore");
+            play.Game.Wait(3);
+            Assert.Equal("AK47", Play.Get<WeaponManager>().GetActiveWeapon().productId);
+            Assert.Contains("textCashAmt: $660", play.Screen);
+            Assert.Equal(20, ArsenalManager.Instance.GetQuantityOfAmmoProductId("7.62x39mm"));
+
+            play.Restart().ToWorld();
+            Assert.Equal("AK47", Play.Get<WeaponManager>().GetActiveWeapon().productId);
+            Assert.Contains("textCashAmt: $660", play.Screen);
+            Assert.Equal(20, Play.Get<WeaponManager>().GetActiveWeapon().GetMagAmmo() + ArsenalManager.Instance.GetQuantityOfAmmoProductId("7.62x39mm"));
+            Assert.True(DBManager.isPurchased("AK47"));
+        }
+
+        [Fact]
+        public void APurchaseWithTooLittleCashIsRefused()
+        {
+            Play play = AtTheStash(100);
+            play.Game.Call("StockpileManager.SetCategory", "WeaponPrimary");
+            play.Game.Call("ShopManager.Purchase", "AK47");
+            play.Game.Call("ShopManager.Select", "AK47");
+            Assert.False(DBManager.isPurchased("AK47"));
+            Assert.Equal(100, DBManager.GetFunds("cash"));
+            Assert.Equal("", LoadoutManager.Instance.GetWeaponPrimary());
+        }
+
+        [Fact]
+        public void ClosingWithoutChangesKeepsEverything()
+        {
+            Play play = AtTheStash(250);
+            DBManager.SetFunds("cash", 5);
+            play.Game.Call("StockpileManager.CloseStore");
+            Assert.Equal(250, Play.Get<PlayerManager>().GetWallet().GetCash());
+            Assert.Equal("Machete", Play.Get<WeaponManager>().GetActiveWeapon().productId);
+        }
+
+        [Fact]
+        public void RealMoneyProductsAnswerUnpaid()
+        {
+            new Play().ToWorld();
+            IAPManager.AddProduct("Ads", "no_ads", IAPType.nonConsumable, null, 0);
+            IAPManager.PurchaseProduct("no_ads");
+            Assert.False(DBManager.isPurchased("no_ads"));
+        }
+    }
+}
