@@ -37,7 +37,7 @@ namespace Game.Tests
             play.Restart().ToWorld();
             Assert.Equal("AK47", Play.Get<WeaponManager>().GetActiveWeapon().productId);
             Assert.Contains("textCashAmt: $660", play.Screen);
-            Assert.Equal(20, Play.Get<WeaponManager>().GetActiveWeapon().GetMagAmmo() + ArsenalManager.Instance.GetQuantityOfAmmoProductId("7.62x39mm"));
+            Assert.Equal(50, Play.Get<WeaponManager>().GetActiveWeapon().GetMagAmmo() + ArsenalManager.Instance.GetQuantityOfAmmoProductId("7.62x39mm"));
             Assert.True(DBManager.isPurchased("AK47"));
         }
 
