@@ -166,7 +166,6 @@ namespace Host
             doorKillable.despawnOnDeath = false;
             door.AddComponent<KeepKillableAliveObjective>();
             defense.doorTargets = new[] { door };
-            defense.waveInterval = 5f;
 
             AssassinationScenario assassination = Add<AssassinationScenario>("AssassinationScenario", level);
             scenario.assassinationScenario = assassination;
@@ -261,6 +260,7 @@ namespace Host
             player.AddComponent<CharacterController>();
             player.AddComponent<Rigidbody>();
             player.AddComponent<characterMove>();
+            player.AddComponent<ExfilObjective>();
             Animator animator = player.AddComponent<Animator>();
             // The player's animator controller: where the triggers the weapon code waits on lead.
             animator.currentState = "Idle";
@@ -364,6 +364,7 @@ namespace Host
             panels.characterPanel = Add<CharacterPanel>("CharacterPanel", canvas);
             panels.characterPanel.scrollRects = new[] { Add<ScrollRect>("ScrollQuests", panels.characterPanel.transform) };
             panels.touchLook = Add<TouchLook>("TouchLook", canvas);
+            Add<OffScreenIndicator>("OffScreenIndicator", canvas);
             MenuManager menu = Add<MenuManager>("MenuManager", canvas);
             ui.menuManager = menu;
             menu.panelMenu = Obj("PanelMenu", canvas);

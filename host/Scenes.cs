@@ -68,7 +68,7 @@ namespace Host
 
         /// <summary>
         /// A null public field of a Component or GameObject type gets the scene's existing component of
-        /// that game type, else a new child object (named as the field) with that component. Arrays and
+        /// that game type (its own object's first), else a new child object (named as the field) with that component. Arrays and
         /// strings left unset are empty, as the inspector leaves them.
         /// </summary>
         static void Wire(List<GameObject> created)
@@ -88,7 +88,7 @@ namespace Host
                     if (ft == typeof(GameObject)) { f.SetValue(c, Obj(f.Name, c.transform)); continue; }
                     if (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract) continue;
                     bool gameType = ft.Namespace == null || !ft.Namespace.StartsWith("UnityEngine");
-                    Component value = gameType ? FindAny(ft) : null;
+                    Component value = gameType ? c.GetComponentsInChildren<Component>(true).FirstOrDefault(ft.IsInstanceOfType) ?? FindAny(ft) : null;
                     if (value == null)
                     {
                         GameObject child = Obj(f.Name, c.transform);
