@@ -43,11 +43,13 @@ namespace Host
             for (int i = 0; i < frames && !Engine.QuitRequested; i++) Engine.Tick(FrameStep);
         }
 
+        /// <summary>The first active component of that type; else the first of an object of that name.</summary>
         public static Component Find(string typeName)
         {
-            return Engine.AllObjects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.GetComponents<Component>())
-                .FirstOrDefault(c => c.GetType().Name == typeName);
+            List<Component> active = Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Component>()).ToList();
+            return active.FirstOrDefault(c => c.GetType().Name == typeName)
+                ?? active.FirstOrDefault(c => c.gameObject.name == typeName && !(c is Transform))
+                ?? active.FirstOrDefault(c => c.gameObject.name == typeName);
         }
 
         static Type FindType(string typeName)

@@ -104,6 +104,7 @@ namespace Host
             baseManager.baseGates = new[] { gate };
             levelManager.props = new Item[] { crate };
             Zombie("Zombie", props, false).gameObject.SetActive(true);
+            Quests(props);
             ForestManager forest = Add<ForestManager>("Forest", badlands);
             forest.trees = Enumerable.Range(0, 3).Select(i =>
             {
@@ -118,6 +119,89 @@ namespace Host
                 tree.SetActive(false);
                 return tree;
             }).ToArray();
+        }
+
+        static T QuestPart<T>(string name, Transform parent) where T : QuestItem
+        {
+            T item = Prop<T>(name, parent);
+            item.itemName = name;
+            item.mapName = "Badlands";
+            item.examineMessage = "You find a " + name.ToLower();
+            return item;
+        }
+
+        static T Reward<T>(Quest quest) where T : QuestReward
+        {
+            T reward = quest.gameObject.AddComponent<T>();
+            reward.rewardName = typeof(T).Name;
+            return reward;
+        }
+
+        /// <summary>
+        /// Two quests under QuestManager. Supplies: started by examining a notebook (a day trigger),
+        /// a key (driver) reveals a lockbox (container) that solves it; cash and rifle rewards.
+        /// Radio: started by a manual once Supplies is done (a quest trigger), solved by picking up
+        /// radio parts; ammo and sidearm rewards. Neither starts on its own (manual system triggers).
+        /// </summary>
+        static void Quests(Transform props)
+        {
+            Transform manager = Object.FindObjectsOfType<QuestManager>()[0].transform;
+            Quest supplies = Add<Quest>("QuestSupplies", manager);
+            supplies.questIdentifier = "QuestSupplies";
+            supplies.questFriendlyName = "Hidden supplies";
+            supplies.questDescription = "Find the lockbox the notebook mentions";
+            supplies.solvedDescription = "You found the hidden supplies";
+            supplies.systemTriggers = new Trigger[] { supplies.gameObject.AddComponent<ManualTrigger>() };
+            QuestItemTrigger notebook = QuestPart<QuestItemTrigger>("Notebook", props);
+            notebook.questTriggerMessage = "The notebook mentions a lockbox near the base";
+            notebook.triggerTrigger = notebook.gameObject.AddComponent<DayTrigger>();
+            supplies.manualTriggers = new[] { notebook };
+            QuestItem key = QuestPart<QuestItem>("Key", props);
+            key.isQuestDriver = true;
+            key.questDriverMessage = "A small key. It must open something";
+            QuestItem lockbox = QuestPart<QuestItem>("Lockbox", props);
+            lockbox.isContainsQuest = true;
+            lockbox.isSolveByReceive = true;
+            lockbox.isCashContainer = true;
+            lockbox.defaultAmount = 20;
+            key.drivenQuestItems = new[] { lockbox };
+            supplies.questItems = new[] { key };
+            supplies.questRewards = new QuestReward[] { Reward<CashReward>(supplies), Reward<RifleReward>(supplies) };
+            ((CashReward)supplies.questRewards[0]).cashAmount = 100;
+            RifleReward rifle = (RifleReward)supplies.questRewards[1];
+            rifle.weaponProdId = "AK47";
+            rifle.backupProdId = "M4";
+            rifle.backupCashAmount = 250;
+
+            Quest radio = Add<Quest>("QuestRadio", manager);
+            radio.questIdentifier = "QuestRadio";
+            radio.questFriendlyName = "Lost radio";
+            radio.questDescription = "Find the parts of the radio";
+            radio.solvedDescription = "The radio works again";
+            radio.systemTriggers = new Trigger[] { radio.gameObject.AddComponent<ManualTrigger>() };
+            QuestItemTrigger manual = QuestPart<QuestItemTrigger>("RadioManual", props);
+            manual.questTriggerMessage = "The manual lists the missing radio parts";
+            QuestTrigger afterSupplies = manual.gameObject.AddComponent<QuestTrigger>();
+            afterSupplies.questIdentifier = "QuestSupplies";
+            afterSupplies.isTriggeredUponCompletion = true;
+            manual.triggerTrigger = afterSupplies;
+            radio.manualTriggers = new[] { manual };
+            radio.questItems = new QuestItem[0];
+            QuestPickup parts = Prop<QuestPickup>("RadioParts", props);
+            parts.pickupName = "radio parts";
+            parts.mapName = "Badlands";
+            parts.isSolveByPickup = true;
+            radio.questPickups = new[] { parts };
+            radio.questRewards = new QuestReward[] { Reward<AmmoReward>(radio), Reward<SidearmReward>(radio) };
+            AmmoReward ammo = (AmmoReward)radio.questRewards[0];
+            ammo.ammoProdId = "7.62x39mm";
+            ammo.ammoAmount = 30;
+            ammo.backupCashAmount = 50;
+            SidearmReward sidearm = (SidearmReward)radio.questRewards[1];
+            sidearm.weaponProdId = "M9";
+            sidearm.backupProdId = "G17";
+            sidearm.backupCashAmount = 100;
+            supplies.questPickups = new QuestPickup[0];
         }
 
         /// <summary>A zombie (inactive unless placed): the NPC parts its listener drives.</summary>
