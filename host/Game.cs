@@ -63,6 +63,9 @@ namespace Host
             int dot = target.LastIndexOf('.');
             string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
             Component c = Find(typeName);
+            // Found by the object's name: the component of that object that has the method.
+            if (c != null && c.GetType().Name != typeName)
+                c = c.gameObject.GetComponents<Component>().FirstOrDefault(x => x.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Any(mi => mi.Name == methodName)) ?? c;
             Type type = c != null ? c.GetType() : FindType(typeName);
             if (type == null) throw new ArgumentException("no " + typeName + " in the scene");
             MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy)
@@ -88,6 +91,7 @@ namespace Host
             if (t == typeof(bool)) return bool.Parse(s);
             if (t.IsEnum) return Enum.Parse(t, s);
             if (typeof(GameObject) == t) return GameObject.Find(s);
+            if (t == typeof(Vector2)) { string[] xy = s.Split(','); return new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)); }
             throw new ArgumentException("can't pass " + t.Name);
         }
 

@@ -23,6 +23,13 @@ namespace Host
             { "SceneBase", World },
             { "SceneVillage", World },
             { "SceneIsland", World },
+            { "MissionBoard", MissionBoard },
+            { "MissionBriefing", MissionBriefing },
+            { "LoadingMissionDebrief", () => Loading("MissionDebrief") },
+            { "MissionDebrief", MissionDebriefScreen },
+            { "Store", StoreScreen },
+            { "LoadingLoadout", () => Loading("Loadout") },
+            { "Loadout", Loadout },
         };
 
         /// <summary>Builds the named scene; false when the table has no such scene.</summary>
@@ -87,8 +94,9 @@ namespace Host
                     if (f.GetValue(c) == null && ft == typeof(string)) { f.SetValue(c, ""); continue; }
                     if (ft == typeof(GameObject)) { f.SetValue(c, Obj(f.Name, c.transform)); continue; }
                     if (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract) continue;
-                    bool gameType = ft.Namespace == null || !ft.Namespace.StartsWith("UnityEngine");
-                    Component value = gameType ? c.GetComponentsInChildren<Component>(true).FirstOrDefault(ft.IsInstanceOfType) ?? FindAny(ft) : null;
+                    bool engineType = ft.Namespace != null && ft.Namespace.StartsWith("UnityEngine");
+                    Component value = engineType ? null : c.GetComponents<Component>().FirstOrDefault(ft.IsInstanceOfType);
+                    if (value == null && ft.Assembly == Game.GameAssembly) value = FindAny(ft);
                     if (value == null)
                     {
                         GameObject child = Obj(f.Name, c.transform);

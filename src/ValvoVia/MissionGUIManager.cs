@@ -33,6 +33,13 @@ namespace ValvoVia
 		private bool isInitialized;
 		private int adCounter;
 	
+		void Start ()
+		{
+			Singleton<PlayerManager>.Instance.GetPlayerStats().Load();
+			Init();
+			ActivateRandomMissions();
+		}
+
 		public void Init ()
 		{
 			if (!isInitialized) {
@@ -41,6 +48,7 @@ namespace ValvoVia
 				{
 					// A GameObject without a Mission adds null, which fails later in
 					// ActivateRandomMissions.
+					go.GetComponent<Mission>().Init();
 					missionList.Add(go.GetComponent<Mission>());
 				}
 				adCounter = 0;

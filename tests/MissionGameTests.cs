@@ -1,0 +1,127 @@
+using System.Linq;
+using SIS;
+using UnityEngine;
+using ValvoVia;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class MissionGameTests
+    {
+        [Fact]
+        public void TheBoardShowsMissionsAndHandsTheAcceptableOneToTheBriefing()
+        {
+            Play play = new Play();
+            play.Game.Load("MissionBoard");
+            play.Game.Wait(0.5f);
+            Assert.Contains("missionValues: ", play.Screen);
+            Mission newbie = GameObject.Find("Mission1").GetComponent<Mission>();
+            play.Game.Call("Mission1.OnClick");
+            Assert.True(Play.Get<MissionGUIManager>().acceptButton.gameObject.activeSelf);
+            Assert.Contains(newbie.thisMissionType.ToString().ToUpper(), play.Screen);
+
+            play.Game.Load("MissionBriefing");
+            Assert.Contains("labelMissionType: " + newbie.thisMissionType, play.Screen);
+            Assert.Contains("labelReward: $" + newbie.thisReward, play.Screen);
+            Assert.Matches("labelQuote: \"", play.Screen);
+            play.Game.Wait(3);
+            Assert.StartsWith("Scene", play.Game.SceneName);
+            play.NoErrors();
+        }
+
+        [Fact]
+        public void WithTooLittleReputationTheBoardRefusesAMission()
+        {
+            Play play = new Play();
+            play.Game.Load("MissionBoard");
+            Mission mission = GameObject.Find("Mission1").GetComponent<Mission>();
+            mission.Randomize();
+            Play.Get<PlayerStats>().SetPlayerReputation(0);
+            Play.Get<MissionGUIManager>().RefreshMissionPanelValues(mission);
+            bool refused = mission.thisReputationRequired > 0;
+            Assert.Equal(refused, Play.Get<MissionGUIManager>().labelMessage.gameObject.activeSelf);
+            Assert.Equal(!refused, Play.Get<MissionGUIManager>().acceptButton.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheDebriefShowsTheResultAndItsHistoryReachesTheBriefing()
+        {
+            Play play = new Play().ToWorld();
+            MissionManager missions = Play.Get<MissionManager>();
+            missions.currentMission = missions.missionGameObjectList[0].GetComponent<ZombieMission>();
+            missions.currentMission.CreateZombieMission();
+            Play.Get<PlayerStats>().SetLevelToLoad("Mission");
+            Play.Get<PlayerStats>().Save();
+            play.Game.Call("MissionManager.AcceptMission");
+            play.Game.Wait(1);
+            foreach (NPCKillableListener zombie in Object.FindObjectsOfType<NPCKillableListener>()) zombie.GetComponent<Killable>().TakeDamage(100);
+            play.Game.Wait(6);
+            play.Game.Call("PanelManager.Debrief");
+            play.Game.Wait(0.5f);
+            Assert.Equal("MissionDebrief", play.Game.SceneName);
+            Assert.Contains("LabelSuccess: MISSION SUCCESS", play.Screen);
+            Assert.DoesNotContain("MISSION FAILED", play.Screen);
+            Assert.Contains("labelLastKills: 3", play.Screen);
+            Assert.Contains("labelCareerKills: 3", play.Screen);
+            Assert.Contains("labelTotalCareerSuccess: 1", play.Screen);
+            play.Game.Call("MissionDebrief.ReturnToMenu");
+            play.Game.Wait(1);
+            Assert.Equal("MainMenu", play.Game.SceneName);
+            Assert.Equal("MissionSuccess", (string)DBManager.GetPlayerData("LastCheckpoint"));
+            play.Game.Load("MissionBriefing");
+            Assert.Contains("labelLast5Results: SUCCESS", play.Screen);
+            Assert.Contains("labelLast5Kills: 3", play.Screen);
+        }
+
+        [Fact]
+        public void TheStoreShowsArsenalRowsAndExitsToTheMenu()
+        {
+            Play play = new Play();
+            play.Game.Load("Store");
+            Assert.Contains("9x19mm (0 owned)", play.Screen);
+            play.Game.Call("StoreManager.CancelToMenu");
+            play.Game.Wait(1);
+            Assert.Equal("MainMenu", play.Game.SceneName);
+        }
+
+        [Fact]
+        public void EquipmentIsDraggedActivatedSavedAndEquippedAgain()
+        {
+            Play play = new Play();
+            play.Game.Load("Loadout");
+            play.Game.Call("StorageSlot0.OnDrag", "0,1");
+            Assert.Equal("AK47", UIItemSlot.DraggedItem.baseItem.name);
+            play.Game.Call("SlotWeaponPrimary.OnDrop", "none");
+            Assert.Null(UIItemSlot.DraggedItem);
+            Assert.True(GameObject.Find("AK47Model(Clone)") != null);
+            play.Game.Wait(0.1f);
+            play.Game.Call("SlotWeaponPrimary.OnClick");
+            Assert.True(GameObject.Find("AK47") != null);
+            Assert.Equal("AK47", (string)DBManager.GetPlayerData("WeaponPrimary"));
+            play.Game.Call("SlotSidearm.OnDrag", "0,1");
+            Assert.Contains("Message: Sidearm Required", play.Screen);
+
+            play.Game.Load("Loadout");
+            Assert.Equal("AK47", Play.Get<InvEquipment>().GetItem(InvBaseItem.Slot.WeaponPrimary).baseItem.name);
+            Assert.Null(Play.Get<UIItemStorage>().GetFirstAvailableBaseItemByProdId("AK47"));
+            Assert.True(GameObject.Find("AK47") != null);
+            play.Game.Call("EquipRandomItem.OnClick");
+            play.NoErrors();
+        }
+
+        [Fact]
+        public void FundsCountToTheNewBalance()
+        {
+            Play play = new Play();
+            DBManager.SetFunds("cash", 100);
+            play.Game.Load("Store");
+            Assert.Contains("Funds: 100", play.Screen);
+            DBManager.SetFunds("cash", 300);
+            play.Game.Wait(1);
+            string mid = play.Screen;
+            Assert.DoesNotContain("Funds: 100\n", mid + "\n");
+            play.Game.Wait(3);
+            Assert.Contains("Funds: 300", play.Screen);
+        }
+    }
+}
