@@ -112,6 +112,10 @@ namespace Host
             GameObject player = Player;
             Collider playerCollider = player == null ? null : player.GetComponent<Collider>();
             foreach (MonoBehaviour mb in c.gameObject.GetComponents<MonoBehaviour>()) Engine.Call(mb, message, playerCollider);
+            // As in Unity, the player's own scripts hear of the contact too, with the other collider.
+            Collider other = c.GetComponent<Collider>();
+            if (player != null && other != null && player != c.gameObject)
+                foreach (MonoBehaviour mb in player.GetComponents<MonoBehaviour>()) Engine.Call(mb, message, other);
             Engine.EndOfFrame();
         }
 

@@ -46,13 +46,23 @@ namespace Host
             List<Exit> exits = new List<Exit>();
             levelManager.levels = Levels.Select(name => Obj(name)).ToArray();
             Transform badlands = levelManager.levels[0].transform;
-            Add<BaseManager>("BaseManager", badlands);
+            Add<BaseManager>("BaseManager", badlands).gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            GameObject roof = Obj("Roof", badlands);
+            roof.tag = "Roof";
+            roof.AddComponent<MeshRenderer>();
+            roof.AddComponent<BoxCollider>().isTrigger = true;
+            Prop<VerticalTrigger>("Ramp", badlands);
             foreach (string to in new[] { "City", "Coast", "Underground" }) exits.Add(ExitTo(to, badlands));
             Transform city = levelManager.levels[1].transform;
             CityLevel(city);
+            GameObject interior = Obj("HouseInterior", city);
+            interior.SetActive(false);
+            Prop<TriggerGameObjectsOn>("HouseEntrance", city).gameObjects = new[] { interior };
+            Prop<TriggerGameObjectsOff>("HouseExit", city).gameObjects = new[] { interior };
             exits.Add(ExitTo("Badlands", city));
             Transform coast = levelManager.levels[2].transform;
-            Add<OceanManager>("Ocean", coast);
+            Add<OceanManager>("Ocean", coast).gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            Prop<DeathTrigger>("DeepWater", coast).playerFsm = GameObject.Find("Player").GetComponent<PlayMakerFSM>();
             exits.Add(ExitTo("Badlands", coast));
             Transform underground = levelManager.levels[3].transform;
             Obj("Entrance", underground).transform.position = new Vector3(40, 0, 40);
@@ -213,6 +223,8 @@ namespace Host
             killable.hitPoints = new KillerInt(3);
             killable.maxHitPoints = new KillerInt(20);
             zombie.AddComponent<Animator>();
+            zombie.AddComponent<SkinnedMeshRenderer>();
+            zombie.AddComponent<Colorify>();
             zombie.AddComponent<BreadcrumbAi.Ai>();
             zombie.AddComponent<Flasher>();
             zombie.AddComponent<CapsuleCollider>();
@@ -255,6 +267,7 @@ namespace Host
             scenario.assassinationScenario = assassination;
             NPCKillableListener boss = Zombie("ZombieBoss", prefabs);
             boss.GetComponent<Killable>().hitPoints = new KillerInt(10);
+            boss.GetComponent<Colorify>().isPulsating = true;
             boss.gameObject.AddComponent<AssassinationObjective>();
             assassination.boss = boss.gameObject;
             assassination.spawnPointEnemies = new[] { Obj("BossSpawn", assassination.transform) };
@@ -342,9 +355,12 @@ namespace Host
             killable.despawnOnDeath = false;
             player.AddComponent<PlayerKillableListener>();
             player.AddComponent<CharacterController>();
+            player.AddComponent<CharacterControllerVelocity>();
             player.AddComponent<Rigidbody>();
             player.AddComponent<characterMove>();
             player.AddComponent<ExfilObjective>();
+            player.AddComponent<RoofDetector>();
+            player.AddComponent<PlayMakerFSM>();
             Animator animator = player.AddComponent<Animator>();
             // The player's animator controller: where the triggers the weapon code waits on lead.
             animator.currentState = "Idle";

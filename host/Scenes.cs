@@ -172,6 +172,9 @@ namespace Host
             Label("TextQuitConfirm", menu.quitPanel.transform, "Exit the game?");
             menu.quitPanel.SetActive(false);
             menu.optionsPanel = OptionsPanel(canvas);
+            GameObject cube = Obj("Cube");
+            cube.AddComponent<MeshRenderer>();
+            cube.AddComponent<CubeColorRotator>();
         }
 
         static OptionsPanel OptionsPanel(Transform parent)
