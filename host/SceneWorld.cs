@@ -396,9 +396,30 @@ namespace Host
             weaponManager.animator = player.GetComponent<Animator>();
             WeaponSpawner spawner = Add<WeaponSpawner>("WeaponSpawner", rig);
             foreach (string dropped in new[] { "AK47", "AK47", "M4", "M9" }) CarriedWeapon(dropped, 0, spawner.transform);
-            Add<GrenadeSpawner>("GrenadeSpawner", rig);
-            Add<LauncherGrenadeSpawner>("LauncherGrenadeSpawner", rig);
-            Add<RocketSpawner>("RocketSpawner", rig);
+            // The explosives' FSM graphs: "toExplode" plays the blast, deals the area damage and despawns.
+            GrenadeSpawner grenades = Add<GrenadeSpawner>("GrenadeSpawner", rig);
+            LauncherGrenadeSpawner launcherGrenades = Add<LauncherGrenadeSpawner>("LauncherGrenadeSpawner", rig);
+            RocketSpawner rockets = Add<RocketSpawner>("RocketSpawner", rig);
+            for (int i = 0; i < 2; i++)
+            {
+                Grenade grenade = Explosive<Grenade>("Grenade", grenades.transform, out PlayMakerFSM fsm);
+                grenade.grenadeFSM = fsm;
+                fsm.bindings["toExplode"] = () => { grenade.PlayExplosion(); grenade.CheckAreaEffectDamage(grenade.transform.position); grenade.Destroy(); };
+                LauncherGrenade shell = Explosive<LauncherGrenade>("LauncherGrenade", launcherGrenades.transform, out fsm);
+                shell.launcherGrenadeFSM = fsm;
+                fsm.bindings["toExplode"] = () => { shell.PlayExplosion(); shell.CheckAreaEffectDamage(shell.transform.position); shell.Destroy(); };
+                Rocket rocket = Explosive<Rocket>("Rocket", rockets.transform, out fsm);
+                rocket.rocketFSM = fsm;
+                fsm.bindings["toExplode"] = () => { rocket.PlayExplosion(); rocket.CheckAreaEffectDamage(rocket.transform.position); rocket.Destroy(); };
+            }
+        }
+
+        static T Explosive<T>(string name, Transform parent, out PlayMakerFSM fsm) where T : Component
+        {
+            T explosive = Add<T>(name, parent);
+            explosive.gameObject.AddComponent<Rigidbody>();
+            fsm = explosive.gameObject.AddComponent<PlayMakerFSM>();
+            return explosive;
         }
 
         static Weapon CarriedWeapon(string productId, int itemId, Transform parent)

@@ -82,5 +82,26 @@ namespace Game.Tests
             Assert.Equal("AK47", Weapons.GetActiveWeapon().productId);
             play.NoErrors();
         }
+    
+        [Fact]
+        public void GrenadesLauncherShellsAndRocketsExplodeAndReturnToTheirPools()
+        {
+            Play play = new Play().ToWorld();
+            GameObject grenade = Weapons.SpawnGrenade(Vector3.one);
+            Assert.True(grenade.activeSelf);
+            grenade.GetComponent<Grenade>().grenadeFSM.SendEvent("toExplode");
+            Assert.Contains("grenade", MasterAudio.Played);
+            Assert.False(grenade.activeSelf);
+
+            LoadoutManager.Instance.SetWeaponPrimary("AT4");
+            LoadoutManager.Instance.SetWeaponTypeLastUsed(WeaponType.PrimaryWeapon);
+            play.Game.Call("WeaponManager.Reset");
+            play.Game.Wait(2);
+            GameObject rocket = Weapons.SpawnProjectile(Vector3.one);
+            Engine.Call(rocket.GetComponent<Rocket>(), "OnCollisionEnter", new Collision { collider = Host.Game.Player.GetComponent<Collider>() });
+            Assert.Contains("explosionGlobal", MasterAudio.Played);
+            Assert.False(rocket.activeSelf);
+            play.NoErrors();
+        }
     }
 }
