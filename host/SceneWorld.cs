@@ -295,6 +295,26 @@ namespace Host
             Prop<ExtractionPoint>("ExtractionPointSouth", exfil.transform);
         }
 
+        /// <summary>The village terrain's espionage site: the encryption key and the main computer.</summary>
+        static void EspionageSite()
+        {
+            Transform mission = GameObject.Find("LevelManager").GetComponent<LevelManager>().levels[4].transform;
+            Prop<KeyObjective>("EncryptionKey", mission);
+            Prop<LockObjective>("MainComputer", mission);
+        }
+
+        /// <summary>The island terrain's sabotage target; its FSM's "toDestroy" blows it up.</summary>
+        static void SabotageSite()
+        {
+            Transform mission = GameObject.Find("LevelManager").GetComponent<LevelManager>().levels[4].transform;
+            DestroyObjective target = Prop<DestroyObjective>("FuelDepot", mission);
+            target.tag = "DestroyObjective";
+            target.AIFSM = target.gameObject.AddComponent<PlayMakerFSM>();
+            target.AIFSM.bindings["toDestroy"] = target.Destroy;
+            target.destroyedFX = Obj("Fire", target.transform);
+            target.destroyedFX.SetActive(false);
+        }
+
         static TriggeredSpawner Spawner(string name, Transform parent, Transform prefab, int quantity)
         {
             TriggeredSpawner spawner = Add<TriggeredSpawner>(name, parent);

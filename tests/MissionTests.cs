@@ -143,5 +143,53 @@ namespace Game.Tests
             play.Game.Wait(3);
             Assert.Contains("Mission Failed", play.Screen);
         }
+    
+        /// <summary>A mission of that type saved as current and its terrain scene loaded, as the briefing does.</summary>
+        static Play OnTerrain(MissionType type, string scene)
+        {
+            Play play = new Play().ToWorld();
+            ZombieMission mission = Play.Get<MissionManager>().missionGameObjectList[0].GetComponent<ZombieMission>();
+            mission.zombieMissionType = type;
+            mission.CreateZombieMission();
+            mission.Save();
+            Play.Get<PlayerStats>().SetLevelToLoad("Mission");
+            Play.Get<PlayerStats>().Save();
+            play.Game.Load(scene);
+            play.Game.Wait(1);
+            Assert.Equal("Mission", Play.Get<LevelManager>().GetCurrentLevelName());
+            return play;
+        }
+
+        [Fact]
+        public void EspionageNeedsTheKeyThenTheDownloadThenExtraction()
+        {
+            Play play = OnTerrain(MissionType.Espionage, "SceneVillage");
+            play.Game.Enter("LockObjective");
+            Assert.Contains("Need encryption key", play.Screen);
+            play.Game.Exit("LockObjective");
+            play.Game.Enter("KeyObjective");
+            Assert.Contains("Encryption key obtained", play.Screen);
+            play.Game.Enter("LockObjective");
+            Assert.Contains("Downloading data", play.Screen);
+            play.Game.Wait(45);
+            Assert.Contains(ExfilManager.instance.extractionPoints, p => p.gameObject.activeSelf);
+            play.Game.Enter("ExtractionPoint");
+            play.Game.Wait(2);
+            Assert.Contains("Mission Success!", play.Screen);
+        }
+
+        [Fact]
+        public void SabotageEndsWhenTheTargetIsBlownUp()
+        {
+            Play play = OnTerrain(MissionType.Sabotage, "SceneIsland");
+            GameObject grenade = Play.Get<WeaponManager>().SpawnGrenade(Play.Get<DestroyObjective>().transform.position);
+            grenade.GetComponent<Grenade>().grenadeFSM.SendEvent("toExplode");
+            Assert.True(Play.Get<DestroyObjective>().IsDestroyed());
+            Assert.Contains("explosionLarge", MasterAudio.Played);
+            play.Game.Wait(1);
+            play.Game.Enter("ExtractionPoint");
+            play.Game.Wait(2);
+            Assert.Contains("Mission Success!", play.Screen);
+        }
     }
 }
