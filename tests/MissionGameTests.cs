@@ -105,6 +105,10 @@ namespace Game.Tests
             Assert.Equal("AK47", Play.Get<InvEquipment>().GetItem(InvBaseItem.Slot.WeaponPrimary).baseItem.name);
             Assert.Null(Play.Get<UIItemStorage>().GetFirstAvailableBaseItemByProdId("AK47"));
             Assert.True(GameObject.Find("AK47") != null);
+            play.Game.Call("SlotWeaponPrimary.OnDrag", "0,1");
+            play.Game.Call("SlotWeaponPrimary.OnPress", "false");
+            Assert.True(SIS.DBManager.GetPlayerData("WeaponPrimary") == null);
+            Assert.NotNull(Play.Get<UIItemStorage>().GetFirstAvailableBaseItemByProdId("AK47"));
             play.Game.Call("EquipRandomItem.OnClick");
             play.NoErrors();
         }

@@ -45,7 +45,12 @@ namespace SIS
         }
 
         public static JSONNode GetPlayerData(string key) { return Section("Player")[key]; }
-        public static void SetPlayerData(string key, JSONNode value) { Section("Player")[key] = value; Save(false); }
+        /// <summary>Stores a value under the key; null removes the key.</summary>
+        public static void SetPlayerData(string key, JSONNode value)
+        {
+            if (ReferenceEquals(value, null)) Section("Player").Remove(key); else Section("Player")[key] = value;
+            Save(false);
+        }
 
         public static int GetFunds(string currency) { return Section("Funds")[currency].AsInt; }
         public static void SetFunds(string currency, int amount) { Section("Funds")[currency] = new JSONData(amount); Save(true); }
