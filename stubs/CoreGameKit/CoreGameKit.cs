@@ -188,7 +188,7 @@ public class TriggeredSpawner : MonoBehaviour
     }
 }
 
-public class WaveSpecifics { public int waveNumber; }
+public class WaveSpecifics { }
 
 public class WaveSyncroSpawnerListener : MonoBehaviour
 {
@@ -203,7 +203,6 @@ public class WaveSyncroSpawnerListener : MonoBehaviour
 /// <summary>Pools of prefabs for waves: FillPool makes their items ready.</summary>
 public class WavePrefabPool : MonoBehaviour
 {
-    public List<Transform> poolItems = new List<Transform>();
     public bool isFilled;
     public void FillPool() { isFilled = true; }
 }

@@ -98,6 +98,5 @@ public class MasterAudio : MonoBehaviour
         foreach (SoundGroupVariation v in Playing.ToArray()) v.Stop();
         Playing.Clear();
     }
-    public static void StartPlaylist(string playlistName) { Debug.Log("Playlist: " + playlistName); CurrentPlaylist = playlistName; }
-    public static string CurrentPlaylist = "";
+    public static void StartPlaylist(string playlistName) { Debug.Log("Playlist: " + playlistName); }
 }

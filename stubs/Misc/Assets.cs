@@ -36,8 +36,7 @@ public static class HZBannerAd
 public class UniRate
 {
     public static readonly UniRate Instance = new UniRate();
-    public int eventCount;
-    public void LogEvent(bool canPromptForRating) { eventCount++; }
+    public void LogEvent(bool canPromptForRating) { Debug.Log("Rating event"); }
 }
 
 namespace BreadcrumbAi

@@ -54,7 +54,6 @@ namespace SIS
 
         public static int GetFunds(string currency) { return Section("Funds")[currency].AsInt; }
         public static void SetFunds(string currency, int amount) { Section("Funds")[currency] = new JSONData(amount); Save(true); }
-        public static void IncreaseFunds(string currency, int amount) { SetFunds(currency, GetFunds(currency) + amount); }
 
         public static bool isPurchased(string id) { return Section("Purchased")[id].AsBool; }
         public static void SetToPurchased(string id) { Section("Purchased")[id] = new JSONData(true); Save(true); }
@@ -80,7 +79,6 @@ namespace SIS
         public class Product { public string id, group, currency; public IAPType type; public int price; }
         public static readonly List<Product> products = new List<Product>();
         public static event Action<string> purchaseSucceededEvent;
-        public static event Action<string> purchaseFailedEvent;
 
         public static void AddProduct(string group, string id, IAPType type, string currency, int price)
         {
@@ -101,7 +99,6 @@ namespace SIS
             if (error != null)
             {
                 Debug.Log("Purchase of " + id + " failed: " + error);
-                purchaseFailedEvent?.Invoke(error);
                 return;
             }
             DBManager.SetFunds(p.currency, DBManager.GetFunds(p.currency) - p.price);

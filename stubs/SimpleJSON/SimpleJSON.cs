@@ -14,11 +14,9 @@ namespace SimpleJSON
         public virtual string Value { get { return ""; } set { } }
         public virtual JSONNode this[string key] { get { return new JSONLazyCreator(); } set { } }
         public virtual int AsInt { get { int v; return int.TryParse(Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : 0; } }
-        public virtual float AsFloat { get { float v; return float.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : 0f; } }
         public virtual bool AsBool { get { bool v; return bool.TryParse(Value, out v) ? v : AsInt != 0; } }
 
         public static implicit operator string(JSONNode d) { return ReferenceEquals(d, null) || d is JSONLazyCreator ? null : d.Value; }
-        public static implicit operator JSONNode(string s) { return new JSONData(s); }
         public static bool operator ==(JSONNode a, object b)
         {
             bool aNull = ReferenceEquals(a, null) || a is JSONLazyCreator;

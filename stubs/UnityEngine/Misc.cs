@@ -12,12 +12,10 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public static float deltaTime, time, timeScale = 1f, timeSinceLevelLoad, unscaledDeltaTime, realtimeSinceStartup;
-        public static int frameCount { get { return Engine.FrameCount; } }
-        internal static void Reset() { deltaTime = time = timeSinceLevelLoad = unscaledDeltaTime = realtimeSinceStartup = 0; timeScale = 1f; }
+        public static float deltaTime, time, timeScale = 1f, timeSinceLevelLoad;
+        internal static void Reset() { deltaTime = time = timeSinceLevelLoad = 0; timeScale = 1f; }
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt; realtimeSinceStartup += dt;
             deltaTime = dt * timeScale; time += deltaTime; timeSinceLevelLoad += deltaTime;
         }
     }
@@ -25,7 +23,6 @@ namespace UnityEngine
     public static class Application
     {
         public static void LoadLevel(string name) { Engine.LoadLevel(name); }
-        public static string loadedLevelName { get { return Engine.LoadedLevelName; } }
         public static void Quit() { Debug.Log("Application.Quit"); Engine.QuitRequested = true; }
     }
 
@@ -51,8 +48,6 @@ namespace UnityEngine
             Save();
         }
         public static void Save() { if (path != null) File.WriteAllText(path, JsonSerializer.Serialize(values)); }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); Save(); }
         public static void SetString(string key, string v) { Set(key, v); }
         public static void SetInt(string key, int v) { Set(key, v); }
         public static void SetFloat(string key, float v) { Set(key, v); }
@@ -168,9 +163,7 @@ namespace UnityEngine
             transitions[trigger] = new Transition { state = state, length = length, next = next };
         }
         public void SetBool(string name, bool v) { parameters[name] = v; }
-        public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
         public void SetFloat(string name, float v) { parameters[name] = v; }
-        public void SetInteger(string name, int v) { parameters[name] = v; }
         public void SetTrigger(string name)
         {
             triggers.Add(name);
@@ -180,7 +173,6 @@ namespace UnityEngine
             nextState = t.next;
             nextAt = Time.time + t.length;
         }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
         public void SetLayerWeight(int layer, float w) { layerWeights[layer] = w; }
         public void CrossFade(string state, float duration) { currentState = state; nextState = null; }
         public void CrossFade(string state, float duration, int layer) { CrossFade(state, duration); }
@@ -209,7 +201,6 @@ namespace UnityEngine
         public float intensity = 1f;
     }
 
-    public class Shader : Object { }
     public class Material : Object
     {
         readonly Dictionary<string, object> properties = new Dictionary<string, object>();
@@ -228,7 +219,6 @@ namespace UnityEngine
         public bool enabled = true;
         public Material[] materials = { new Material() };
         public Material material { get { return materials[0]; } set { materials[0] = value; } }
-        public Material sharedMaterial { get { return materials[0]; } set { materials[0] = value; } }
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
@@ -243,10 +233,9 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public bool isKinematic, useGravity = true;
+        public bool isKinematic;
         public RigidbodyConstraints constraints;
         public void AddForce(Vector3 force, ForceMode mode) { if (!isKinematic) velocity = velocity + force; }
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
     }
 
     public class Collider : Component
@@ -267,20 +256,7 @@ namespace UnityEngine
     }
 
     public class Sprite : Object { }
-    public class Texture : Object { }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 }

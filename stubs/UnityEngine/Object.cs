@@ -132,7 +132,6 @@ namespace UnityEngine
             return Engine.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
         public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
     }
 
@@ -209,8 +208,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) { invocations.Add(new Engine.Invocation { method = methodName, at = Time.time + time, repeat = repeatRate }); }
         public void CancelInvoke() { invocations.Clear(); }
         public void CancelInvoke(string methodName) { invocations.RemoveAll(i => i.method == methodName); }
-        public bool IsInvoking(string methodName) { return invocations.Any(i => i.method == methodName); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable
@@ -237,8 +234,6 @@ namespace UnityEngine
             if (was != gameObject.activeInHierarchy) Engine.HierarchyActiveChanged(gameObject, !was);
         }
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         public Vector3 position
@@ -255,7 +250,6 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
