@@ -46,15 +46,8 @@ namespace Game.Tests
         [Fact]
         public void TheDebriefShowsTheResultAndItsHistoryReachesTheBriefing()
         {
-            Play play = new Play().ToWorld();
-            MissionManager missions = Play.Get<MissionManager>();
-            missions.currentMission = missions.missionGameObjectList[0].GetComponent<ZombieMission>();
-            missions.currentMission.CreateZombieMission();
-            Play.Get<PlayerStats>().SetLevelToLoad("Mission");
-            Play.Get<PlayerStats>().Save();
-            play.Game.Call("MissionManager.AcceptMission");
-            play.Game.Wait(1);
-            foreach (NPCKillableListener zombie in Object.FindObjectsOfType<NPCKillableListener>()) zombie.GetComponent<Killable>().TakeDamage(100);
+            Play play = MissionTests.Accept(MissionType.Elimination);
+            MissionTests.KillAll(play);
             play.Game.Wait(6);
             play.Game.Call("PanelManager.Debrief");
             play.Game.Wait(0.5f);

@@ -8,7 +8,7 @@ namespace Game.Tests
     public class MissionTests
     {
         /// <summary>From the world, a radio mission of that type accepted and its level loaded.</summary>
-        static Play Accept(MissionType type)
+        internal static Play Accept(MissionType type)
         {
             Play play = new Play().ToWorld();
             MissionManager missions = Play.Get<MissionManager>();
@@ -22,7 +22,7 @@ namespace Game.Tests
             return play;
         }
 
-        static void KillAll(Play play)
+        internal static void KillAll(Play play)
         {
             foreach (NPCKillableListener zombie in Object.FindObjectsOfType<NPCKillableListener>())
                 zombie.GetComponent<Killable>().TakeDamage(100);
