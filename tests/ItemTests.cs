@@ -112,9 +112,11 @@ namespace Game.Tests
         public void AGateBreaksWhenItsWoodIsDestroyedAndIsRepairedWithWood()
         {
             Play play = new Play().ToWorld();
+            Assert.Equal("Barrier", Play.Get<Gate>().gateObject.tag);
             play.Game.Enter("Gate");
             play.Game.Call("MenuManager.Use");
             play.Game.Wait(3);
+            Assert.NotEqual("Barrier", Play.Get<Gate>().gateObject.tag);
             play.Game.Hit("WoodKillableListener", 150);
             Assert.Contains("Gate destroyed", play.Screen);
             Assert.False(Play.Get<Gate>().gateObject.activeSelf);
@@ -126,6 +128,17 @@ namespace Game.Tests
             play.Game.Call("MenuManager.Repair");
             play.Game.Wait(1);
             Assert.Equal(41, Play.Get<Gate>().killable.CurrentHitPoints);
+            play.Game.Exit("Gate");
+
+            Pack.IncrementWood(30);
+            play.Game.Hit("Door", 40);
+            play.Game.Enter("BreakableDoor");
+            play.Game.Call("MenuManager.Examine");
+            Assert.Contains("Door 60 / 100", play.Screen);
+            play.Game.Call("MenuManager.Repair");
+            play.Game.Wait(1);
+            Assert.Contains("Door repaired 90 / 100", play.Screen);
+            Assert.Equal(0, Pack.GetWood());
             play.NoErrors();
         }
 

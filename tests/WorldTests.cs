@@ -67,6 +67,12 @@ namespace Game.Tests
             Play.Get<PlayerManager>().GetBackpack().DecrementWater(22);
             Assert.Contains("You are dehydrated", play.Screen);
             Assert.Equal(3f, Play.Get<characterMove>().moveSpeed);
+            Play.Get<PlayerStats>().playerKillable.CurrentHitPoints = 50;
+            Play.Get<PlayerManager>().GetBackpack().IncrementFood(5);
+            int food = Play.Get<PlayerManager>().GetBackpack().GetFood();
+            play.Game.Wait(3.2f);
+            Assert.Equal(52, Play.Get<PlayerStats>().playerKillable.CurrentHitPoints);
+            Assert.Equal(food - 2, Play.Get<PlayerManager>().GetBackpack().GetFood());
         }
 
         [Fact]
