@@ -91,6 +91,12 @@ namespace Game.Tests
             play.Game.Call("LevelManager.LoadLevel");
             play.Game.Wait(1);
             Assert.Equal("Badlands", Play.Get<LevelManager>().GetCurrentLevelName());
+
+            Play.Get<PlayerStats>().SetLevelToLoad("Underground");
+            play.Game.Call("LevelManager.LoadLevel");
+            play.Game.Wait(1);
+            Vector3 entrance = GameObject.Find("Entrance").transform.position;
+            Assert.Equal(new Vector3(entrance.x, 2.1f, entrance.z), Host.Game.Player.transform.parent.position);
             play.NoErrors();
         }
 
