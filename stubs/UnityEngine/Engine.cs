@@ -1,6 +1,6 @@
 // Stand-in for the Unity player loop: the engine's part that the host drives. Keeps the live objects,
-// runs Awake/OnEnable/Start/Update/LateUpdate/OnDisable/OnDestroy in Unity's order, coroutines and
-// Invoke, destroys at the end of a frame and loads a scene by asking the host's scene builder.
+// runs Awake/OnEnable/Start/Update/LateUpdate/OnDisable/OnDestroy in Unity's order, coroutines,
+// destroys at the end of a frame and loads a scene by asking the host's scene builder.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,8 +11,6 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public class Invocation { public string method; public float at; public float repeat; }
-
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> startQueue = new List<MonoBehaviour>();
         static readonly List<Object> destroyQueue = new List<Object>();
@@ -78,7 +76,6 @@ namespace UnityEngine
                 {
                     if (mb.awoken && mb.isEnabled) Call(mb, "OnDisable", null);
                     mb.coroutines.ForEach(co => co.done = true);
-                    mb.invocations.Clear();
                 }
             }
             foreach (Transform child in go.transform.children.ToArray())
@@ -173,7 +170,6 @@ namespace UnityEngine
         {
             foreach (FieldInfo f in typeof(MonoBehaviour).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
                 if (f.FieldType == typeof(List<Coroutine>)) f.SetValue(mb, new List<Coroutine>());
-                else if (f.FieldType == typeof(List<Invocation>)) f.SetValue(mb, new List<Invocation>());
             mb.awoken = mb.started = mb.startQueued = false;
         }
 
@@ -318,12 +314,6 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in live)
             {
                 if (mb.destroyed || !mb.gameObject.activeInHierarchy) continue;
-                foreach (Invocation inv in mb.invocations.ToList())
-                {
-                    if (inv.at > Time.time || !mb.invocations.Contains(inv)) continue;
-                    if (inv.repeat < 0) mb.invocations.Remove(inv); else inv.at += Mathf.Max(inv.repeat, 0.0001f);
-                    Call(mb, inv.method, null);
-                }
                 foreach (Coroutine co in mb.coroutines.ToList()) if (Ready(co)) Step(co);
                 mb.coroutines.RemoveAll(co => co.done);
             }
@@ -354,5 +344,4 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 }

@@ -28,7 +28,6 @@ namespace UnityEngine
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         public static void Destroy(Object obj) { Engine.Destroy(obj); }
-        public static void Destroy(Object obj, float t) { Engine.Destroy(obj); }
         public static void DontDestroyOnLoad(Object obj)
         {
             GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -42,7 +41,6 @@ namespace UnityEngine
             t.position = position; t.rotation = rotation;
             return o;
         }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original); }
         public static Object FindObjectOfType(Type type) { return Engine.FindObjectsOfType(type).FirstOrDefault(); }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static Object[] FindObjectsOfType(Type type) { return Engine.FindObjectsOfType(type).ToArray(); }
@@ -188,11 +186,9 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal readonly List<Engine.Invocation> invocations = new List<Engine.Invocation>();
         internal bool awoken, started, startQueued;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)
         {
             MethodInfo m = Engine.FindMethod(GetType(), methodName);
@@ -203,11 +199,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopCoroutine(string methodName) { foreach (Coroutine c in coroutines.Where(c => c.methodName == methodName)) c.done = true; }
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.done = true; }
-
-        public void Invoke(string methodName, float time) { invocations.Add(new Engine.Invocation { method = methodName, at = Time.time + time, repeat = -1 }); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { invocations.Add(new Engine.Invocation { method = methodName, at = Time.time + time, repeat = repeatRate }); }
-        public void CancelInvoke() { invocations.Clear(); }
-        public void CancelInvoke(string methodName) { invocations.RemoveAll(i => i.method == methodName); }
     }
 
     public class Transform : Component, IEnumerable
