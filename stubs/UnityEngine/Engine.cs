@@ -168,8 +168,7 @@ namespace UnityEngine
 
         static void ResetBehaviour(MonoBehaviour mb)
         {
-            foreach (FieldInfo f in typeof(MonoBehaviour).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-                if (f.FieldType == typeof(List<Coroutine>)) f.SetValue(mb, new List<Coroutine>());
+            mb.coroutines = new List<Coroutine>();
             mb.awoken = mb.started = mb.startQueued = false;
         }
 

@@ -185,7 +185,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal readonly List<Coroutine> coroutines = new List<Coroutine>();
+        internal List<Coroutine> coroutines = new List<Coroutine>();
         internal bool awoken, started, startQueued;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
