@@ -17,7 +17,7 @@ namespace Host
         static void MissionGameBasics()
         {
             Add<PlayerManager>("PlayerManager").playerStats = Add<PlayerStats>("PlayerStats");
-            Add<MissionManager>("MissionManager").missionGameObjectList = new GameObject[0];
+            Add<MissionManager>("MissionManager");
             Add<AudioManager>("AudioManager");
         }
 

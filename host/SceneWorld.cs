@@ -35,7 +35,6 @@ namespace Host
                 mission.zombieTerrainType = TerrainType.Village;
                 return mission.gameObject;
             }).ToArray();
-            managers.Find("QuestManager").GetComponent<QuestManager>().questObjectsToMove = new GameObject[0];
             foreach (string spawn in new[] { "PlayerSpawnBadlands", "PlayerSpawnCity", "PlayerSpawnCoast", "PlayerSpawnUnderground" })
                 Obj(spawn).transform.position = new Vector3(spawn.Length * 3, 0, 10);
 
@@ -70,7 +69,6 @@ namespace Host
             exits.Add(ExitTo("Badlands", underground));
             levelManager.exits = exits.ToArray();
             MissionLevel(levelManager.levels[4].transform);
-            levelManager.props = new Item[0];
             BadlandsProps(badlands, levelManager);
             // The scene is saved with its levels off; LevelManager turns on the one it opens.
             foreach (GameObject level in levelManager.levels) level.SetActive(false);
@@ -196,7 +194,6 @@ namespace Host
             afterSupplies.isTriggeredUponCompletion = true;
             manual.triggerTrigger = afterSupplies;
             radio.manualTriggers = new[] { manual };
-            radio.questItems = new QuestItem[0];
             QuestPickup parts = Prop<QuestPickup>("RadioParts", props);
             parts.pickupName = "radio parts";
             parts.mapName = "Badlands";
@@ -211,7 +208,6 @@ namespace Host
             sidearm.weaponProdId = "M9";
             sidearm.backupProdId = "G17";
             sidearm.backupCashAmount = 100;
-            supplies.questPickups = new QuestPickup[0];
         }
 
         /// <summary>A zombie (inactive unless placed): the NPC parts its listener drives.</summary>
@@ -358,7 +354,6 @@ namespace Host
             cityManager.buildings = Enumerable.Range(0, 6).Select(i =>
             {
                 House house = Add<House>("House" + i, city);
-                house.possessions = new GameObject[0];
                 house.gameObject.SetActive(false);
                 return house.gameObject;
             }).ToArray();
@@ -501,7 +496,6 @@ namespace Host
             ui.panelManager = panels;
             panels.optionsPanel = OptionsPanel(canvas);
             panels.hudPanel = Add<HUDPanel>("HUDPanel", canvas);
-            panels.hudPanel.weaponSprites = new Sprite[0];
             panels.characterPanel = Add<CharacterPanel>("CharacterPanel", canvas);
             panels.characterPanel.scrollRects = new[] { Add<ScrollRect>("ScrollQuests", panels.characterPanel.transform) };
             panels.touchLook = Add<TouchLook>("TouchLook", canvas);
