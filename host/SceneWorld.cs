@@ -111,7 +111,7 @@ namespace Host
             baseManager.waypoints = new[] { Obj("Waypoint", badlands) };
             baseManager.baseGates = new[] { gate };
             levelManager.props = new Item[] { crate };
-            Zombie("Zombie", props, false).gameObject.SetActive(true);
+            Zombie("Zombie", props).gameObject.SetActive(true);
             Quests(props);
             ForestManager forest = Add<ForestManager>("Forest", badlands);
             forest.trees = Enumerable.Range(0, 3).Select(i =>
@@ -211,7 +211,7 @@ namespace Host
         }
 
         /// <summary>A zombie (inactive unless placed): the NPC parts its listener drives.</summary>
-        static NPCKillableListener Zombie(string name, Transform parent, bool asPrefab = true)
+        static NPCKillableListener Zombie(string name, Transform parent)
         {
             GameObject zombie = Obj(name, parent);
             zombie.SetActive(false);
