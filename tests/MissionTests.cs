@@ -63,6 +63,11 @@ namespace Game.Tests
             Assert.Contains("Mission Success!", play.Screen);
             Assert.Equal(cash + mission.thisReward, Play.Get<PlayerManager>().GetWallet().GetCash());
             Assert.Equal(rep + mission.thisReputationGain, Reputation);
+            play.Game.Call("PanelManager.ReturnToMenu");
+            play.Game.Wait(1);
+            Assert.Equal(rep + mission.thisReputationGain, Reputation);
+            play.ToWorld();
+            Assert.Equal(cash + mission.thisReward, Play.Get<PlayerManager>().GetWallet().GetCash());
             play.NoErrors();
         }
 

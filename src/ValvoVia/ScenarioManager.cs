@@ -311,6 +311,9 @@ namespace ValvoVia
         	}
 
 		SaveMissionResults(Singleton<ObjectivesManager>.Instance.IsAllExfilObjectivesMet());
+		// The mission is over, so its result is kept and leaving it now is no abort.
+		Singleton<PlayerManager>.Instance.GetPlayerStats().SetLevelLastVisited("Badlands");
+		Singleton<PlayerManager>.Instance.SaveAll();
 		OnGameOver();
 		}
 
