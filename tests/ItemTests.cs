@@ -128,6 +128,9 @@ namespace Game.Tests
             play.Game.Call("MenuManager.Repair");
             play.Game.Wait(1);
             Assert.Equal(41, Play.Get<Gate>().killable.CurrentHitPoints);
+            play.Game.Call("MenuManager.Use");
+            play.Game.Wait(3);
+            Assert.Equal(70f, Play.Get<Gate>().GetGateYRotation());
             play.Game.Exit("Gate");
 
             Pack.IncrementWood(30);

@@ -202,6 +202,8 @@ namespace ValvoVia {
             // Repairing a broken gate rebuilds it closed.
             if(!gateObject.activeSelf) {
                 transform.localRotation = Quaternion.Euler(transform.localRotation.x, 0.0f, transform.localRotation.z);
+                gateStats.GateYRotation = 0.0f;
+                isOpening = false;
                 gateObject.SetActive(true);
                 brokenGateObject.SetActive(false);
 
