@@ -45,13 +45,17 @@ namespace Game.Tests
             float start = clock.GetCurrentTime();
             play.Game.Wait(2);
             Assert.Equal(start + 4, clock.GetCurrentTime(), 0);
+            Assert.True(LevelSettings.WavesArePaused);
+            clock.SetCurrentTime(1110f);
+            play.Game.Wait(1);
+            Assert.False(LevelSettings.WavesArePaused);
+            Assert.Contains("crickets", MasterAudio.Played);
             clock.SetCurrentTime(1436f);
             play.Game.Wait(2);
             Assert.Contains("textTime: Midnight", play.Screen);
             play.Game.Wait(1);
             Assert.Equal(1, clock.GetDaysElapsed());
             Assert.True(clock.IsNightTime());
-            Assert.True(LevelSettings.WavesArePaused);
             play.Game.Call("PanelManager.QuitToMenu");
             play.Game.Wait(1);
             Assert.Equal(1, Play.Get<DayAndTimeManager>().GetDaysElapsed());
