@@ -138,6 +138,18 @@ namespace Host
             return item;
         }
 
+        /// <summary>A quest that starts only through its item trigger (a manual system trigger).</summary>
+        static Quest NewQuest(string id, Transform manager, string friendlyName, string description, string solved)
+        {
+            Quest quest = Add<Quest>(id, manager);
+            quest.questIdentifier = id;
+            quest.questFriendlyName = friendlyName;
+            quest.questDescription = description;
+            quest.solvedDescription = solved;
+            quest.systemTriggers = new Trigger[] { quest.gameObject.AddComponent<ManualTrigger>() };
+            return quest;
+        }
+
         static T Reward<T>(Quest quest) where T : QuestReward
         {
             T reward = quest.gameObject.AddComponent<T>();
@@ -154,12 +166,7 @@ namespace Host
         static void Quests(Transform props)
         {
             Transform manager = Object.FindObjectsOfType<QuestManager>()[0].transform;
-            Quest supplies = Add<Quest>("QuestSupplies", manager);
-            supplies.questIdentifier = "QuestSupplies";
-            supplies.questFriendlyName = "Hidden supplies";
-            supplies.questDescription = "Find the lockbox the notebook mentions";
-            supplies.solvedDescription = "You found the hidden supplies";
-            supplies.systemTriggers = new Trigger[] { supplies.gameObject.AddComponent<ManualTrigger>() };
+            Quest supplies = NewQuest("QuestSupplies", manager, "Hidden supplies", "Find the lockbox the notebook mentions", "You found the hidden supplies");
             QuestItemTrigger notebook = QuestPart<QuestItemTrigger>("Notebook", props);
             notebook.questTriggerMessage = "The notebook mentions a lockbox near the base";
             notebook.triggerTrigger = notebook.gameObject.AddComponent<DayTrigger>();
@@ -181,12 +188,7 @@ namespace Host
             rifle.backupProdId = "M4";
             rifle.backupCashAmount = 250;
 
-            Quest radio = Add<Quest>("QuestRadio", manager);
-            radio.questIdentifier = "QuestRadio";
-            radio.questFriendlyName = "Lost radio";
-            radio.questDescription = "Find the parts of the radio";
-            radio.solvedDescription = "The radio works again";
-            radio.systemTriggers = new Trigger[] { radio.gameObject.AddComponent<ManualTrigger>() };
+            Quest radio = NewQuest("QuestRadio", manager, "Lost radio", "Find the parts of the radio", "The radio works again");
             QuestItemTrigger manual = QuestPart<QuestItemTrigger>("RadioManual", props);
             manual.questTriggerMessage = "The manual lists the missing radio parts";
             QuestTrigger afterSupplies = manual.gameObject.AddComponent<QuestTrigger>();
