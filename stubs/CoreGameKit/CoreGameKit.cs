@@ -200,11 +200,10 @@ public class WaveSyncroSpawnerListener : MonoBehaviour
     public virtual void WaveRepeat(WaveSpecifics spec) { }
 }
 
-/// <summary>Pools of prefabs for waves: FillPool makes their items ready.</summary>
+/// <summary>Pools of prefabs for waves; PoolBoss makes items on demand, so filling has nothing to do.</summary>
 public class WavePrefabPool : MonoBehaviour
 {
-    public bool isFilled;
-    public void FillPool() { isFilled = true; }
+    public void FillPool() { }
 }
 
 public class WavePrefabPoolGroup : MonoBehaviour

@@ -82,10 +82,10 @@ public class RuntimeGeneratorBehaviour : MonoBehaviour
     }
 }
 
-public class Aimer : MonoBehaviour { public bool initialized; public void Init() { initialized = true; } }
-public class Limiter : MonoBehaviour { public bool initialized; public void Init() { initialized = true; } }
-public class Targeter : MonoBehaviour { public bool initialized; public void Init() { initialized = true; } }
-public class TurretShooter : MonoBehaviour { public bool initialized; public void Init() { initialized = true; } }
+public class Aimer : MonoBehaviour { public void Init() { } }
+public class Limiter : MonoBehaviour { public void Init() { } }
+public class Targeter : MonoBehaviour { public void Init() { } }
+public class TurretShooter : MonoBehaviour { public void Init() { } }
 
 public class PlayerInput : MonoBehaviour { }
 public class PlayerInputMobile : MonoBehaviour { }

@@ -226,7 +226,7 @@ namespace UnityEngine
         // ---- coroutines ----
         internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName)
         {
-            Coroutine co = new Coroutine { root = routine, methodName = methodName, owner = mb };
+            Coroutine co = new Coroutine { root = routine, methodName = methodName };
             if (routine == null) { co.done = true; return co; }
             co.stack.Push(routine);
             mb.coroutines.Add(co);

@@ -176,7 +176,6 @@ namespace UnityEngine
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal IEnumerator root;
         internal string methodName;
-        internal MonoBehaviour owner;
         internal bool done;
         internal object waitingFor;
         internal float waitUntil;
