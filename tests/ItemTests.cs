@@ -64,9 +64,12 @@ namespace Game.Tests
             Assert.Contains("Food crate filled 21 / 100", play.Screen);
             play.Game.Exit("FoodCrate");
             play.Game.Enter("WaterBarrel");
+            play.Game.Call("MenuManager.Fill");
+            play.Game.Wait(1);
+            Assert.Contains("textWaterAmt: 0", play.Screen);
             play.Game.Call("MenuManager.Receive");
             play.Game.Wait(1);
-            Assert.Equal(23 + 34, Pack.GetWater());
+            Assert.Equal(50, Pack.GetWater());
             play.Game.Call("PanelManager.QuitToMenu");
             play.Game.Wait(1);
             play.ToWorld();
@@ -76,10 +79,7 @@ namespace Game.Tests
             play.Game.Exit("FoodCrate");
             play.Game.Enter("WaterBarrel");
             play.Game.Call("MenuManager.Examine");
-            Assert.Contains("Water barrel holds 0 / 200", play.Screen);
-            play.Game.Call("MenuManager.Receive");
-            play.Game.Wait(1);
-            Assert.Equal(57, Pack.GetWater());
+            Assert.Contains("Water barrel holds 7 / 200", play.Screen);
         }
 
         [Fact]

@@ -82,9 +82,9 @@ namespace Game.Tests
                 Play.Get<AdManager>().ShowInterstitialAd();
                 Assert.Contains("Ad: video (default)", lines);
                 Assert.Contains("Ad: interstitial (default)", lines);
-                Assert.False(DBManager.isPurchased("com.example.zombieapocalypsesurvival.no_ads"));
+                Assert.False(DBManager.isPurchased("no_ads"));
 
-                DBManager.SetToPurchased("com.example.zombieapocalypsesurvival.no_ads");
+                DBManager.SetToPurchased("no_ads");
                 play.Restart();
                 lines.Clear();
                 Play.Get<AdManager>().ShowVideoAd();

@@ -35,6 +35,7 @@ namespace Game.Tests
             Assert.Equal(1, Play.Get<DayAndTimeManager>().GetDaysElapsed());
             Assert.Contains("textTime: Noon", play.Screen);
             Assert.Contains("textDays: 1", play.Screen);
+            Assert.True(LevelSettings.WavesArePaused);
         }
 
         [Fact]

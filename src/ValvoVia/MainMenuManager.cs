@@ -68,7 +68,7 @@ namespace ValvoVia
         {
             // Ads are disabled if the product is purchased or if any "no_ads" player data exists;
             // either one is enough.
-            if (SIS.DBManager.isPurchased("com.example.zombieapocalypsesurvival.no_ads") ||
+            if (SIS.DBManager.isPurchased("no_ads") ||
                 SIS.DBManager.GetPlayerData("no_ads") != null)
             {
                 Singleton<AdManager>.Instance.isAdsDisabled = true;

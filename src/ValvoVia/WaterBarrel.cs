@@ -106,11 +106,7 @@ namespace ValvoVia
 
 			Singleton<PlayerManager>.Instance.GetBackpack().DecrementWater(tempAmount);
 
-			// The HUD water count is refreshed only while some water remains. When the backpack
-			// empties, the HUD keeps its previous number.
-			if (Singleton<PlayerManager>.Instance.GetBackpack().GetWater() > 0) {
-				Singleton<UIManager>.Instance.GetPanelManager().GetHUDPanel().SetWaterAmount(Singleton<PlayerManager>.Instance.GetBackpack().GetWater());
-			}
+			Singleton<UIManager>.Instance.GetPanelManager().GetHUDPanel().SetWaterAmount(Singleton<PlayerManager>.Instance.GetBackpack().GetWater());
 
 			Singleton<UIManager>.Instance.GetPanelManager().GetHUDPanel().DisplayMessage("Water barrel filled " + waterBarrelStorage.CurrentAmount + " / " + maxAmount, defaultMessageDuration);
 

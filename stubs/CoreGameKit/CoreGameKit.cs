@@ -221,5 +221,5 @@ public class LevelSettings : MonoBehaviour
     public static bool WavesArePaused { get; private set; }
     public static void PauseWave() { WavesArePaused = true; Debug.Log("Waves paused"); }
     public static void UnpauseWave() { WavesArePaused = false; Debug.Log("Waves unpaused"); }
-    public void Init() { WavesArePaused = false; spawnedItemsRemaining.Clear(); }
+    public void Init() { spawnedItemsRemaining.Clear(); }
 }
