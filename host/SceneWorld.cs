@@ -1,5 +1,6 @@
 // The world scene ("Scene", and the mission terrains that use the same builder): LevelManager with
 // its five levels, the player rig, the managers LevelManager.Init calls, the UI and the exits.
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -40,6 +41,7 @@ namespace Host
 
             PlayerRig();
             UI();
+            Obj("Ground").AddComponent<BoxCollider>();
             Store(managers.Find("StockpileManager").GetComponent<StockpileManager>());
 
             List<Exit> exits = new List<Exit>();
@@ -402,17 +404,19 @@ namespace Host
                 CarriedWeapon(w.Item1, w.Item2, carried.equippedWeapons.transform);
                 carried.unequippedWeaponsList.Add(CarriedWeapon(w.Item1, w.Item2, stowed));
             }
-            foreach (var a in new[] { ("KEVLAR", 10000), ("BODYARMORII", 11000) })
+            // Protection in hit points taken off each hit (PlayerKillableListener takes its int).
+            foreach (var a in new[] { ("KEVLAR", 10000, 5f), ("BODYARMORII", 11000, 10f) })
             {
                 Armor armor = Add<Armor>(a.Item1, carried.equippedArmor.transform);
                 armor.productId = a.Item1;
                 armor.itemId = a.Item2;
-                armor.protectionLevel = 0.2f;
+                armor.protectionLevel = a.Item3;
             }
             WeaponManager weaponManager = Add<WeaponManager>("WeaponManager", rig);
             weaponManager.animator = player.GetComponent<Animator>();
             WeaponSpawner spawner = Add<WeaponSpawner>("WeaponSpawner", rig);
-            foreach (string dropped in new[] { "AK47", "AK47", "M4", "M9" }) CarriedWeapon(dropped, 0, spawner.transform);
+            spawner.spawnPoint_playerHand = Obj("PlayerHand", player.transform);
+            foreach (string dropped in new[] { "AK47", "AK47", "M4", "M9", "M79", "AT4" }) CarriedWeapon(dropped, 0, spawner.transform);
             // The explosives' FSM graphs: "toExplode" plays the blast, deals the area damage and despawns.
             GrenadeSpawner grenades = Add<GrenadeSpawner>("GrenadeSpawner", rig);
             LauncherGrenadeSpawner launcherGrenades = Add<LauncherGrenadeSpawner>("LauncherGrenadeSpawner", rig);
@@ -469,7 +473,9 @@ namespace Host
                 ("WeaponPrimary", "NOPRIMARY", 0), ("WeaponPrimary", "AK47", 300), ("WeaponPrimary", "M4", 500),
                 ("Sidearm", "NOSIDEARM", 0), ("Sidearm", "M9", 150),
                 ("Armor", "NOARMOR", 0), ("Armor", "KEVLAR", 200), ("Armor", "BODYARMORII", 400),
+                ("WeaponPrimary", "M79", 600), ("WeaponPrimary", "AT4", 800),
                 ("Supplies", "7.62x39mm", 40), ("Supplies", "5.56x45mm", 40), ("Supplies", "9x19mm", 30), ("Supplies", "308", 40),
+                ("Supplies", "40x46mm", 60), ("Supplies", "HEAT", 100), ("Supplies", "Grenade", 50),
             };
             GameObject window = Obj("StoreWindow", GameObject.Find("Canvas").transform);
             window.AddComponent<SIS.ShopManager>();
@@ -489,11 +495,51 @@ namespace Host
             window.SetActive(false);
         }
 
+        static GameObject GraphButton(string name, Transform parent, System.Action action)
+        {
+            Button button = Add<Button>(name, parent);
+            button.onClick.AddListener(action);
+            return button.gameObject;
+        }
+
+        /// <summary>
+        /// The WeaponsLoadout graph's attack: the weapon attacks, and a launcher's shot spawns its shell
+        /// or rocket, which hits the ground after a short flight (no physics here).
+        /// </summary>
+        static void Attack()
+        {
+            Weapon weapon = WeaponManager.Instance.GetActiveWeapon();
+            int loaded = weapon.GetMagAmmo();
+            WeaponManager.Instance.Attack();
+            if (!weapon.GetIsLauncher() || weapon.GetMagAmmo() >= loaded) return;
+            GameObject projectile = WeaponManager.Instance.SpawnProjectile(weapon.projectileSpawnPoint.position);
+            if (projectile == null) return;
+            MonoBehaviour body = (MonoBehaviour)projectile.GetComponent<Rocket>() ?? projectile.GetComponent<LauncherGrenade>();
+            body.StartCoroutine(After(0.5f, () => Engine.Call(body, "OnCollisionEnter", new Collision { collider = GameObject.Find("Ground").GetComponent<Collider>() })));
+        }
+
+        /// <summary>The WeaponsLoadout graph's toss: with a grenade left, a grenade leaves the player's hand and explodes after its fuse.</summary>
+        static void TossGrenade()
+        {
+            if (!WeaponManager.Instance.IsGrenadesRemaining()) return;
+            WeaponManager.Instance.GrenadeToss();
+            GameObject grenade = WeaponManager.Instance.SpawnGrenade(WeaponSpawner.instance.spawnPoint_playerHand.transform.position);
+            if (grenade == null) return;
+            Grenade body = grenade.GetComponent<Grenade>();
+            body.StartCoroutine(After(3f, () => body.grenadeFSM.SendEvent("toExplode")));
+        }
+
+        static IEnumerator After(float seconds, System.Action action)
+        {
+            yield return new WaitForSeconds(seconds);
+            action();
+        }
+
         static void UI()
         {
             Transform canvas = Obj("Canvas").transform;
             UIManager ui = Add<UIManager>("UIManager", canvas);
-            ui.inputControls = new[] { Obj("Joystick", canvas), Obj("ButtonAttack", canvas) };
+            ui.inputControls = new[] { Obj("Joystick", canvas), GraphButton("ButtonAttack", canvas, Attack), GraphButton("ButtonGrenade", canvas, TossGrenade) };
             PanelManager panels = Add<PanelManager>("PanelManager", canvas);
             ui.panelManager = panels;
             panels.optionsPanel = OptionsPanel(canvas);

@@ -23,15 +23,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ArmourReductionIsTakenFromEachHit()
+        public void WornArmourTakesItsPointsOffEachHit()
         {
-            Play play = new Play().ToWorld();
-            Killable player = Play.Get<PlayerStats>().playerKillable;
-            PlayerKillableListener listener = Play.Get<PlayerKillableListener>();
-            int reduction = listener.DetermineArmorDamageReduction();
-            Assert.Equal((int)ArmorManager.Instance.GetArmorProtectionRating(), reduction);
-            play.Game.Hit("PlayerKillableListener", 10);
-            Assert.Equal(100 - (10 - reduction), player.CurrentHitPoints);
+            Play play = StoreTests.AtTheStash(200);
+            play.Game.Call("StockpileManager.SetCategory", "Armor");
+            play.Game.Call("ShopManager.Purchase", "KEVLAR");
+            play.Game.Call("ShopManager.Select", "KEVLAR");
+            play.Game.Call("StockpileManager.CloseStore");
+            play.Game.Hit("PlayerKillableListener", 40);
+            play.Game.Hit("PlayerKillableListener", 35);
+            Assert.Equal(100 - 35 - 30, Play.Get<PlayerStats>().playerKillable.CurrentHitPoints);
         }
 
         [Fact]

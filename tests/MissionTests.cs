@@ -187,8 +187,9 @@ namespace Game.Tests
         public void SabotageEndsWhenTheTargetIsBlownUp()
         {
             Play play = OnTerrain(MissionType.Sabotage, "SceneIsland");
-            GameObject grenade = Play.Get<WeaponManager>().SpawnGrenade(Play.Get<DestroyObjective>().transform.position);
-            grenade.GetComponent<Grenade>().grenadeFSM.SendEvent("toExplode");
+            ArsenalManager.Instance.IncrementQuantityOfAmmoProdId("Grenade", 1);
+            play.Game.Call("ButtonGrenade.Click");
+            play.Game.Wait(3.5f);
             Assert.True(Play.Get<DestroyObjective>().IsDestroyed());
             Assert.Contains("explosionLarge", MasterAudio.Played);
             play.Game.Wait(1);

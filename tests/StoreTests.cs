@@ -6,7 +6,7 @@ namespace Game.Tests
 {
     public class StoreTests
     {
-        static Play AtTheStash(int cash)
+        internal static Play AtTheStash(int cash)
         {
             Play play = new Play().ToWorld();
             Play.Get<PlayerManager>().GetWallet().SetCash(cash);
@@ -39,6 +39,17 @@ namespace Game.Tests
             Assert.Contains("textCashAmt: $660", play.Screen);
             Assert.Equal(50, Play.Get<WeaponManager>().GetActiveWeapon().GetMagAmmo() + ArsenalManager.Instance.GetQuantityOfAmmoProductId("7.62x39mm"));
             Assert.True(DBManager.isPurchased("AK47"));
+        }
+
+        [Fact]
+        public void AWeaponBoughtAndNotSelectedCostsItsPrice()
+        {
+            Play play = AtTheStash(150);
+            play.Game.Call("StockpileManager.SetCategory", "Sidearm");
+            play.Game.Call("ShopManager.Purchase", "M9");
+            play.Game.Call("StockpileManager.CloseStore");
+            Assert.Equal(0, Play.Get<PlayerManager>().GetWallet().GetCash());
+            Assert.True(DBManager.isPurchased("M9"));
         }
 
         [Fact]

@@ -84,23 +84,48 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void GrenadesLauncherShellsAndRocketsExplodeAndReturnToTheirPools()
+        public void APickupInHandWithoutASwapIsNamedOnTheHud()
         {
-            Play play = new Play().ToWorld();
-            GameObject grenade = Weapons.SpawnGrenade(Vector3.one);
-            Assert.True(grenade.activeSelf);
-            grenade.GetComponent<Grenade>().grenadeFSM.SendEvent("toExplode");
-            Assert.Contains("grenade", MasterAudio.Played);
-            Assert.False(grenade.activeSelf);
-
-            LoadoutManager.Instance.SetWeaponPrimary("AT4");
-            LoadoutManager.Instance.SetWeaponTypeLastUsed(WeaponType.PrimaryWeapon);
+            Play play = WithRifle();
+            LoadoutManager.Instance.SetWeaponSecondary("M4");
             play.Game.Call("WeaponManager.Reset");
-            play.Game.Wait(2);
-            GameObject rocket = Weapons.SpawnProjectile(Vector3.one);
-            Engine.Call(rocket.GetComponent<Rocket>(), "OnCollisionEnter", new Collision { collider = Host.Game.Player.GetComponent<Collider>() });
+            play.Game.Wait(3);
+            WeaponSpawner.instance.Spawn("M9", WeaponSpawner.instance.spawnPoint_playerHand, 15);
+            Weapons.PickupWeapon(WeaponSpawner.instance.GetComponentsInChildren<Weapon>().Single(w => w.productId == "M9").gameObject);
+            Assert.Equal("M9", Weapons.GetActiveWeapon().productId);
+            Assert.Contains("textWeaponName: M9", play.Screen);
+        }
+
+        [Fact]
+        public void ExplosivesBoughtAtTheStashAreTossedAndFiredAndExplode()
+        {
+            Play play = StoreTests.AtTheStash(2000);
+            play.Game.Call("StockpileManager.SetCategory", "WeaponPrimary");
+            play.Game.Call("ShopManager.Purchase", "AT4");
+            play.Game.Call("ShopManager.Select", "AT4");
+            play.Game.Call("StockpileManager.SetCategory", "Supplies");
+            play.Game.Call("ShopManager.Purchase", "HEAT");
+            play.Game.Call("ShopManager.Purchase", "Grenade");
+            play.Game.Call("StockpileManager.CloseStore");
+            play.Game.Wait(3);
+            Assert.Equal(1, Weapons.GetNumGrenadesRemaining());
+            play.Game.Call("ButtonGrenade.Click");
+            Grenade grenade = Play.Get<Grenade>();
+            Assert.Equal(0, Weapons.GetNumGrenadesRemaining());
+            play.Game.Wait(2.5f);
+            Assert.DoesNotContain("grenade", MasterAudio.Played);
+            play.Game.Wait(1);
+            Assert.Contains("grenade", MasterAudio.Played);
+            Assert.False(grenade.gameObject.activeSelf);
+            play.Game.Call("ButtonGrenade.Click");
+            Assert.Null(Play.Get<Grenade>());
+
+            Assert.Equal("AT4", Weapons.GetActiveWeapon().productId);
+            play.Game.Call("ButtonAttack.Click");
+            Assert.NotNull(Play.Get<Rocket>());
+            play.Game.Wait(1);
             Assert.Contains("explosionGlobal", MasterAudio.Played);
-            Assert.False(rocket.activeSelf);
+            Assert.Null(Play.Get<Rocket>());
             play.NoErrors();
         }
     }

@@ -226,11 +226,11 @@ namespace ValvoVia
 
 		void Purchase(string productId)
 		{
-			// Only purchases in the "Supplies" category mark the visit as modified; a bought ammo pack
-			// goes into the arsenal.
+			// Every purchase marks the visit as modified, so closing copies the funds back; a bought
+			// ammo pack goes into the arsenal.
+			IsModified = true;
 			if(categoryName.Equals("Supplies"))
 			{
-				IsModified = true;
 				ArsenalManager.Instance.IncrementQuantityOfAmmoProdId(productId, ArmsManifest.instance.GetPackOfAmmoProdId(productId));
 				RefreshIAPItem(productId);
 			}

@@ -873,6 +873,7 @@ namespace ValvoVia
                 UIManager.Instance.GetPanelManager().GetHUDPanel().SetInvAmmoAmount( activeWeapon.GetInvAmmo() );
                 UIManager.Instance.GetPanelManager().GetHUDPanel().SetInvAmmoName( activeWeapon.GetInvAmmoName() );
                 UIManager.Instance.GetPanelManager().GetHUDPanel().SetSpriteWeapon( activeWeapon.productId );
+                UIManager.Instance.GetPanelManager().GetHUDPanel().SetWeaponName( activeWeapon.productId );
             }
         }
 
@@ -925,6 +926,7 @@ namespace ValvoVia
                 UIManager.Instance.GetPanelManager().GetHUDPanel().SetInvAmmoAmount( activeWeapon.GetInvAmmo() );
                 UIManager.Instance.GetPanelManager().GetHUDPanel().SetInvAmmoName( activeWeapon.GetInvAmmoName() );
                 UIManager.Instance.GetPanelManager().GetHUDPanel().SetSpriteWeapon( activeWeapon.productId );
+                UIManager.Instance.GetPanelManager().GetHUDPanel().SetWeaponName( activeWeapon.productId );
             }
         }
 

@@ -30,11 +30,7 @@ namespace UnityEngine
         /// <summary>A new start: every live object is gone (reads as null) and time starts again.</summary>
         public static void Reset()
         {
-            foreach (GameObject g in objects)
-            {
-                g.destroyed = true;
-                foreach (Component c in g.components) c.destroyed = true;
-            }
+            foreach (GameObject g in objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(g);
             objects.Clear(); startQueue.Clear(); destroyQueue.Clear(); Errors.Clear();
             pendingLevel = null; loading = null; QuitRequested = false; LoadedLevelName = ""; FrameCount = 0;
             Time.Reset(); Input.touches = new Touch[0];
