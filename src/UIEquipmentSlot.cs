@@ -19,7 +19,10 @@ public class UIEquipmentSlot : UIItemSlot
 	protected override InvGameItem Replace (InvGameItem item)
 	{
 		// Without equipment, the item comes back unchanged, meaning nothing was taken.
-		return (equipment != null) ? equipment.Replace(slot, item) : item;
+		InvGameItem previous = (equipment != null) ? equipment.Replace(slot, item) : item;
+		// The slots are saved on every change, so a dropped item is kept too.
+		EquipManager.instance.SaveEquipment();
+		return previous;
 	}
 
 	void OnClick ()

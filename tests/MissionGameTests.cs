@@ -26,7 +26,21 @@ namespace Game.Tests
             Assert.Matches("labelQuote: \"", play.Screen);
             play.Game.Wait(3);
             Assert.StartsWith("Scene", play.Game.SceneName);
+            Assert.Equal("Mission", Play.Get<LevelManager>().GetCurrentLevelName());
+            Assert.Contains("textMissionType: Kill All Zombies", play.Screen);
             play.NoErrors();
+        }
+
+        /// <summary>The board's newbie mission (Elimination at reputation 1) briefed and opened on its terrain.</summary>
+        static Play Briefed()
+        {
+            Play play = new Play();
+            play.Game.Load("MissionBoard");
+            play.Game.Call("Mission1.OnClick");
+            play.Game.Load("MissionBriefing");
+            play.Game.Wait(3);
+            Assert.Equal("Mission", Play.Get<LevelManager>().GetCurrentLevelName());
+            return play;
         }
 
         [Fact]
@@ -46,7 +60,7 @@ namespace Game.Tests
         [Fact]
         public void TheDebriefShowsTheResultAndItsHistoryReachesTheBriefing()
         {
-            Play play = MissionTests.Accept(MissionType.Elimination);
+            Play play = Briefed();
             MissionTests.KillAll(play);
             play.Game.Wait(6);
             play.Game.Call("PanelManager.Debrief");
@@ -70,11 +84,17 @@ namespace Game.Tests
         public void TheStoreShowsArsenalRowsAndExitsToTheMenu()
         {
             Play play = new Play();
+            DBManager.SetFunds("cash", 100);
             play.Game.Load("Store");
             Assert.Contains("9x19mm (0 owned)", play.Screen);
+            play.Game.Call("ShopManager.Purchase", "308");
+            Assert.Contains(".308 (50 owned)", play.Screen);
             play.Game.Call("StoreManager.CancelToMenu");
             play.Game.Wait(1);
             Assert.Equal("MainMenu", play.Game.SceneName);
+            Play again = play.Restart();
+            again.Game.Load("Store");
+            Assert.Contains(".308 (50 owned)", again.Screen);
         }
 
         [Fact]
@@ -82,6 +102,20 @@ namespace Game.Tests
         {
             Play play = new Play();
             play.Game.Load("Loadout");
+            InvEquipment equipment = Play.Get<InvEquipment>();
+            play.Game.Call("StorageSlot3.OnDrag", "0,1");
+            play.Game.Call("SlotWeaponPrimary.OnDrop", "none");
+            Assert.Null(equipment.GetItem(InvBaseItem.Slot.WeaponPrimary));
+            play.Game.Call("SlotMelee.OnDrop", "none");
+            Assert.Equal("Machete", equipment.GetItem(InvBaseItem.Slot.Melee).baseItem.name);
+            play.Game.Call("StorageSlot2.OnDrag", "0,1");
+            play.Game.Call("SlotSidearm.OnDrop", "none");
+            Play again = play.Restart();
+            again.Game.Load("Loadout");
+            Assert.Equal("Machete", Play.Get<InvEquipment>().GetItem(InvBaseItem.Slot.Melee).baseItem.name);
+            Assert.Equal("M9", Play.Get<InvEquipment>().GetItem(InvBaseItem.Slot.Sidearm).baseItem.name);
+
+            play = again;
             play.Game.Call("StorageSlot0.OnDrag", "0,1");
             Assert.Equal("AK47", UIItemSlot.DraggedItem.baseItem.name);
             play.Game.Call("SlotWeaponPrimary.OnDrop", "none");

@@ -141,6 +141,11 @@ namespace ValvoVia
 			// Selects a random quote to display
 			labelQuote.text = MilitaryQuotes.instance.GetRandomQuote();
 			
+			// The terrain scene opens its Mission level, as the radio's offer sets it.
+			Singleton<PlayerManager>.Instance.GetPlayerStats().Load();
+			Singleton<PlayerManager>.Instance.GetPlayerStats().SetLevelToLoad("Mission");
+			Singleton<PlayerManager>.Instance.GetPlayerStats().Save();
+
 			// prep saving mechanism for persistent data PlayerStats and EquipmentManager
 			LeavingSceneCleanup();
 			

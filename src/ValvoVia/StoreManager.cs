@@ -35,6 +35,16 @@ namespace ValvoVia
             }
         }
 
+        void OnEnable()
+        {
+            SIS.IAPManager.purchaseSucceededEvent += Purchase;
+        }
+
+        void OnDisable()
+        {
+            SIS.IAPManager.purchaseSucceededEvent -= Purchase;
+        }
+
         public void Start()
         {
             if (DebugManager.instance != null)
@@ -120,6 +130,14 @@ namespace ValvoVia
                     NGUITools.SetActive(iAPItem.buyButton, false);
                 }
             }
+        }
+
+        // A bought ammo pack goes into the arsenal, which is saved, and its row is refreshed.
+        void Purchase(string productId)
+        {
+            Singleton<ArsenalManager>.Instance.IncrementQuantityOfAmmoProdId(productId, Singleton<ArmsManifest>.Instance.GetPackOfAmmoProdId(productId));
+            Singleton<ArsenalManager>.Instance.Save();
+            RefreshIAPItem(productId);
         }
 
         public void SoundChime()

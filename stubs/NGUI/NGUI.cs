@@ -98,8 +98,10 @@ public class InvEquipment : MonoBehaviour
         InvGameItem item;
         return mItems.TryGetValue(slot, out item) ? item : null;
     }
+    /// <summary>Puts the item in the slot and hands back the one it held; an item of another slot's type is handed back.</summary>
     public InvGameItem Replace(InvBaseItem.Slot slot, InvGameItem item)
     {
+        if (item != null && item.baseItem != null && item.baseItem.slot != slot) return item;
         InvGameItem prev = GetItem(slot);
         if (item == null) mItems.Remove(slot); else mItems[slot] = item;
         GameObject prefab = item == null || item.baseItem == null ? null : item.baseItem.attachment;
