@@ -100,22 +100,23 @@ namespace Host
             get { return GameObject.FindGameObjectsWithTag("Player").FirstOrDefault(g => g.GetComponent<Collider>() != null); }
         }
 
-        /// <summary>The player's collider enters that object's trigger.</summary>
-        public void Enter(string typeName) { Touch(typeName, "OnTriggerEnter"); }
-        /// <summary>The player's collider leaves that object's trigger.</summary>
-        public void Exit(string typeName) { Touch(typeName, "OnTriggerExit"); }
+        /// <summary>The player's collider (or that of the object named by who) enters that object's trigger.</summary>
+        public void Enter(string typeName, string who = null) { Touch(typeName, "OnTriggerEnter", who); }
+        /// <summary>The player's collider (or that of the object named by who) leaves that object's trigger.</summary>
+        public void Exit(string typeName, string who = null) { Touch(typeName, "OnTriggerExit", who); }
 
-        void Touch(string typeName, string message)
+        void Touch(string typeName, string message, string who)
         {
             Component c = Find(typeName);
             if (c == null) throw new ArgumentException("no active " + typeName + " in the scene");
-            GameObject player = Player;
-            Collider playerCollider = player == null ? null : player.GetComponent<Collider>();
-            foreach (MonoBehaviour mb in c.gameObject.GetComponents<MonoBehaviour>()) Engine.Call(mb, message, playerCollider);
-            // As in Unity, the player's own scripts hear of the contact too, with the other collider.
+            GameObject mover = who == null ? Player : Find(who)?.gameObject;
+            if (who != null && mover == null) throw new ArgumentException("no active " + who + " in the scene");
+            Collider moverCollider = mover == null ? null : mover.GetComponent<Collider>();
+            foreach (MonoBehaviour mb in c.gameObject.GetComponents<MonoBehaviour>()) Engine.Call(mb, message, moverCollider);
+            // As in Unity, the mover's own scripts hear of the contact too, with the other collider.
             Collider other = c.GetComponent<Collider>();
-            if (player != null && other != null && player != c.gameObject)
-                foreach (MonoBehaviour mb in player.GetComponents<MonoBehaviour>()) Engine.Call(mb, message, other);
+            if (mover != null && other != null && mover != c.gameObject)
+                foreach (MonoBehaviour mb in mover.GetComponents<MonoBehaviour>()) Engine.Call(mb, message, other);
             Engine.EndOfFrame();
         }
 

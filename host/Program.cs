@@ -1,5 +1,5 @@
 // The start: `--data DIR`, then the Bootstrap scene and one command a line on stdin
-// (wait S, call Type.Method args, enter Type, exit Type, hit Type N, load NAME, show, quit).
+// (wait S, call Type.Method args, enter Type [Who], exit Type [Who], hit Type N, load NAME, show, quit).
 using System;
 using System.Linq;
 
@@ -24,8 +24,8 @@ namespace Host
                     {
                         case "wait": game.Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
                         case "call": game.Call(words[1], words.Skip(2).ToArray()); break;
-                        case "enter": game.Enter(words[1]); break;
-                        case "exit": game.Exit(words[1]); break;
+                        case "enter": game.Enter(words[1], words.Length > 2 ? words[2] : null); break;
+                        case "exit": game.Exit(words[1], words.Length > 2 ? words[2] : null); break;
                         case "hit": game.Hit(words[1], int.Parse(words[2])); break;
                         case "load": game.Load(words[1]); break;
                         case "show": Console.WriteLine(game.Screen()); break;

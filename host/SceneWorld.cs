@@ -282,9 +282,16 @@ namespace Host
             survivor.AddComponent<KeepKillableAliveObjective>();
             survivor.AddComponent<ExfilObjective>();
             survivor.AddComponent<VIP>();
+            survivor.AddComponent<CapsuleCollider>();
             hostage.hostage = survivor;
             hostage.roads = new[] { Obj("Road", hostage.transform) };
             hostage.missionTriggers = Obj("MissionTriggers", hostage.transform);
+            // On the way: the player entering the trigger readies the ground and zombies rise there.
+            MissionTrigger trigger = Prop<MissionTrigger>("MissionTrigger", hostage.missionTriggers.transform);
+            trigger.ground = scenario.missionGround;
+            TriggeredSpawner onTheWay = trigger.gameObject.AddComponent<TriggeredSpawner>();
+            onTheWay.itemsToSpawn.Add(zombie);
+            onTheWay.quantity = 2;
             hostage.missionTriggers.SetActive(false);
 
             FarmManager farm = Add<FarmManager>("FarmManager", level);

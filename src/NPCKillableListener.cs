@@ -250,6 +250,7 @@ public class NPCKillableListener : KillableListener
 
         // This base function itself does little. It simply updates the gui to show hitpoints are the right amount.
         base.TakingDamage( pointsDamage, enemyHitBy );
+        EnemiesManager.Instance.ReportEnemyHit();
 
         // Pitch is only passed when it differs from 1.
         if( defaultPitch != 1f )
@@ -295,10 +296,17 @@ public class NPCKillableListener : KillableListener
             PoolBoss.SpawnInPool(cashPrefab, transform.position + transform.up, transform.rotation );
         }
 
-        EnemiesManager.Instance.IncrementKills();
-        EnemiesManager.Instance.DecrementEnemiesCount();
-        ObjectivesManager.Instance.OnEnemyKilled();
-        ObjectivesManager.Instance.OnVIPKilled();
+        // A hostile NPC's death is an enemy kill; a friendly one's is the survivor's.
+        if( isHostile )
+        {
+            EnemiesManager.Instance.IncrementKills();
+            EnemiesManager.Instance.DecrementEnemiesCount();
+            ObjectivesManager.Instance.OnEnemyKilled();
+        }
+        else
+        {
+            ObjectivesManager.Instance.OnVIPKilled();
+        }
 
         // Runs last. It clears isInitialized so the next OnSpawned runs Init again.
         UnInitialize();

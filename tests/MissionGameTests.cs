@@ -61,14 +61,25 @@ namespace Game.Tests
         public void TheDebriefShowsTheResultAndItsHistoryReachesTheBriefing()
         {
             Play play = Briefed();
-            MissionTests.KillAll(play);
+            play.Game.Call("WeaponManager.Attack");
+            foreach (string zombie in new[] { "MissionZombie", "MissionZombie", "MissionZombie" })
+            {
+                play.Game.Wait(0.5f);
+                play.Game.Call("WeaponManager.Attack");
+                play.Game.Hit(zombie, 100);
+            }
             play.Game.Wait(6);
             play.Game.Call("PanelManager.Debrief");
             play.Game.Wait(0.5f);
             Assert.Equal("MissionDebrief", play.Game.SceneName);
             Assert.Contains("LabelSuccess: MISSION SUCCESS", play.Screen);
             Assert.DoesNotContain("MISSION FAILED", play.Screen);
+            Assert.Contains("labelLastShots: 4", play.Screen);
+            Assert.Contains("labelLastHits: 3", play.Screen);
+            Assert.Contains("labelLastPercent: 75.0%", play.Screen);
             Assert.Contains("labelLastKills: 3", play.Screen);
+            Assert.Contains("labelCareerShots: 4", play.Screen);
+            Assert.Contains("labelCareerPercent: 75.0%", play.Screen);
             Assert.Contains("labelCareerKills: 3", play.Screen);
             Assert.Contains("labelTotalCareerSuccess: 1", play.Screen);
             play.Game.Call("MissionDebrief.ReturnToMenu");

@@ -105,16 +105,31 @@ namespace Game.Tests
         {
             Play play = Accept(MissionType.HostageRescue);
             Assert.Contains("Take the survivor to the safe house", play.Screen);
-            VIP survivor = Play.Get<VIP>();
-            Play.Get<ScenarioManager>().OrderExfil(0);
-            play.Game.Wait(1);
+            play.Game.Enter("MissionTrigger");
+            play.Game.Wait(3);
+            Assert.Equal(2, Object.FindObjectsOfType<NPCKillableListener>().Length);
+            play.Game.Hit("MissionZombie", 100);
+            play.Game.Wait(4);
+            Assert.DoesNotContain("Survivor has died", play.Screen);
+            play.Game.Call("VIP.VIPIdentified");
+            Assert.Contains("Hostage found", play.Screen);
+            play.Game.Wait(4);
             play.Game.Enter("ExtractionPoint");
             play.Game.Wait(1);
             Assert.DoesNotContain("Mission Success!", play.Screen);
-            foreach (MonoBehaviour mb in Play.Get<ExtractionPoint>().GetComponents<MonoBehaviour>())
-                Engine.Call(mb, "OnTriggerEnter", survivor.GetComponent<Collider>() ?? survivor.gameObject.AddComponent<BoxCollider>());
+            play.Game.Enter("ExtractionPoint", "Survivor");
             play.Game.Wait(1);
             Assert.Contains("Mission Success!", play.Screen);
+        }
+
+        [Fact]
+        public void TheSurvivorsDeathFailsHostageRescue()
+        {
+            Play play = Accept(MissionType.HostageRescue);
+            play.Game.Hit("Survivor", 100);
+            Assert.Contains("Survivor has died", play.Screen);
+            play.Game.Wait(6);
+            Assert.Contains("Mission Failed", play.Screen);
         }
 
         [Fact]
@@ -138,15 +153,22 @@ namespace Game.Tests
             play.Game.Wait(3);
             Assert.Contains("Mission Failed", play.Screen);
             Assert.Contains("The zombies took you down.", play.Screen);
+            play.Game.Call("PanelManager.Debrief");
+            play.Game.Wait(0.5f);
+            Assert.Contains("LabelFailure: MISSION FAILED", play.Screen);
+            play.NoErrors();
         }
 
         [Fact]
         public void AbortEndsTheMission()
         {
-            Play play = Accept(MissionType.Elimination);
+            Play play = Accept(MissionType.Defense);
+            for (int i = 0; i < 40 && EnemiesManager.Instance.GetEnemiesCount() == 0; i++) play.Game.Wait(0.5f);
             play.Game.Call("PanelManager.AbortMission");
+            Assert.Contains("Mission Aborted", play.Screen);
             play.Game.Wait(3);
             Assert.Contains("Mission Failed", play.Screen);
+            Assert.Equal("FAILURE", (string)SIS.DBManager.GetPlayerData("LastResult"));
         }
     
         /// <summary>A mission of that type saved as current and its terrain scene loaded, as the briefing does.</summary>

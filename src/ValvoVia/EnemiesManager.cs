@@ -23,6 +23,7 @@ namespace ValvoVia
 		
 		private int numEnemies;
 		private int maxEnemies;
+		private int shots;
 		private int hits;
 		private int headShots;
 		private int kills;
@@ -53,6 +54,7 @@ namespace ValvoVia
 				maxEnemies = 15;
 				numEnemies = 0;
 				isEnemyHit = false;
+				shots = 0;
 				hits = 0;
 				headShots = 0;
 				kills = 0;
@@ -253,6 +255,16 @@ namespace ValvoVia
 		public int GetNumEnemies()
 		{
 			return numEnemies;
+		}
+		
+		public int GetShots()
+		{
+			return shots;
+		}
+		
+		public void IncrementShots()
+		{
+			shots++;
 		}
 		
 		public int GetHits()

@@ -351,7 +351,7 @@ namespace ValvoVia
             // shows after 3 seconds.
             if (Singleton<ScenarioManager>.Instance != null)
             {
-                Singleton<ScenarioManager>.Instance.OnGameOver();
+                Singleton<ScenarioManager>.Instance.EndScenario(0f);
             }
             else
             {

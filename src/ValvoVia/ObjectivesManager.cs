@@ -36,7 +36,8 @@ namespace ValvoVia { // singleton
         }
 
         public bool IsAllExfilObjectivesMet() {
-            if (Singleton<PlayerManager>.Instance.GetPlayer().GetIsAlive() == false) {
+            // An aborted mission is never met, whatever its objectives.
+            if (Singleton<PlayerManager>.Instance.GetPlayer().GetIsAlive() == false || Singleton<ScenarioManager>.Instance.GetIsAbort()) {
                 return false;
             }
             bool objectivesMet = true;

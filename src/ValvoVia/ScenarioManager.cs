@@ -319,17 +319,21 @@ namespace ValvoVia
 
 	/// <summary>
 	/// Writes the figures the mission debrief reads: this mission's result and counts, and the
-	/// career totals they add to. No shots are counted in this game, so shots stay 0.
+	/// career totals they add to.
 	/// </summary>
 	private void SaveMissionResults(bool isSuccess)
 	{
 		EnemiesManager enemies = Singleton<EnemiesManager>.Instance;
+		// Counts whether the last shot hit.
+		enemies.CheckIsEnemyHit();
+		int shots = enemies.GetShots();
 		DBManager.SetPlayerData("LastResult", new JSONData(isSuccess ? "SUCCESS" : "FAILURE"));
-		DBManager.SetPlayerData("LastShots", new JSONData(0));
+		DBManager.SetPlayerData("LastShots", new JSONData(shots));
 		DBManager.SetPlayerData("LastHits", new JSONData(enemies.GetHits()));
 		DBManager.SetPlayerData("LastKills", new JSONData(enemies.GetKills()));
 		DBManager.SetPlayerData("LastHeadShots", new JSONData(enemies.GetHeadShots()));
-		DBManager.SetPlayerData("LastFormattedPercent", new JSONData("0.0%"));
+		DBManager.SetPlayerData("LastFormattedPercent", new JSONData(string.Format("{0:0.0}", (shots > 0 ? (float)enemies.GetHits() / shots : 0f) * 100) + "%"));
+		DBManager.SetPlayerData("CareerShots", new JSONData(DBManager.GetPlayerData("CareerShots").AsInt + shots));
 		DBManager.SetPlayerData("CareerHits", new JSONData(DBManager.GetPlayerData("CareerHits").AsInt + enemies.GetHits()));
 		DBManager.SetPlayerData("CareerKills", new JSONData(DBManager.GetPlayerData("CareerKills").AsInt + enemies.GetKills()));
 		DBManager.SetPlayerData("CareerHeadShots", new JSONData(DBManager.GetPlayerData("CareerHeadShots").AsInt + enemies.GetHeadShots()));

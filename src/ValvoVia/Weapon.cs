@@ -305,6 +305,10 @@ namespace ValvoVia {
         }
 
         protected IEnumerator ExecuteAttack() {
+            // Each attack is a shot; whether the one before hit is counted first.
+            EnemiesManager.Instance.CheckIsEnemyHit();
+            EnemiesManager.Instance.IncrementShots();
+
             PlayFiringSound();
 
             if (muzzleFlash) {

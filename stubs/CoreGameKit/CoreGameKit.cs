@@ -70,6 +70,8 @@ public class Killable : MonoBehaviour
         if (listener != null) damagePoints = Mathf.Max(0, damagePoints - listener.DetermineArmorDamageReduction());
         currentHitPoints = Mathf.Max(0, currentHitPoints - damagePoints);
         if (listener != null) listener.TakingDamage(damagePoints, enemy);
+        // The game's scripts on the object hear of it by message: Hit, and ProcessKilled at death.
+        gameObject.SendMessage("Hit", SendMessageOptions.DontRequireReceiver);
         if (currentHitPoints <= 0) DestroyKillable();
     }
 
@@ -78,6 +80,7 @@ public class Killable : MonoBehaviour
         if (isDead) return;
         isDead = true;
         if (listener != null) listener.WaitingToDestroyKillable(this);
+        gameObject.SendMessage("ProcessKilled", SendMessageOptions.DontRequireReceiver);
         if (deathPrefab != null)
         {
             Transform spawned = PoolBoss.SpawnInPool(deathPrefab, transform.position, transform.rotation);
@@ -167,15 +170,22 @@ public class TriggeredSpawnerListener : MonoBehaviour
     public virtual void ItemSpawned(TriggeredSpawner.EventType eType, Transform spawnedTrans) { }
 }
 
-/// <summary>Spawns its items through PoolBoss when its code-triggered event is activated.</summary>
+/// <summary>Spawns its items through PoolBoss when its code-triggered event is activated, or when the player enters its trigger.</summary>
 public class TriggeredSpawner : MonoBehaviour
 {
-    public enum EventType { OnEnabled, CodeTriggered1, CodeTriggered2, Despawned }
+    public enum EventType { CodeTriggered1, Despawned, OnTriggerEnter }
     public List<Transform> itemsToSpawn = new List<Transform>();
     public int quantity = 1;
     public TriggeredSpawnerListener listener;
 
-    public void ActivateCodeTriggeredEvent1()
+    public void ActivateCodeTriggeredEvent1() { Spawn(EventType.CodeTriggered1); }
+
+    void OnTriggerEnter(Collider other)
+    {
+        if (other != null && other.CompareTag("Player")) Spawn(EventType.OnTriggerEnter);
+    }
+
+    void Spawn(EventType eType)
     {
         for (int i = 0; i < quantity; i++)
             foreach (Transform prefab in itemsToSpawn)
@@ -183,7 +193,7 @@ public class TriggeredSpawner : MonoBehaviour
                 Vector3 offset = new Vector3(Random.Range(-3f, 3f), 0, Random.Range(-3f, 3f));
                 Transform t = PoolBoss.SpawnInPool(prefab, transform.position + offset, transform.rotation);
                 LevelSettings.spawnedItemsRemaining.Add(t);
-                if (listener != null) listener.ItemSpawned(EventType.CodeTriggered1, t);
+                if (listener != null) listener.ItemSpawned(eType, t);
             }
     }
 }
