@@ -132,7 +132,26 @@ namespace Host
             Engine.EndOfFrame();
         }
 
-        /// <summary>The scene name and every active Text and UILabel as "object: text".</summary>
+        /// <summary>One touch at screen point x,y that moves by dx,dy over ten frames: Began, Moved, Ended.</summary>
+        public void Drag(float x, float y, float dx, float dy)
+        {
+            const int steps = 10;
+            TouchFrame(TouchPhase.Began, x, y, 0, 0);
+            for (int i = 1; i <= steps; i++) TouchFrame(TouchPhase.Moved, x + dx * i / steps, y + dy * i / steps, dx / steps, dy / steps);
+            TouchFrame(TouchPhase.Ended, x + dx, y + dy, 0, 0);
+            Input.touches = new UnityEngine.Touch[0];
+        }
+
+        static void TouchFrame(TouchPhase phase, float x, float y, float dx, float dy)
+        {
+            Input.touches = new[] { new UnityEngine.Touch { position = new Vector2(x, y), deltaPosition = new Vector2(dx, dy), deltaTime = FrameStep, phase = phase } };
+            Engine.Tick(FrameStep);
+        }
+
+        /// <summary>
+        /// The scene name, every active Text and UILabel as "object: text", each Slider's value and
+        /// Toggle's state, the main camera's turn and the off-screen marker while it is shown.
+        /// </summary>
         public string Screen()
         {
             List<string> lines = new List<string> { "scene: " + SceneName };
@@ -140,6 +159,20 @@ namespace Host
             {
                 foreach (UnityEngine.UI.Text t in g.GetComponents<UnityEngine.UI.Text>()) if (t.enabled && t.text.Length > 0) lines.Add(g.name + ": " + t.text);
                 foreach (UILabel l in g.GetComponents<UILabel>()) if (l.enabled && l.text.Length > 0) lines.Add(g.name + ": " + l.text);
+                foreach (UnityEngine.UI.Slider s in g.GetComponents<UnityEngine.UI.Slider>()) lines.Add(g.name + ": " + s.value.ToString("0.00", CultureInfo.InvariantCulture));
+                foreach (UnityEngine.UI.Toggle t in g.GetComponents<UnityEngine.UI.Toggle>()) lines.Add(g.name + ": " + (t.isOn ? "on" : "off"));
+            }
+            Camera camera = Camera.main;
+            if (camera != null)
+            {
+                Vector3 turn = camera.transform.eulerAngles;
+                lines.Add("camera: yaw " + (int)Math.Round(turn.y) + ", pitch " + (int)Math.Round(turn.x > 180 ? turn.x - 360 : turn.x));
+            }
+            ValvoVia.OffScreenIndicator marker = UnityEngine.Object.FindObjectOfType<ValvoVia.OffScreenIndicator>();
+            if (marker != null && marker.imageOffScreenIndicator.gameObject.activeInHierarchy)
+            {
+                Transform arrow = marker.imageOffScreenIndicator.transform;
+                lines.Add(string.Format(CultureInfo.InvariantCulture, "marker: at {0:0}, {1:0}, angle {2:0}", arrow.localPosition.x, arrow.localPosition.y, arrow.localEulerAngles.z));
             }
             return string.Join("\n", lines);
         }

@@ -1,5 +1,6 @@
 // The start: `--data DIR`, then the Bootstrap scene and one command a line on stdin
-// (wait S, call Type.Method args, enter Type [Who], exit Type [Who], hit Type N, load NAME, show, quit).
+// (wait S, call Type.Method args, enter Type [Who], exit Type [Who], hit Type N, drag X Y DX DY, load NAME,
+// show, quit).
 using System;
 using System.Linq;
 
@@ -22,8 +23,12 @@ namespace Host
                 {
                     switch (words[0])
                     {
-                        case "wait": game.Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
-                        case "call": game.Call(words[1], words.Skip(2).ToArray()); break;
+                        case "wait": game.Wait(Number(words[1])); break;
+                        case "call":
+                            object result = game.Call(words[1], words.Skip(2).ToArray());
+                            if (result != null && !(result is System.Collections.IEnumerator)) Console.WriteLine(result);
+                            break;
+                        case "drag": game.Drag(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4])); break;
                         case "enter": game.Enter(words[1], words.Length > 2 ? words[2] : null); break;
                         case "exit": game.Exit(words[1], words.Length > 2 ? words[2] : null); break;
                         case "hit": game.Hit(words[1], int.Parse(words[2])); break;
@@ -40,5 +45,7 @@ namespace Host
             }
             return 0;
         }
+
+        static float Number(string word) { return float.Parse(word, System.Globalization.CultureInfo.InvariantCulture); }
     }
 }

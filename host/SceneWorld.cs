@@ -65,10 +65,7 @@ namespace Host
             Add<OceanManager>("Ocean", coast).gameObject.AddComponent<BoxCollider>().isTrigger = true;
             Prop<DeathTrigger>("DeepWater", coast).playerFsm = GameObject.Find("Player").GetComponent<PlayMakerFSM>();
             exits.Add(ExitTo("Badlands", coast));
-            Transform underground = levelManager.levels[3].transform;
-            Obj("Entrance", underground).transform.position = new Vector3(40, 0, 40);
-            Obj("Exit", underground).transform.position = new Vector3(60, 0, 60);
-            exits.Add(ExitTo("Badlands", underground));
+            exits.Add(ExitTo("Badlands", levelManager.levels[3].transform));
             levelManager.exits = exits.ToArray();
             MissionLevel(levelManager.levels[4].transform);
             BadlandsProps(badlands, levelManager);
@@ -256,6 +253,7 @@ namespace Host
             defense.defenseSpawner = Spawner("DefenseSpawner", defense.transform, zombie, 2);
             defense.playerSpawnPoints = new[] { Obj("DefenseSpawnPoint", defense.transform) };
             defense.buildings = new[] { Obj("House", defense.transform) };
+            defense.buildings[0].transform.position = new Vector3(0, 0, -40);
             GameObject door = Obj("HouseDoor", defense.buildings[0].transform);
             Killable doorKillable = door.AddComponent<Killable>();
             doorKillable.hitPoints = new KillerInt(50);
@@ -355,7 +353,7 @@ namespace Host
             cityManager.startingPoint = Obj("CityStart", city).transform;
             cityManager.lots = Enumerable.Range(0, 4).Select(i =>
             {
-                Lot lot = Add<Lot>("Lot" + i, city);
+                Lot lot = Add<Lot>("Lot" + i, cityManager.transform);
                 lot.transform.position = new Vector3(i * 30, 0, 50);
                 lot.fullLot = Obj("FullLot", lot.transform);
                 lot.shortLot = Obj("ShortLot", lot.transform);
@@ -364,7 +362,7 @@ namespace Host
             }).ToArray();
             cityManager.buildings = Enumerable.Range(0, 6).Select(i =>
             {
-                House house = Add<House>("House" + i, city);
+                House house = Add<House>("House" + i, cityManager.transform);
                 house.gameObject.SetActive(false);
                 return house.gameObject;
             }).ToArray();
@@ -396,10 +394,14 @@ namespace Host
             foreach (string attack in new[] { "trAttack", "trAttackRifle", "trAttackRifleStrong", "trAttackMelee", "trMeleePistol", "trMeleeRifle", "trShotgunPump" })
                 animator.AddTransition(attack, "Recoil", 0.1f, "Idle");
             Flashlight flashlight = Add<Flashlight>("Flashlight", player.transform);
+            flashlight.lightSource = Add<Light>("Beam", flashlight.transform);
+            flashlight.lightSource.gameObject.SetActive(false);
             flashlight.toggleButton = Add<Toggle>("ToggleFlashlight", player.transform);
             flashlight.toggleButton.onValueChanged.AddListener(flashlight.ClickSwitch);
             PlayerManager playerManager = Object.FindObjectsOfType<PlayerManager>().FirstOrDefault() ?? Add<PlayerManager>("PlayerManager");
             playerManager.playerKillable = killable;
+            // The player's graph: "toDie" (deep water) kills the player as a lethal hit would.
+            player.GetComponent<PlayMakerFSM>().bindings["toDie"] = () => { killable.CurrentHitPoints = 0; killable.DestroyKillable(); };
             Add<PlayerStats>("PlayerStats", rig).playerKillable = killable;
 
             CarriedEquipmentManager carried = Add<CarriedEquipmentManager>("CarriedEquipmentManager", rig);
@@ -553,7 +555,10 @@ namespace Host
             panels.hudPanel = Add<HUDPanel>("HUDPanel", canvas);
             panels.characterPanel = Add<CharacterPanel>("CharacterPanel", canvas);
             panels.characterPanel.scrollRects = new[] { Add<ScrollRect>("ScrollQuests", panels.characterPanel.transform) };
-            panels.touchLook = Add<TouchLook>("TouchLook", canvas);
+            // The main camera follows the player's rig; touch look turns it.
+            Camera camera = Add<Camera>("MainCamera", GameObject.Find("PlayerRig").transform);
+            camera.tag = "MainCamera";
+            panels.touchLook = camera.gameObject.AddComponent<TouchLook>();
             Add<OffScreenIndicator>("OffScreenIndicator", canvas);
             MenuManager menu = Add<MenuManager>("MenuManager", canvas);
             ui.menuManager = menu;
@@ -571,8 +576,6 @@ namespace Host
             menu.repairPoints = 100;
             menu.receivePoints = 50;
             menu.fillPoints = 50;
-            Camera camera = Add<Camera>("MainCamera");
-            camera.tag = "MainCamera";
         }
     }
 }

@@ -184,10 +184,6 @@ namespace Host
             options.musicSlider = Add<Slider>("SliderMusic", options.transform);
             options.sfxSlider.onValueChanged.AddListener(options.SetVolumeSFX);
             options.musicSlider.onValueChanged.AddListener(options.SetVolumeMusic);
-            Text sfx = Label("TextVolumeSFX", options.transform, "");
-            Text music = Label("TextVolumeMusic", options.transform, "");
-            options.sfxSlider.onValueChanged.AddListener(v => sfx.text = "SFX volume " + v.ToString("0.00"));
-            options.musicSlider.onValueChanged.AddListener(v => music.text = "Music volume " + v.ToString("0.00"));
             options.gameObject.SetActive(false);
             return options;
         }

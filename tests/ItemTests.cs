@@ -162,6 +162,7 @@ namespace Game.Tests
         {
             Play play = new Play().ToWorld();
             Pack.DecrementBatteries(2);
+            Assert.False(Play.Get<Flashlight>().lightSource.gameObject.activeSelf);
             Play.Get<Flashlight>().toggleButton.isOn = true;
             play.Game.Wait(25);
             Assert.Equal(0, Pack.GetBatteries());

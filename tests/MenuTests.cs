@@ -58,8 +58,8 @@ namespace Game.Tests
             play.Game.Call("MainMenuManager.HideOptionsPanel");
             play.Restart();
             play.Game.Call("MainMenuManager.ShowOptionsPanel");
-            Assert.Contains("SFX volume 0.30", play.Screen);
-            Assert.Contains("Music volume 0.40", play.Screen);
+            Assert.Contains("SliderSFX: 0.30", play.Screen);
+            Assert.Contains("SliderMusic: 0.40", play.Screen);
         }
 
         [Fact]

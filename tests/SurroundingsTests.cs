@@ -51,22 +51,20 @@ namespace Game.Tests
             Play.Get<PlayerManager>().GetPlayer().PlayFootstep();
             Assert.Equal("water_footstep", LastSound);
             play.Game.Enter("DeathTrigger");
-            Assert.Contains("toDie", Host.Game.Player.GetComponent<PlayMakerFSM>().events);
+            Assert.False(Play.Get<PlayerManager>().GetPlayer().GetIsAlive());
+            play.Game.Wait(3.5f);
+            Assert.Contains("Continue?", play.Screen);
         }
 
         [Fact]
-        public void OffScreenIndicatorFollowsAnOffScreenTarget()
+        public void TheMarkerPointsAtTheDefendedHouseUntilTheViewTurnsToIt()
         {
-            Play play = new Play().ToWorld();
-            GameObject target = new GameObject("Target");
-            target.transform.position = Camera.main.transform.position - Camera.main.transform.forward * 10;
-            Play.Get<OffScreenIndicator>().SetTarget(target);
-            play.Game.Wait(0.2f);
-            Image arrow = Play.Get<OffScreenIndicator>().imageOffScreenIndicator;
-            Assert.True(arrow.gameObject.activeSelf);
-            target.transform.position = Camera.main.transform.position + Camera.main.transform.forward * 10;
-            play.Game.Wait(0.2f);
-            Assert.False(arrow.gameObject.activeSelf);
+            Play play = MissionTests.Accept(MissionType.Defense);
+            Assert.Contains("marker: at -320, -140, angle 119", play.Screen);
+            play.Game.Drag(1000, 300, 100, 0);
+            play.Game.Drag(1000, 300, 12, 0);
+            play.Game.Wait(0.5f);
+            Assert.DoesNotContain("marker:", play.Screen);
         }
     }
 }

@@ -92,6 +92,7 @@ namespace Game.Tests
             Assert.Equal("City", Play.Get<LevelManager>().GetCurrentLevelName());
             CityManager city = Play.Get<CityManager>();
             Assert.Equal(System.Linq.Enumerable.Count(city.lots, l => l.fullLot.activeSelf), Object.FindObjectsOfType<House>().Length);
+            Assert.Equal(city.transform.rotation * city.lots[1].transform.localPosition, city.lots[1].transform.position);
             Assert.Equal(Play.Get<CityManager>().startingPoint.position, Host.Game.Player.transform.parent.position);
             play.Game.Call("LevelManager.LoadLevel");
             play.Game.Wait(1);
@@ -133,14 +134,17 @@ namespace Game.Tests
         public void ADragOnTheRightHalfTurnsTheView()
         {
             Play play = new Play().ToWorld();
-            TouchLook look = Play.Get<TouchLook>();
-            float yaw = look.transform.localEulerAngles.y;
-            Input.touches = new[] { new Touch { fingerId = 0, position = new Vector2(1000, 300), phase = TouchPhase.Began } };
-            play.Game.Wait(0.05f);
-            Input.touches = new[] { new Touch { fingerId = 0, position = new Vector2(1010, 300), deltaPosition = new Vector2(10, 0), deltaTime = 0.05f, phase = TouchPhase.Moved } };
-            play.Game.Wait(0.5f);
-            Input.touches = new Touch[0];
-            Assert.NotEqual(yaw, look.transform.localEulerAngles.y);
+            Assert.Contains("camera: yaw 0,", play.Screen);
+            play.Game.Drag(200, 300, 100, 0);
+            Assert.Contains("camera: yaw 0,", play.Screen);
+            play.Game.Drag(1000, 300, 100, 0);
+            play.Game.Wait(1);
+            Assert.DoesNotContain("camera: yaw 0,", play.Screen);
+            play.Game.Drag(1000, 300, -100, 0);
+            play.Game.Wait(1);
+            play.Game.Call("PanelManager.OnOptionsButtonClick");
+            play.Game.Drag(1000, 300, 100, 0);
+            Assert.Contains("camera: yaw 0,", play.Screen);
         }
     }
 }

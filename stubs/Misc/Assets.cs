@@ -75,8 +75,13 @@ public class RuntimeGeneratorBehaviour : MonoBehaviour
 {
     public GameObject callbackTarget;
     public string callbackMessage = "DungeonGenerated";
+    /// <summary>Lays out a new dungeon: its Entrance and Exit (made on the first map), then tells the callback target.</summary>
     public void GenerateNewMap()
     {
+        foreach (string room in new[] { "Entrance", "Exit" })
+            if (transform.Find(room) == null) new GameObject(room).transform.parent = transform;
+        transform.Find("Entrance").localPosition = new Vector3(Random.Range(-50f, 50f), 0, Random.Range(-50f, 50f));
+        transform.Find("Exit").localPosition = new Vector3(Random.Range(-50f, 50f), 0, Random.Range(-50f, 50f));
         Debug.Log("Dungeon generated");
         if (callbackTarget != null) callbackTarget.SendMessage(callbackMessage, SendMessageOptions.DontRequireReceiver);
     }
