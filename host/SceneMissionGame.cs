@@ -101,7 +101,7 @@ namespace Host
             Transform models = Obj("Models", ui.transform).transform;
             foreach (var i in items)
             {
-                InvBaseItem baseItem = new InvBaseItem { itemId = i.itemId, id16 = i.itemId, name = i.id, slot = i.slot, attachment = Obj(i.id + "Model", models) };
+                InvBaseItem baseItem = new InvBaseItem { itemId = i.itemId, name = i.id, slot = i.slot, attachment = Obj(i.id + "Model", models) };
                 database.items.Add(baseItem);
                 storage.items.Add(new InvGameItem(i.itemId, baseItem));
                 Equippable equippable = Add<Equippable>(i.id, hand);

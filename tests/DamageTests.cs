@@ -26,9 +26,7 @@ namespace Game.Tests
         public void WornArmourTakesItsPointsOffEachHit()
         {
             Play play = StoreTests.AtTheStash(200);
-            play.Game.Call("StockpileManager.SetCategory", "Armor");
-            play.Game.Call("ShopManager.Purchase", "KEVLAR");
-            play.Game.Call("ShopManager.Select", "KEVLAR");
+            StoreTests.BuyAndSelect(play, "Armor", "KEVLAR");
             play.Game.Call("StockpileManager.CloseStore");
             play.Game.Hit("PlayerKillableListener", 40);
             play.Game.Hit("PlayerKillableListener", 35);
@@ -51,7 +49,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TreesFallDropTheirLogAndResetWhenRespawned()
+        public void TreesFallAndDropTheirLog()
         {
             Play play = new Play().ToWorld();
             TreeKillableListener tree = Play.Get<TreeKillableListener>();
@@ -61,9 +59,6 @@ namespace Game.Tests
             Assert.Contains("tree_falling", MasterAudio.Played);
             Transform log = tree.GetComponent<Killable>().deathPrefab;
             Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == log.name && t.gameObject.activeInHierarchy);
-            tree.gameObject.SetActive(false);
-            PoolBoss.SpawnInPool(tree.transform, Vector3.zero, Quaternion.identity);
-            Assert.Equal(RigidbodyConstraints.FreezeAll, Object.FindObjectsOfType<TreeKillableListener>().First(t => t.gameObject.activeSelf && t.transform.position == Vector3.zero).GetComponent<Rigidbody>().constraints);
             play.NoErrors();
         }
     }

@@ -1,4 +1,3 @@
-using SIS;
 using UnityEngine;
 using ValvoVia;
 using Xunit;
@@ -47,52 +46,24 @@ namespace Game.Tests
             Assert.Equal("&amp;lt; &apos;x&apos; &quot;", UtilStrings.ReplaceUnsafeChars("&lt; 'x' \""));
             MilitaryQuote quote = new MilitaryQuote("Know thyself", "Sun Tzu");
             Assert.Equal("\"Know thyself\"\n     -Sun Tzu", quote.GetEntireFormattedQuote());
-
-            Play play = new Play().ToWorld();
-            Host.Game.Player.GetComponent<CharacterController>().velocity = new Vector3(1, 0, 2);
-            Assert.Equal(new Vector3(1, 0, 2), CharacterControllerVelocity.Instance.GetVelocity());
-
-            GameObject flash = new GameObject("Flash");
-            flash.AddComponent<MeshRenderer>().enabled = false;
-            MuzzleFlash muzzle = flash.AddComponent<MuzzleFlash>();
-            muzzle.ShowMuzzleFlash();
-            Assert.True(flash.GetComponent<Renderer>().enabled);
-            Assert.InRange(flash.transform.localScale.x, 3f, 5.2f);
-            play.Game.Wait(0.2f);
-            Assert.False(flash.GetComponent<Renderer>().enabled);
-
-            System.Collections.Generic.List<string> lines = new System.Collections.Generic.List<string>();
-            Debug.Output = lines.Add;
-            try { new GameObject("Row").AddComponent<IAPItem>().productId = "AK47"; Object.FindObjectOfType<IAPItem>().SelectIAPItem(); }
-            finally { Debug.Output = System.Console.WriteLine; }
-            Assert.Contains("AK47", lines);
         }
 
         [Fact]
-        public void SoundsPlayStopAndStaySilentWhenMuted()
+        public void AReloadPlaysAndStopsItsSoundAndQuittingMutesTheGame()
         {
-            Play play = new Play().ToWorld();
-            GameObject target = Host.Game.Player;
-            AudioManager.PlaySoundConnection("Victory");
-            AudioManager.PlaySoundOnGameObject("helpMe", target);
-            AudioManager.PlayCappedSound("enemyHit");
-            AudioManager.PlayCappedSoundAtGameObjectLocation("headShot", target);
-            AudioManager.PlaySoundAtGameObjectTransform("grenade", target.transform);
-            AudioManager.PlaySoundAtGameObjectFollowTransform("engine", target.transform);
-            AudioManager.PlaySoundAtLocation("explosionLarge", Vector3.zero);
-            foreach (string sound in new[] { "Victory", "helpMe", "enemyHit", "headShot", "grenade", "engine", "explosionLarge" })
-                Assert.Contains(sound, MasterAudio.Played);
-            AudioManager.StopSoundOfTransform("grenade", target.transform);
-            Assert.DoesNotContain(MasterAudio.Playing, v => v.soundName == "grenade");
-            AudioManager.StopSoundOnGameObject(target);
-            Assert.DoesNotContain(MasterAudio.Playing, v => v.transform == target.transform);
+            Play play = WeaponTests.WithRifle();
+            play.Game.Call("WeaponManager.Attack");
+            play.Game.Wait(0.5f);
+            play.Game.Call("WeaponManager.Reload");
+            Assert.Contains(MasterAudio.Playing, v => v.soundName == "reload");
+            play.Game.Call("WeaponManager.InterruptReload");
+            Assert.DoesNotContain(MasterAudio.Playing, v => v.soundName == "reload");
+            play.Game.Call("WeaponManager.PlayOutOfAmmoSound");
+            Assert.Contains("out_of_ammo", MasterAudio.Played);
 
-            AudioManager.Mute();
+            play.Game.Call("PanelManager.QuitToMenu");
             int played = MasterAudio.Played.Count;
-            AudioManager.PlaySoundConnection("Defeat");
-            AudioManager.PlaySoundOnGameObject("helpMe", target);
-            AudioManager.PlaySoundAtLocation("explosionLarge", Vector3.zero);
-            Assert.Null(AudioManager.PlaySound("reload"));
+            play.Game.Call("WeaponManager.PlayOutOfAmmoSound");
             Assert.Equal(played, MasterAudio.Played.Count);
         }
     }

@@ -48,13 +48,10 @@ namespace Game.Tests
         {
             Play play = new Play();
             play.Game.Load("MissionBoard");
-            Mission mission = GameObject.Find("Mission1").GetComponent<Mission>();
-            mission.Randomize();
             Play.Get<PlayerStats>().SetPlayerReputation(0);
-            Play.Get<MissionGUIManager>().RefreshMissionPanelValues(mission);
-            bool refused = mission.thisReputationRequired > 0;
-            Assert.Equal(refused, Play.Get<MissionGUIManager>().labelMessage.gameObject.activeSelf);
-            Assert.Equal(!refused, Play.Get<MissionGUIManager>().acceptButton.gameObject.activeSelf);
+            play.Game.Call("Mission2.OnClick");
+            Assert.True(Play.Get<MissionGUIManager>().labelMessage.gameObject.activeSelf);
+            Assert.False(Play.Get<MissionGUIManager>().acceptButton.gameObject.activeSelf);
         }
 
         [Fact]
@@ -128,9 +125,9 @@ namespace Game.Tests
 
             play = again;
             play.Game.Call("StorageSlot0.OnDrag", "0,1");
-            Assert.Equal("AK47", UIItemSlot.DraggedItem.baseItem.name);
+            Assert.Null(Play.Get<UIItemStorage>().GetItem(0));
             play.Game.Call("SlotWeaponPrimary.OnDrop", "none");
-            Assert.Null(UIItemSlot.DraggedItem);
+            Assert.Equal("AK47", Play.Get<InvEquipment>().GetItem(InvBaseItem.Slot.WeaponPrimary).baseItem.name);
             Assert.True(GameObject.Find("AK47Model(Clone)") != null);
             play.Game.Wait(0.1f);
             play.Game.Call("SlotWeaponPrimary.OnClick");

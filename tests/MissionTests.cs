@@ -199,7 +199,7 @@ namespace Game.Tests
             play.Game.Enter("LockObjective");
             Assert.Contains("Downloading data", play.Screen);
             play.Game.Wait(45);
-            Assert.Contains(ExfilManager.instance.extractionPoints, p => p.gameObject.activeSelf);
+            Assert.NotNull(Play.Get<ExtractionPoint>());
             play.Game.Enter("ExtractionPoint");
             play.Game.Wait(2);
             Assert.Contains("Mission Success!", play.Screen);

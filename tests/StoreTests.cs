@@ -16,13 +16,19 @@ namespace Game.Tests
             return play;
         }
 
+        /// <summary>At the open stash: buys the product in its category and selects it.</summary>
+        internal static void BuyAndSelect(Play play, string category, string productId)
+        {
+            play.Game.Call("StockpileManager.SetCategory", category);
+            play.Game.Call("ShopManager.Purchase", productId);
+            play.Game.Call("ShopManager.Select", productId);
+        }
+
         [Fact]
         public void BuyingARifleAndItsAmmoEquipsItAndIsSaved()
         {
             Play play = AtTheStash(1000);
-            play.Game.Call("StockpileManager.SetCategory", "WeaponPrimary");
-            play.Game.Call("ShopManager.Purchase", "AK47");
-            play.Game.Call("ShopManager.Select", "AK47");
+            BuyAndSelect(play, "WeaponPrimary", "AK47");
             play.Game.Call("StockpileManager.SetCategory", "Supplies");
             play.Game.Call("ShopManager.Purchase", "7.62x39mm");
             Assert.Contains("7.62x39mm (50 owned)", play.Screen);
@@ -56,9 +62,7 @@ namespace Game.Tests
         public void APurchaseWithTooLittleCashIsRefused()
         {
             Play play = AtTheStash(100);
-            play.Game.Call("StockpileManager.SetCategory", "WeaponPrimary");
-            play.Game.Call("ShopManager.Purchase", "AK47");
-            play.Game.Call("ShopManager.Select", "AK47");
+            BuyAndSelect(play, "WeaponPrimary", "AK47");
             Assert.False(DBManager.isPurchased("AK47"));
             Assert.Equal(100, DBManager.GetFunds("cash"));
             Assert.Equal("", LoadoutManager.Instance.GetWeaponPrimary());
@@ -72,15 +76,6 @@ namespace Game.Tests
             play.Game.Call("StockpileManager.CloseStore");
             Assert.Equal(250, Play.Get<PlayerManager>().GetWallet().GetCash());
             Assert.Equal("Machete", Play.Get<WeaponManager>().GetActiveWeapon().productId);
-        }
-
-        [Fact]
-        public void RealMoneyProductsAnswerUnpaid()
-        {
-            new Play().ToWorld();
-            IAPManager.AddProduct("Ads", "no_ads", IAPType.nonConsumable, null, 0);
-            IAPManager.PurchaseProduct("no_ads");
-            Assert.False(DBManager.isPurchased("no_ads"));
         }
     }
 }

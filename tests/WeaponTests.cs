@@ -10,7 +10,7 @@ namespace Game.Tests
         static WeaponManager Weapons { get { return Play.Get<WeaponManager>(); } }
 
         /// <summary>A world start carrying an AK47 as primary (no sidearm) with 60 rounds in the arsenal.</summary>
-        static Play WithRifle()
+        internal static Play WithRifle()
         {
             Play play = new Play().ToWorld();
             LoadoutManager.Instance.SetWeaponPrimary("AK47");
@@ -100,9 +100,7 @@ namespace Game.Tests
         public void ExplosivesBoughtAtTheStashAreTossedAndFiredAndExplode()
         {
             Play play = StoreTests.AtTheStash(2000);
-            play.Game.Call("StockpileManager.SetCategory", "WeaponPrimary");
-            play.Game.Call("ShopManager.Purchase", "AT4");
-            play.Game.Call("ShopManager.Select", "AT4");
+            StoreTests.BuyAndSelect(play, "WeaponPrimary", "AT4");
             play.Game.Call("StockpileManager.SetCategory", "Supplies");
             play.Game.Call("ShopManager.Purchase", "HEAT");
             play.Game.Call("ShopManager.Purchase", "Grenade");

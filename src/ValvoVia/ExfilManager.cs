@@ -7,7 +7,7 @@ namespace ValvoVia {
 	/// </summary>
 	public class ExfilManager : MonoBehaviour {
 		public static ExfilManager instance;
-		public ExtractionPoint[] extractionPoints;
+		private ExtractionPoint[] extractionPoints;
 
 		void Awake() {
 			instance = this;

@@ -27,12 +27,19 @@ namespace ValvoVia {
 			float x = c * (1f - Mathf.Abs((hue / 60f) % 2f - 1f));
 			float m = value - c;
 			float r, g, b;
-			if (hue < 60f) { r = c; g = x; b = 0; }
-			else if (hue < 120f) { r = x; g = c; b = 0; }
-			else if (hue < 180f) { r = 0; g = c; b = x; }
-			else if (hue < 240f) { r = 0; g = x; b = c; }
-			else if (hue < 300f) { r = x; g = 0; b = c; }
-			else { r = c; g = 0; b = x; }
+			if (hue < 60f) {
+				r = c; g = x; b = 0;
+			} else if (hue < 120f) {
+				r = x; g = c; b = 0;
+			} else if (hue < 180f) {
+				r = 0; g = c; b = x;
+			} else if (hue < 240f) {
+				r = 0; g = x; b = c;
+			} else if (hue < 300f) {
+				r = x; g = 0; b = c;
+			} else {
+				r = c; g = 0; b = x;
+			}
 			return new Color(r + m, g + m, b + m, alpha);
 		}
 	}

@@ -46,8 +46,7 @@ namespace ValvoVia
 				missionList = new List<Mission>();
 				foreach(GameObject go in missionGameObjectList)
 				{
-					// A GameObject without a Mission adds null, which fails later in
-					// ActivateRandomMissions.
+					// Every GameObject in the list must carry a Mission; one without fails here.
 					go.GetComponent<Mission>().Init();
 					missionList.Add(go.GetComponent<Mission>());
 				}

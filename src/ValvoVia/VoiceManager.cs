@@ -31,10 +31,6 @@ namespace ValvoVia {
 			isVoiceEnabled = status;
 		}
 
-		public bool IsVoiceEnabled() {
-			return isVoiceEnabled;
-		}
-
 		public void PlayMissionBriefing(MissionType missionType, Resistance resistance, int durationSeconds) {
 			PlayVoice("voiceBriefing" + missionType);
 		}

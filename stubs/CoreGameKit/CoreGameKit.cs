@@ -14,11 +14,10 @@ public class KillerInt
     public int selfValue { get { return value; } }
 }
 
-public class WorldVariableModifier { public string variableName; public int amount; }
+public class WorldVariableModifier { }
 
 public class WorldVariable
 {
-    public string name;
     public int CurrentIntValue;
 }
 
@@ -29,7 +28,7 @@ public static class WorldVariableTracker
     public static WorldVariable GetWorldVariable(string name)
     {
         WorldVariable v;
-        if (!variables.TryGetValue(name, out v)) variables[name] = v = new WorldVariable { name = name };
+        if (!variables.TryGetValue(name, out v)) variables[name] = v = new WorldVariable();
         return v;
     }
 }
@@ -44,7 +43,6 @@ public class Killable : MonoBehaviour
     public bool despawnOnDeath = true;
     public Transform deathPrefab;
     public KillableListener listener;
-    public List<WorldVariableModifier> deathWorldVariables = new List<WorldVariableModifier>();
     int currentHitPoints;
     bool isDead;
 
@@ -88,8 +86,7 @@ public class Killable : MonoBehaviour
         }
         if (listener != null)
         {
-            listener.ModifyingDeathWorldVariables(deathWorldVariables);
-            foreach (WorldVariableModifier m in deathWorldVariables) WorldVariableTracker.GetWorldVariable(m.variableName).CurrentIntValue += m.amount;
+            listener.ModifyingDeathWorldVariables(new List<WorldVariableModifier>());
             listener.DestroyingKillable(this);
         }
         if (despawnOnDeath)

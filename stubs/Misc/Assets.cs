@@ -12,8 +12,7 @@ namespace MEC { internal static class Timing { } }
 public static class HeyzapAds
 {
     public const int FLAG_NO_OPTIONS = 0;
-    public static bool started;
-    public static void start(string publisherId, int options) { started = true; Debug.Log("Ads: started"); }
+    public static void start(string publisherId, int options) { Debug.Log("Ads: started"); }
 }
 public static class HZVideoAd
 {
@@ -43,10 +42,10 @@ namespace BreadcrumbAi
 {
     public class Ai : MonoBehaviour
     {
-        public enum LIFE_STATE { IsAlive, IsDead, IsInvincible }
-        public enum VISION_STATE { CanSeeNothing, CanSeePlayer, CanSeeFollowAi, CanSeeFollowAiTierTwo, CanSeeBreadcrumb, CanSeeFollowTarget }
-        public enum MOVEMENT_STATE { IsIdle, IsFollowingPlayer, IsFollowingBreadcrumb, IsFollowingAi, IsFollowingAiTierTwo, IsWandering, IsRangedAttacking }
-        public enum ATTACK_STATE { CanNotAttack, CanAttackPlayer, CanAttackOther }
+        public enum LIFE_STATE { IsAlive, IsDead }
+        public enum VISION_STATE { CanSeeNothing }
+        public enum MOVEMENT_STATE { IsIdle, IsWandering }
+        public enum ATTACK_STATE { CanNotAttack }
         public Transform Target;
         public LIFE_STATE lifeState;
         public VISION_STATE visionState;

@@ -17,17 +17,14 @@ public class UISprite : UIWidget
 {
     public string spriteName;
 }
-public class UIButton : MonoBehaviour
-{
-    public bool isEnabled = true;
-}
+public class UIButton : MonoBehaviour { }
 
 public class UICamera : MonoBehaviour
 {
-    public enum ClickNotification { None, Always, BasedOnDelta }
+    public enum ClickNotification { Always, BasedOnDelta }
     public class MouseOrTouch { public ClickNotification clickNotification = ClickNotification.Always; }
     public static MouseOrTouch currentTouch = new MouseOrTouch();
-    /// <summary>What the last press hit (set by the host for a drag's release).</summary>
+    /// <summary>What the last press hit: with no physics here, nothing, so a release lands outside every slot.</summary>
     public static RaycastHit lastHit;
 }
 
@@ -37,37 +34,28 @@ public static class NGUITools
     /// <summary>Inclusive at both ends, as NGUI's.</summary>
     public static int RandomRange(int min, int max) { return min >= max ? min : Random.Range(min, max + 1); }
     public static AudioSource PlaySound(AudioClip clip) { if (clip != null) Debug.Log("Sound: " + clip.name); return null; }
-    public static GameObject AddChild(GameObject parent, GameObject prefab)
-    {
-        GameObject go = (GameObject)Object.Instantiate(prefab);
-        go.transform.parent = parent.transform;
-        return go;
-    }
 }
 
 public class InvBaseItem
 {
     /// <summary>The equipment slots, in the order the loadout saves them.</summary>
     public enum Slot { WeaponPrimary, WeaponSecondary, Sidearm, Melee, Head, Torso }
-    public int id16;
     public int itemId;
     public string name;
     public Slot slot;
-    public int minItemLevel = 1, maxItemLevel = 50;
+    public int minItemLevel, maxItemLevel;
     public GameObject attachment;
 }
 
 public class InvGameItem
 {
-    public enum Quality { Broken, Cursed, Damaged, Worn, Sturdy, Polished, Improved, Crafted, Superior, Enchanted, Epic, Legendary }
-    readonly int mBaseItemID;
+    /// <summary>The game casts a random int to it; its names are not used.</summary>
+    public enum Quality { }
     readonly InvBaseItem mBaseItem;
-    public Quality quality = Quality.Sturdy;
-    public int itemLevel = 1;
-    public InvGameItem(int id, InvBaseItem bi) { mBaseItemID = id; mBaseItem = bi; }
-    public int baseItemID { get { return mBaseItemID; } }
+    public Quality quality;
+    public int itemLevel;
+    public InvGameItem(int id, InvBaseItem bi) { mBaseItem = bi; }
     public InvBaseItem baseItem { get { return mBaseItem; } }
-    public string name { get { return mBaseItem == null ? null : mBaseItem.name; } }
 }
 
 public class InvDatabase : MonoBehaviour
@@ -91,7 +79,7 @@ public class InvEquipment : MonoBehaviour
     public InvGameItem Equip(InvBaseItem.Slot slot, InvBaseItem baseItem)
     {
         if (baseItem == null) return null;
-        return Replace(slot, new InvGameItem(baseItem.id16, baseItem));
+        return Replace(slot, new InvGameItem(baseItem.itemId, baseItem));
     }
     public InvGameItem GetItem(InvBaseItem.Slot slot)
     {
@@ -120,23 +108,18 @@ public class InvEquipment : MonoBehaviour
 public class UICursor : MonoBehaviour
 {
     public static UICursor instance;
-    public string spriteName;
     void Awake() { instance = this; }
-    public static void Set(string sprite) { if (instance != null) instance.spriteName = sprite; }
 }
 
 /// <summary>A slot showing one item; pressing, dragging and dropping move items between slots.</summary>
 public abstract class UIItemSlot : MonoBehaviour
 {
-    public AudioClip grabSound, placeSound, errorSound;
+    public AudioClip grabSound;
     protected InvGameItem mItem;
     protected static InvGameItem mDraggedItem;
 
     protected abstract InvGameItem GetObservedItem();
     protected abstract InvGameItem Replace(InvGameItem item);
-
-    /// <summary>The item being dragged (for the host and tests).</summary>
-    public static InvGameItem DraggedItem { get { return mDraggedItem; } set { mDraggedItem = value; } }
 
     protected virtual void Update() { mItem = GetObservedItem(); }
 
@@ -154,19 +137,13 @@ public abstract class UIItemSlot : MonoBehaviour
 
     protected void OnDrop(GameObject go)
     {
-        InvGameItem item = Replace(mDraggedItem);
-        if (mDraggedItem == item) NGUITools.PlaySound(errorSound);
-        else if (item != null) NGUITools.PlaySound(grabSound);
-        else NGUITools.PlaySound(placeSound);
-        mDraggedItem = item;
+        mDraggedItem = Replace(mDraggedItem);
         mItem = GetObservedItem();
         UpdateCursor();
     }
 
-    protected void UpdateCursor()
-    {
-        UICursor.Set(mDraggedItem == null || mDraggedItem.baseItem == null ? null : mDraggedItem.baseItem.name);
-    }
+    /// <summary>Would show the dragged item at the cursor; nothing is drawn here.</summary>
+    protected void UpdateCursor() { }
 }
 
 /// <summary>The storage grid: items by slot index, looked up and plucked by product id (the base item's name).</summary>

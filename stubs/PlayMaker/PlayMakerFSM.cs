@@ -1,5 +1,6 @@
 // Stand-in for the PlayMaker package: an FSM records the events it is sent. The graphs themselves are
 // not here; the host's scene may bind an event name to the component methods the graph would call.
+// Without its graph's states an FSM never reaches a final one: Fsm.Finished stays false.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,9 +11,8 @@ namespace HutongGames.PlayMaker
     public class Fsm
     {
         public bool Finished;
-        public bool Started;
         internal PlayMakerFSM owner;
-        public void Start() { Started = true; Finished = false; }
+        public void Start() { Finished = false; }
         public void Event(string eventName) { owner.SendEvent(eventName); }
     }
 }

@@ -12,7 +12,7 @@ using UnityEngine.UI;
 
 namespace SIS
 {
-    public enum IAPType { consumable, nonConsumable, subscription, consumableVirtual, nonConsumableVirtual }
+    public enum IAPType { nonConsumable, consumableVirtual, nonConsumableVirtual }
 
     public class DBManager : MonoBehaviour
     {

@@ -11,7 +11,7 @@ namespace SimpleJSON
 {
     public abstract class JSONNode
     {
-        public virtual string Value { get { return ""; } set { } }
+        public virtual string Value { get { return ""; } }
         public virtual JSONNode this[string key] { get { return new JSONLazyCreator(); } set { } }
         public virtual int AsInt { get { int v; return int.TryParse(Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : 0; } }
         public virtual bool AsBool { get { bool v; return bool.TryParse(Value, out v) ? v : AsInt != 0; } }
@@ -54,11 +54,10 @@ namespace SimpleJSON
         readonly bool raw;
         public JSONData(string v) { data = v; }
         public JSONData(float v) { data = v.ToString(CultureInfo.InvariantCulture); raw = true; }
-        public JSONData(double v) { data = v.ToString(CultureInfo.InvariantCulture); raw = true; }
         public JSONData(int v) { data = v.ToString(CultureInfo.InvariantCulture); raw = true; }
         public JSONData(bool v) { data = v ? "true" : "false"; raw = true; }
         internal JSONData(string v, bool raw) { data = v; this.raw = raw; }
-        public override string Value { get { return data; } set { data = value; } }
+        public override string Value { get { return data; } }
         public override string ToString() { return raw ? data : Quote(data); }
     }
 
@@ -70,7 +69,6 @@ namespace SimpleJSON
             get { JSONNode n; return dict.TryGetValue(key, out n) ? n : new JSONLazyCreator(); }
             set { dict[key] = value; }
         }
-        public IEnumerable<string> Keys { get { return dict.Keys; } }
         public void Remove(string key) { dict.Remove(key); }
         public override string ToString()
         {

@@ -11,14 +11,12 @@ namespace UnityEngine.Events
     {
         readonly List<Action> listeners = new List<Action>();
         public void AddListener(Action a) { listeners.Add(a); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (Action a in listeners.ToArray()) a(); }
     }
     public class UnityEvent<T>
     {
         readonly List<Action<T>> listeners = new List<Action<T>>();
         public void AddListener(Action<T> a) { listeners.Add(a); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke(T v) { foreach (Action<T> a in listeners.ToArray()) a(v); }
     }
 }

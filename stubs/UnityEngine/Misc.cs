@@ -1,7 +1,8 @@
 // Stand-in for the rest of the Unity engine's API the scripts call (UnityEngine): Time, Application,
 // PlayerPrefs (kept in one file), Debug (the console), Input, Screen, Camera, Physics (no world: no
 // hit), LayerMask, Animator, AudioSource, Light, Material, Renderer, Rigidbody, Collider, Collision,
-// CharacterController, Sprite and attributes. No rendering, physics or sound.
+// CharacterController, Sprite and attributes. No rendering, physics or sound. The Animator switches
+// states at once, so no transition is ever in progress (AnimatorTransitionInfo matches no name).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -106,16 +107,12 @@ namespace UnityEngine
     public static class Physics
     {
         public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask) { hit = default(RaycastHit); return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask) { hit = default(RaycastHit); return false; }
     }
 
     public struct LayerMask
     {
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Player", "Floor", "Barrier", "Decor", "Enemy" };
-        public int value;
         public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
-        public static implicit operator int(LayerMask m) { return m.value; }
-        public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
     }
 
     public class Camera : Behaviour
@@ -130,7 +127,13 @@ namespace UnityEngine
             if (Mathf.Abs(local.z) < 1e-4f) local.z = 1e-4f;
             return new Vector3(Screen.width / 2f + local.x / local.z * f, Screen.height / 2f + local.y / local.z * f, local.z);
         }
-        public Ray ScreenPointToRay(Vector3 p) { return new Ray(transform.position, transform.forward); }
+        /// <summary>The ray from the camera through a screen point, by the same projection.</summary>
+        public Ray ScreenPointToRay(Vector3 p)
+        {
+            float f = Screen.height / 2f / Mathf.Sin(30f * Mathf.Deg2Rad) * Mathf.Cos(30f * Mathf.Deg2Rad);
+            Vector3 local = new Vector3((p.x - Screen.width / 2f) / f, (p.y - Screen.height / 2f) / f, 1f);
+            return new Ray(transform.position, (transform.rotation * local).normalized);
+        }
     }
 
     public struct AnimatorStateInfo
@@ -163,7 +166,6 @@ namespace UnityEngine
             transitions[trigger] = new Transition { state = state, length = length, next = next };
         }
         public void SetBool(string name, bool v) { parameters[name] = v; }
-        public void SetFloat(string name, float v) { parameters[name] = v; }
         public void SetTrigger(string name)
         {
             triggers.Add(name);
@@ -175,8 +177,6 @@ namespace UnityEngine
         }
         public void SetLayerWeight(int layer, float w) { layerWeights[layer] = w; }
         public void CrossFade(string state, float duration) { currentState = state; nextState = null; }
-        public void CrossFade(string state, float duration, int layer) { CrossFade(state, duration); }
-        public void Play(string state) { CrossFade(state, 0f); }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
         {
             if (nextState != null && Time.time >= nextAt) { currentState = nextState; nextState = null; }
@@ -186,14 +186,7 @@ namespace UnityEngine
     }
 
     public class AudioClip : Object { }
-    public class AudioSource : Behaviour
-    {
-        public AudioClip clip;
-        public float volume = 1f, pitch = 1f;
-        public bool isPlaying;
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-    }
+    public class AudioSource : Behaviour { }
 
     public class Light : Behaviour
     {
@@ -205,13 +198,10 @@ namespace UnityEngine
     {
         readonly Dictionary<string, object> properties = new Dictionary<string, object>();
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Material() { }
-        public Material(Material source) { foreach (var p in source.properties) properties[p.Key] = p.Value; }
-        public bool HasProperty(string name) { return true; }
+        public bool HasProperty(string name) { return properties.ContainsKey(name); }
         public void SetColor(string name, Color c) { properties[name] = c; }
         public Color GetColor(string name) { return properties.TryGetValue(name, out object v) ? (Color)v : Color.white; }
         public void SetFloat(string name, float f) { properties[name] = f; }
-        public float GetFloat(string name) { return properties.TryGetValue(name, out object v) ? (float)v : 0f; }
     }
 
     public class Renderer : Component
@@ -243,7 +233,6 @@ namespace UnityEngine
         public bool enabled = true, isTrigger;
     }
     public class BoxCollider : Collider { }
-    public class SphereCollider : Collider { }
     public class CapsuleCollider : Collider { }
     public class CharacterController : Collider
     {
@@ -252,7 +241,6 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider { get; set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
     }
 
     public class Sprite : Object { }
