@@ -65,11 +65,10 @@ public class EquipManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// After an item leaves a slot: saves the slots and shows what is still equipped.
+	/// After an item leaves a slot (which the slot has saved): shows what is still equipped.
 	/// </summary>
 	public void DoubleCheckWeaponDisplay ()
 	{
-		SaveEquipment();
 		DisplayWeaponByPrecedence();
 	}
 

@@ -327,14 +327,15 @@ namespace ValvoVia
 		// Counts whether the last shot hit.
 		enemies.CheckIsEnemyHit();
 		int shots = enemies.GetShots();
+		int hits = enemies.GetHits();
 		DBManager.SetPlayerData("LastResult", new JSONData(isSuccess ? "SUCCESS" : "FAILURE"));
 		DBManager.SetPlayerData("LastShots", new JSONData(shots));
-		DBManager.SetPlayerData("LastHits", new JSONData(enemies.GetHits()));
+		DBManager.SetPlayerData("LastHits", new JSONData(hits));
 		DBManager.SetPlayerData("LastKills", new JSONData(enemies.GetKills()));
 		DBManager.SetPlayerData("LastHeadShots", new JSONData(enemies.GetHeadShots()));
-		DBManager.SetPlayerData("LastFormattedPercent", new JSONData(string.Format("{0:0.0}", (shots > 0 ? (float)enemies.GetHits() / shots : 0f) * 100) + "%"));
+		DBManager.SetPlayerData("LastFormattedPercent", new JSONData(string.Format("{0:0.0}", (shots > 0 ? (float)hits / shots : 0f) * 100) + "%"));
 		DBManager.SetPlayerData("CareerShots", new JSONData(DBManager.GetPlayerData("CareerShots").AsInt + shots));
-		DBManager.SetPlayerData("CareerHits", new JSONData(DBManager.GetPlayerData("CareerHits").AsInt + enemies.GetHits()));
+		DBManager.SetPlayerData("CareerHits", new JSONData(DBManager.GetPlayerData("CareerHits").AsInt + hits));
 		DBManager.SetPlayerData("CareerKills", new JSONData(DBManager.GetPlayerData("CareerKills").AsInt + enemies.GetKills()));
 		DBManager.SetPlayerData("CareerHeadShots", new JSONData(DBManager.GetPlayerData("CareerHeadShots").AsInt + enemies.GetHeadShots()));
 		string countKey = isSuccess ? "NumSuccessfulMissions" : "NumFailedMissions";

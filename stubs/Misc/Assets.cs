@@ -78,9 +78,11 @@ public class RuntimeGeneratorBehaviour : MonoBehaviour
     public void GenerateNewMap()
     {
         foreach (string room in new[] { "Entrance", "Exit" })
-            if (transform.Find(room) == null) new GameObject(room).transform.parent = transform;
-        transform.Find("Entrance").localPosition = new Vector3(Random.Range(-50f, 50f), 0, Random.Range(-50f, 50f));
-        transform.Find("Exit").localPosition = new Vector3(Random.Range(-50f, 50f), 0, Random.Range(-50f, 50f));
+        {
+            Transform placed = transform.Find(room) ?? new GameObject(room).transform;
+            placed.parent = transform;
+            placed.localPosition = new Vector3(Random.Range(-50f, 50f), 0, Random.Range(-50f, 50f));
+        }
         Debug.Log("Dungeon generated");
         if (callbackTarget != null) callbackTarget.SendMessage(callbackMessage, SendMessageOptions.DontRequireReceiver);
     }
