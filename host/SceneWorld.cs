@@ -247,6 +247,8 @@ namespace Host
             elimination.eliminationObjective.gameObject.SetActive(false);
             elimination.eliminationSpawner = Spawner("EliminationSpawner", elimination.transform, zombie, 3);
             elimination.roads = new[] { Obj("Road", elimination.transform) };
+            elimination.mountainBlockers = new[] { Obj("MountainBlocker", elimination.transform) };
+            elimination.mountainBlockers[0].SetActive(false);
 
             DefenseScenario defense = Add<DefenseScenario>("DefenseScenario", level);
             scenario.defenseScenario = defense;
@@ -270,6 +272,8 @@ namespace Host
             assassination.boss = boss.gameObject;
             assassination.spawnPointEnemies = new[] { Obj("BossSpawn", assassination.transform) };
             assassination.roads = new[] { Obj("Road", assassination.transform) };
+            assassination.mountainBlockers = new[] { Obj("MountainBlocker", assassination.transform) };
+            assassination.mountainBlockers[0].SetActive(false);
 
             HostageScenario hostage = Add<HostageScenario>("HostageScenario", level);
             scenario.hostageScenario = hostage;
@@ -527,11 +531,13 @@ namespace Host
             body.StartCoroutine(After(0.5f, () => Engine.Call(body, "OnCollisionEnter", new Collision { collider = GameObject.Find("Ground").GetComponent<Collider>() })));
         }
 
-        /// <summary>The WeaponsLoadout graph's toss: with a grenade left, a grenade leaves the player's hand and explodes after its fuse.</summary>
+        /// <summary>The WeaponsLoadout graph's toss: with a grenade left, a grenade the toss takes leaves the player's hand and explodes after its fuse.</summary>
         static void TossGrenade()
         {
             if (!WeaponManager.Instance.IsGrenadesRemaining()) return;
+            int grenades = WeaponManager.Instance.GetNumGrenadesRemaining();
             WeaponManager.Instance.GrenadeToss();
+            if (WeaponManager.Instance.GetNumGrenadesRemaining() >= grenades) return;
             GameObject grenade = WeaponManager.Instance.SpawnGrenade(WeaponSpawner.instance.spawnPoint_playerHand.transform.position);
             if (grenade == null) return;
             Grenade body = grenade.GetComponent<Grenade>();

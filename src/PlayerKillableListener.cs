@@ -62,7 +62,7 @@ public class PlayerKillableListener : KillableListener
         animator.SetTrigger( "trHit" );
 
         // update hud
-        UIManager.Instance.GetPanelManager().GetHUDPanel().SetLifeAmount( ( ( float )srcKillable.CurrentHitPoints) / ( float )srcKillable.maxHitPoints.selfValue );
+        UIManager.Instance.GetPanelManager().GetHUDPanel().SetLifeAmount( ( ( float )srcKillable.CurrentHitPoints) / ( float )srcKillable.maxHitPoints.Value );
     }
     
     // Do something when a damage prefab spawns based on killable's damage prefab settings. This is useful to override when a basic class doesn't know about effects as an example.

@@ -74,15 +74,14 @@ public class SearchableItem : Item, IReceivable<int>, IExaminable, IUsable {
         isUseEnabled = false;
 
         // if the current searchable item doesn't have a random amount, use the default amount.
-        // Otherwise, if the pickup type is defined, give a 25% chance that the searchable item
-        // container keeps its amount and otherwise compute the value randomly.
+        // Otherwise, if the container still holds something, give a 25% chance that the searchable
+        // item container keeps its amount and otherwise compute the value randomly.
         if (!isRandomAmount) {
             currentAmount = defaultAmount;
         } else {
-            // The type tested here is the one left from the last roll, because a new type is
-            // chosen further down. On a first Init it is still undefined, so the amount stays
-            // unset. About one time in four the old amount is kept.
-            if (pickupType != PickupType.undefined && Random.value > 0.25f) {
+            // An empty container (on a first Init, or after being emptied) always rolls a new
+            // amount. About one time in four a remaining amount is kept.
+            if (currentAmount <= 0 || Random.value > 0.25f) {
                 // The upper bound of Random.Range(int, int) is exclusive, so with maxAmount 20
                 // this yields 1 through 20.
                 currentAmount = Random.Range(1, maxAmount + 1);

@@ -46,6 +46,19 @@ namespace Game.Tests
             Assert.Equal("&amp;lt; &apos;x&apos; &quot;", UtilStrings.ReplaceUnsafeChars("&lt; 'x' \""));
             MilitaryQuote quote = new MilitaryQuote("Know thyself", "Sun Tzu");
             Assert.Equal("\"Know thyself\"\n     -Sun Tzu", quote.GetEntireFormattedQuote());
+
+            // A flash shows, then hides itself, also after a disable cut an earlier one short.
+            Play play = new Play();
+            GameObject flash = new GameObject("Flash");
+            flash.AddComponent<MeshRenderer>();
+            MuzzleFlash muzzleFlash = flash.AddComponent<MuzzleFlash>();
+            muzzleFlash.ShowMuzzleFlash();
+            Assert.True(flash.renderer.enabled);
+            flash.SetActive(false);
+            flash.SetActive(true);
+            muzzleFlash.ShowMuzzleFlash();
+            play.Game.Wait(0.5f);
+            Assert.False(flash.renderer.enabled);
         }
 
         [Fact]

@@ -43,6 +43,22 @@ namespace Game.Tests
             play.Game.Enter("SearchableItem");
             play.Game.Call("MenuManager.Examine");
             Assert.Contains("Supply crate is empty", play.Screen);
+            // An item whose menu is off hides the menu left open by another item.
+            play.Game.Enter("Gate");
+            play.Game.Enter("SearchableItem");
+            Assert.DoesNotContain("ButtonExamine", play.Screen);
+
+            // A container with a random amount rolls one when it is first set up.
+            GameObject box = new GameObject("AmmoBox");
+            box.SetActive(false);
+            SearchableItem random = box.AddComponent<SearchableItem>();
+            random.itemName = "Ammo box";
+            random.isAmmoContainer = random.isRandomAmount = true;
+            box.AddComponent<BoxCollider>().isTrigger = true;
+            box.SetActive(true);
+            play.Game.Enter("AmmoBox");
+            play.Game.Call("MenuManager.Examine");
+            Assert.Matches("Ammo box holds ([1-9]|1\\d|20) ammo", play.Screen);
         }
 
         /// <summary>Everything a container can give: cash, backpack supplies and every kind of ammo.</summary>
@@ -106,6 +122,13 @@ namespace Game.Tests
             play.Game.Wait(1);
             Assert.Equal(50, ArsenalManager.Instance.GetQuantityOfAmmoProductId("308"));
             Assert.Equal(70, Play.Get<Turret>().GetAmmoAmount());
+            // With no switch sound (muted), switching off takes effect at once.
+            play.Game.Exit("Turret");
+            play.Game.Enter("Generator");
+            play.Game.Call("AudioManager.Mute");
+            play.Game.Call("MenuManager.Use");
+            Assert.False(Play.Get<Generator>().IsOn);
+            Assert.False(Play.Get<Turret>().IsOn);
         }
 
         [Fact]
@@ -131,6 +154,9 @@ namespace Game.Tests
             play.Game.Call("MenuManager.Use");
             play.Game.Wait(3);
             Assert.Equal(70f, Play.Get<Gate>().GetGateYRotation());
+            play.Game.Call("Gate.IncrementMax", "50");
+            play.Game.Call("MenuManager.Examine");
+            Assert.Contains("Gate 41 / 150", play.Screen);
             play.Game.Exit("Gate");
 
             Pack.IncrementWood(30);

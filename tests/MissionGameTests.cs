@@ -55,6 +55,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARefreshedBoardPaysOnlyTheTimeBonusOfEachDuration()
+        {
+            Play play = new Play();
+            play.Game.Load("MissionBoard");
+            Mission newbie = GameObject.Find("Mission1").GetComponent<Mission>();
+            bool afterABonus = false;
+            for (int i = 0; i < 40; i++)
+            {
+                bool bonus = newbie.thisTimeBonus > 0;
+                play.Game.Call("MissionGUIManager.ActivateRandomMissions");
+                if (newbie.thisMissionDuration <= 300) continue;
+                Assert.Equal(0, newbie.thisTimeBonus);
+                afterABonus |= bonus;
+            }
+            Assert.True(afterABonus);
+        }
+
+        [Fact]
         public void TheDebriefShowsTheResultAndItsHistoryReachesTheBriefing()
         {
             Play play = Briefed();

@@ -52,6 +52,7 @@ namespace Game.Tests
         {
             Play play = Accept(MissionType.Elimination);
             Assert.Contains("textMissionType: Kill All Zombies", play.Screen);
+            Assert.True(Play.Get<EliminationScenario>().mountainBlockers[0].activeSelf);
             Assert.Equal(3, EnemiesManager.Instance.GetEnemiesCount());
             play.Game.Wait(1);
             Assert.Matches("textTimer: \\d+:\\d\\d", play.Screen);
@@ -92,6 +93,7 @@ namespace Game.Tests
         {
             Play play = Accept(MissionType.Assassination);
             Assert.Contains("textMissionType: Kill Zombie Boss", play.Screen);
+            Assert.True(Play.Get<AssassinationScenario>().mountainBlockers[0].activeSelf);
             play.Game.Hit("AssassinationObjective", 100);
             Assert.Contains("Target eliminated", play.Screen);
             play.Game.Wait(3);
@@ -143,6 +145,9 @@ namespace Game.Tests
             play.Game.Wait(3);
             Assert.Contains("Mission Failed", play.Screen);
             Assert.Equal(System.Math.Max(0, rep - 1), Reputation);
+            // The timer can count down again once it has run out.
+            play.Game.Call("MissionTimer.StartTimer", "5");
+            Assert.InRange(Play.Get<MissionTimer>().GetTimeRemaining(), 4f, 5f);
         }
 
         [Fact]
@@ -163,7 +168,10 @@ namespace Game.Tests
         public void AbortEndsTheMission()
         {
             Play play = Accept(MissionType.Defense);
-            for (int i = 0; i < 40 && EnemiesManager.Instance.GetEnemiesCount() == 0; i++) play.Game.Wait(0.5f);
+            // Unfought, the waves come on their timer and stop after the last.
+            play.Game.Wait(75);
+            Assert.Contains("Wave 3", play.Screen);
+            Assert.DoesNotContain("Wave 4", play.Screen);
             play.Game.Call("PanelManager.AbortMission");
             Assert.Contains("Mission Aborted", play.Screen);
             play.Game.Wait(3);

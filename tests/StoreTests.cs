@@ -69,6 +69,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheStashSelectsTheEmptyChoiceOfTheSlotTheLoadoutLeavesEmpty()
+        {
+            Play play = WeaponTests.WithRifle();
+            play.Game.Call("PanelManager.QuitToMenu");
+            play.Game.Wait(1);
+            play.ToWorld();
+            play.Game.Enter("EquipmentStash");
+            play.Game.Call("MenuManager.Use");
+            Assert.True(DBManager.isSelected("NOSIDEARM"));
+            Assert.False(DBManager.isSelected("NOPRIMARY"));
+
+            play = new Play().ToWorld();
+            LoadoutManager.Instance.SetSidearm("M9");
+            play.Game.Call("PanelManager.QuitToMenu");
+            play.Game.Wait(1);
+            play.ToWorld();
+            play.Game.Enter("EquipmentStash");
+            play.Game.Call("MenuManager.Use");
+            Assert.True(DBManager.isSelected("M9"));
+            Assert.True(DBManager.isSelected("NOPRIMARY"));
+        }
+
+        [Fact]
         public void ClosingWithoutChangesKeepsEverything()
         {
             Play play = AtTheStash(250);

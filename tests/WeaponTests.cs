@@ -50,6 +50,49 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AReloadCutShortOrAnAttackReleasedWhileDisabledLeavesTheRifleWorking()
+        {
+            Play play = WithRifle();
+            play.Game.Call("WeaponManager.Attack");
+            play.Game.Wait(0.5f);
+            play.Game.Call("WeaponManager.Reload");
+            play.Game.Call("WeaponManager.Reset");
+            play.Game.Wait(3);
+            play.Game.Call("WeaponManager.Reload");
+            play.Game.Wait(3);
+            Assert.Equal(30, Weapons.GetActiveWeapon().GetMagAmmo());
+
+            play.Game.Call("WeaponManager.Attack", "true");
+            play.Game.Wait(0.5f);
+            Weapons.IsAttackDisabled = true;
+            play.Game.Call("WeaponManager.Attack", "false");
+            Weapons.IsAttackDisabled = false;
+            int left = Weapons.GetActiveWeapon().GetMagAmmo();
+            play.Game.Wait(1);
+            Assert.Equal(left, Weapons.GetActiveWeapon().GetMagAmmo());
+        }
+
+        [Fact]
+        public void TheSecondaryRifleRecoilsAsARifle()
+        {
+            Play play = WithRifle();
+            LoadoutManager.Instance.SetWeaponSecondary("M4");
+            ArsenalManager.Instance.IncrementQuantityOfAmmoByWeaponProdId("M4", 60);
+            play.Game.Call("WeaponManager.Reset");
+            play.Game.Wait(3);
+            play.Game.Call("WeaponManager.SwitchWeapon");
+            play.Game.Wait(3);
+            Assert.Equal("M4", Weapons.GetActiveWeapon().productId);
+            play.Game.Call("WeaponManager.Reload");
+            play.Game.Wait(3);
+            Animator animator = Play.Get<WeaponManager>().animator;
+            animator.triggers.Clear();
+            play.Game.Call("WeaponManager.Attack");
+            play.Game.Wait(0.5f);
+            Assert.Contains("trAttackRifle", animator.triggers);
+        }
+
+        [Fact]
         public void AnEmptyMagazineWithNoAmmoLeftDoesNotFire()
         {
             Play play = WithRifle();
@@ -104,17 +147,23 @@ namespace Game.Tests
             play.Game.Call("StockpileManager.SetCategory", "Supplies");
             play.Game.Call("ShopManager.Purchase", "HEAT");
             play.Game.Call("ShopManager.Purchase", "Grenade");
+            play.Game.Call("ShopManager.Purchase", "Grenade");
             play.Game.Call("StockpileManager.CloseStore");
             play.Game.Wait(3);
-            Assert.Equal(1, Weapons.GetNumGrenadesRemaining());
+            Assert.Equal(2, Weapons.GetNumGrenadesRemaining());
             play.Game.Call("ButtonGrenade.Click");
             Grenade grenade = Play.Get<Grenade>();
-            Assert.Equal(0, Weapons.GetNumGrenadesRemaining());
+            // A second toss while the first is under way takes no grenade.
+            play.Game.Call("ButtonGrenade.Click");
+            Assert.Equal(1, Weapons.GetNumGrenadesRemaining());
             play.Game.Wait(2.5f);
             Assert.DoesNotContain("grenade", MasterAudio.Played);
             play.Game.Wait(1);
             Assert.Contains("grenade", MasterAudio.Played);
             Assert.False(grenade.gameObject.activeSelf);
+            play.Game.Call("ButtonGrenade.Click");
+            Assert.Equal(0, Weapons.GetNumGrenadesRemaining());
+            play.Game.Wait(3.5f);
             play.Game.Call("ButtonGrenade.Click");
             Assert.Null(Play.Get<Grenade>());
 

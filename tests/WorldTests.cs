@@ -78,6 +78,11 @@ namespace Game.Tests
             play.Game.Wait(3.2f);
             Assert.Equal(52, Play.Get<PlayerStats>().playerKillable.CurrentHitPoints);
             Assert.Equal(food - 2, Play.Get<PlayerManager>().GetBackpack().GetFood());
+            // Setting the water checks the new level.
+            play.Game.Call("Backpack.SetWater", "30");
+            Assert.Equal(5f, Play.Get<characterMove>().moveSpeed);
+            play.Game.Call("Backpack.SetWater", "0");
+            Assert.Equal(3f, Play.Get<characterMove>().moveSpeed);
         }
 
         [Fact]

@@ -17,9 +17,8 @@ namespace ValvoVia {
             Singleton<EnemiesManager>.Instance.IsDistanceCheckEnabled = true;
             roads[Random.Range(0, roads.Length)].SetActive(true); // pick a road
             roadFinisher.SetActive(true);
-            // Despite the field comment, blockers are turned off here, opening the area.
             foreach (GameObject mountainBlocker in mountainBlockers) {
-                mountainBlocker.SetActive(false);
+                mountainBlocker.SetActive(true);
             }
             // The boss prefab must carry AssassinationObjective, or the Register call throws.
             Transform poolBossInstance = PoolBoss.SpawnInPool(boss.transform, spawnPointEnemies[Random.Range(0, spawnPointEnemies.Length)].transform.position, transform.rotation);

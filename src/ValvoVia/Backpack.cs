@@ -98,8 +98,9 @@ namespace ValvoVia
 		
 	public void SetWater(int amount)
 	{
-			// The check sees the raw amount; the stored value is then clamped to 0..maxWater.
-			WaterCheck(amount);
+			// The check sees the raw amount as the new level; the stored value is then clamped to
+			// 0..maxWater.
+			Singleton<PlayerManager>.Instance.CheckForDehydration(amount);
 		backpackStorage.Water = Mathf.Clamp(amount, 0, maxWater);
 	}
 

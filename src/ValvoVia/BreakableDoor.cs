@@ -56,7 +56,7 @@ namespace ValvoVia {
 
             // Limited by the missing hit points, the amount asked for and the wood carried: with
             // 30 missing, a request of 50 and 20 wood, 20 is used.
-            tempAmount = Mathf.Min(killable.maxHitPoints.selfValue - killable.CurrentHitPoints, Mathf.Min(repairPoints, Singleton<PlayerManager>.Instance.GetBackpack().GetWood()));
+            tempAmount = Mathf.Min(killable.maxHitPoints.Value - killable.CurrentHitPoints, Mathf.Min(repairPoints, Singleton<PlayerManager>.Instance.GetBackpack().GetWood()));
             
             playSoundResult = AudioManager.PlaySound("construction");
 

@@ -66,9 +66,9 @@ namespace ValvoVia {
                 if (Time.time > lastWaveStartTime + waveInterval) {
                     StartNextWave();
                 }
-                // waveNumber rises to numberOfWaves + 1 at most, so the loop stops after the wave
-                // past the last has been allowed.
-                if (waveNumber > numberOfWaves) { // > because first spawn is offset to 1
+                // waveNumber rises to numberOfWaves at most, so the loop stops once the final wave
+                // has started.
+                if (waveNumber >= numberOfWaves) { // >= because first spawn is offset to 1
                     break;
                 }
             }
@@ -77,7 +77,7 @@ namespace ValvoVia {
 
         private void StartNextWave() {
             // The guard stops waveNumber climbing and announcing waves past the final one.
-            if (waveNumber <= numberOfWaves) { // 20170618 bug fix for extra wave message after final wave
+            if (waveNumber < numberOfWaves) { // 20170618 bug fix for extra wave message after final wave
                 waveNumber++;
                 textWave.text = "Wave " + waveNumber;
                 Singleton<UIManager>.Instance.GetPanelManager().GetHUDPanel().DisplaySecondaryMessage("Wave " + waveNumber + " starting", 3.5f);

@@ -17,7 +17,7 @@ namespace ValvoVia {
             roads[Random.Range(0, roads.Length)].SetActive(true); // pick a road
             roadFinisher.SetActive(true);
             foreach (GameObject mountainBlocker in mountainBlockers) {
-                mountainBlocker.SetActive(false);
+                mountainBlocker.SetActive(true);
             }
             Singleton<PlayerManager>.Instance.GetPlayer().gameObject.transform.rotation = playerSpawnPoint.transform.rotation;
             Singleton<PlayerManager>.Instance.GetPlayer().gameObject.transform.parent.position = playerSpawnPoint.transform.position;

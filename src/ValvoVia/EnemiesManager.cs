@@ -232,9 +232,10 @@ namespace ValvoVia
 			if(Singleton<LevelManager>.Instance.GetIsInitialized() && Singleton<LevelManager>.Instance.GetCurrentLevelName().Equals("Mission"))
 			{
 				Singleton<ObjectivesManager>.Instance.OnEnemyKilled();
-				// numEnemies counts only the enemies turned on in PrepEnemies, so this can report
-				// all enemies killed separately from the enemiesCount path.
-				if(kills >= this.numEnemies)
+				// numEnemies counts the enemies turned on in PrepEnemies and each one resurrected, so
+				// this reports all enemies killed once per clearing, separately from the
+				// enemiesCount path.
+				if(kills == this.numEnemies)
 				{
 					Singleton<ObjectivesManager>.Instance.OnAllEnemiesKilled();
 				}
@@ -432,8 +433,7 @@ namespace ValvoVia
 		// To be used to fire enemies from target's "blast" events
 		public void StartDelayedAlert(float delayTime)
 		{
-			// The flag is never cleared, so only the first call per manager ever broadcasts the
-			// alert.
+			// A call while an alert is pending is ignored.
 			if(!isRunning_CoDelayedAlert)
 			{
 				StartCoroutine(CoDelayedAlert(delayTime));
@@ -450,6 +450,7 @@ namespace ValvoVia
 				yield return null;
 			}
 			PlayMakerFSM.BroadcastEvent("Alert");
+			isRunning_CoDelayedAlert = false;
 		}
 		
 		public List<Enemy> GetEnemiesList()
@@ -497,6 +498,7 @@ namespace ValvoVia
 				// actives enemy
 				foundEnemy.GetCharacter().transform.position = resurrectionLocation;
 				foundEnemy.gameObject.SetActive(true);
+				numEnemies++;
 				// Only finished FSMs need a restart; an enemy that was only inactive keeps its FSM
 				// state.
 				if(foundEnemy.enemyAIFSM.Fsm.Finished)

@@ -38,8 +38,10 @@ namespace ValvoVia {
         }
 
         void OnEnable() {
-            // Reset on every enable so a reused instance counts as alive again.
+            // Reset on every enable so a reused instance counts as alive again, and can flash
+            // again after a disable stopped its flash coroutine.
             isAlive = true;
+            isRunning_CoMuzzleFlash = false;
         }
 
         // called by prefab EnemyType spawner

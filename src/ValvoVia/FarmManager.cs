@@ -54,11 +54,15 @@ namespace ValvoVia
         {
             foreach(GameObject field in fields)
             {
-                // Each field is hidden with a 35% chance and each rock with a 50% chance; objects
-                // are only ever turned off here, never back on.
+                // Each field is hidden with a 35% chance and each rock with a 50% chance; the
+                // others are turned back on, so a re-roll starts from the whole layout.
                 if(Random.value > 0.65f)
                 {
                     field.SetActive(false);
+                }
+                else
+                {
+                    field.SetActive(true);
                 }
             }
         }
@@ -70,6 +74,10 @@ namespace ValvoVia
                 if(Random.value > 0.5f)
                 {
                     rock.SetActive(false);
+                }
+                else
+                {
+                    rock.SetActive(true);
                 }
             }
         }

@@ -45,7 +45,7 @@ namespace ValvoVia {
 
                     gateStats.GateYRotation = 0.0f;
                 } else {
-                    transform.localRotation = Quaternion.Euler(transform.localRotation.x, gateStats.GateYRotation, transform.localRotation.z);
+                    transform.localRotation = Quaternion.Euler(transform.localEulerAngles.x, gateStats.GateYRotation, transform.localEulerAngles.z);
 
                     // Above 5 degrees the gate counts as open, so the next Use toggles isOpening
                     // to false and closes it.
@@ -106,7 +106,7 @@ namespace ValvoVia {
 
                     if(gateStats.GateYRotation < 70.0f) {
                         gateStats.GateYRotation = Mathf.Lerp(gateStats.GateYRotation, 75.0f, 0.05f);
-                        transform.localRotation = Quaternion.Euler(transform.localRotation.x, gateStats.GateYRotation, transform.localRotation.z);
+                        transform.localRotation = Quaternion.Euler(transform.localEulerAngles.x, gateStats.GateYRotation, transform.localEulerAngles.z);
                     } else {
                         gateStats.GateYRotation = 70.0f;
                         break;
@@ -114,7 +114,7 @@ namespace ValvoVia {
                 } else if(!isOpening) {
                     if(gateStats.GateYRotation > 5.0f) {
                         gateStats.GateYRotation = Mathf.Lerp(gateStats.GateYRotation, 0.0f, 0.2f);
-                        transform.localRotation = Quaternion.Euler(transform.localRotation.x, gateStats.GateYRotation, transform.localRotation.z);
+                        transform.localRotation = Quaternion.Euler(transform.localEulerAngles.x, gateStats.GateYRotation, transform.localEulerAngles.z);
                     } else {
                         gateStats.GateYRotation = 0.0f;
                         // The closed gate only becomes a Barrier while the player is in the base;
@@ -130,7 +130,7 @@ namespace ValvoVia {
             }
 
             // Applies the snapped value, since the loop exits before writing the final rotation.
-            transform.localRotation = Quaternion.Euler(transform.localRotation.x, gateStats.GateYRotation, transform.localRotation.z);
+            transform.localRotation = Quaternion.Euler(transform.localEulerAngles.x, gateStats.GateYRotation, transform.localEulerAngles.z);
 
             isRunning_CoOpenGate = false;
         }
@@ -168,9 +168,8 @@ namespace ValvoVia {
             }
 
             // Repair is capped by missing hit points, the requested amount and wood held. Example:
-            // 60 of 100 hit points, request 50, 30 wood gives 30. This uses selfValue while the
-            // checks use Value.
-            tempAmount = Mathf.Min(killable.maxHitPoints.selfValue - killable.CurrentHitPoints, Mathf.Min(repairPoints, Singleton<PlayerManager>.Instance.GetBackpack().GetWood()));
+            // 60 of 100 hit points, request 50, 30 wood gives 30.
+            tempAmount = Mathf.Min(killable.maxHitPoints.Value - killable.CurrentHitPoints, Mathf.Min(repairPoints, Singleton<PlayerManager>.Instance.GetBackpack().GetWood()));
 
             playSoundResult = AudioManager.PlaySound("construction");
             if(playSoundResult != null && playSoundResult.SoundPlayed) {
@@ -201,7 +200,7 @@ namespace ValvoVia {
 
             // Repairing a broken gate rebuilds it closed.
             if(!gateObject.activeSelf) {
-                transform.localRotation = Quaternion.Euler(transform.localRotation.x, 0.0f, transform.localRotation.z);
+                transform.localRotation = Quaternion.Euler(transform.localEulerAngles.x, 0.0f, transform.localEulerAngles.z);
                 gateStats.GateYRotation = 0.0f;
                 isOpening = false;
                 gateObject.SetActive(true);
@@ -229,9 +228,8 @@ namespace ValvoVia {
         }
 
         public void IncrementMax(int hitPoints) {
-            // The upper clamp bound is the current maximum, so the value can only fall, never
-            // below 1.
-            killable.maxHitPoints.Value = Mathf.Clamp(killable.maxHitPoints.Value + hitPoints, 1, killable.maxHitPoints.Value);
+            // The maximum never drops below 1, even for a large negative change.
+            killable.maxHitPoints.Value = Mathf.Max(killable.maxHitPoints.Value + hitPoints, 1);
         }
 
         /// <summary>

@@ -46,8 +46,8 @@ namespace ValvoVia {
 		}
 
         /// <summary>
-        /// Switching on or off takes effect only when the switch sound finishes; if it does not
-        /// play, the state does not change.
+        /// Switching on or off takes effect when the switch sound finishes. If the on sound does not
+        /// play, the generator stays off; if the off sound does not play, it switches off at once.
         /// </summary>
         public void Use() {
             if(!gameObject.activeInHierarchy) {
@@ -84,6 +84,7 @@ namespace ValvoVia {
                     generatorSoundResult.ActingVariation.SoundFinished += TurnOff;
                 } else {
                     generatorSoundResult = null;
+                    TurnOff();
                 }
             }
         }

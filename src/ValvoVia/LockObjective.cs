@@ -38,7 +38,8 @@ namespace ValvoVia {
                         PlayMakerFSM.BroadcastEvent("Alert"); // adding this because silentAssassinGuy seemed to keep searching forever
                     }
                     // Re-entering during a running download does not restart it; the original
-                    // timer continues.
+                    // timer continues, and a cancel asked for by leaving is withdrawn.
+                    isCancelDownload = false;
                     if (isRunning_CoUnlock == false) {
                         StartCoroutine(CoUnlock(unlockTime));
                     }

@@ -23,14 +23,13 @@ namespace ValvoVia
         public int fillPoints = 50;
 
         /// <summary>
-        /// The item is stored before the menu-enabled check, so later actions target it even when
-        /// the panel is not shown.
+        /// The item is stored before the menu-enabled check; with its menu disabled the panel is
+        /// hidden, so no button left from another item acts on it.
         /// </summary>
         public void Show(Item item)
         {
             currentItem = item;
-            // With the menu disabled, the buttons and panel keep their previous state.
-            if (!currentItem.IsMenuEnabled) return;
+            if (!currentItem.IsMenuEnabled) { Hide(); return; }
 
             if (currentItem is IExaminable && currentItem.IsExamineEnabled)
             {

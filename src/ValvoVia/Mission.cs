@@ -275,7 +275,8 @@ namespace ValvoVia
 			// Integer division: every full 5 points of required reputation adds 300.
 			reward += (missionParameters.reputationRequired / 5) * 300;
 			// Defense rewards long missions, other types reward short ones. Durations outside the
-			// bands leave timeBonus as it was, so an earlier value can carry over.
+			// bands get no time bonus.
+			missionParameters.timeBonus = 0;
 			if (missionParameters.missionType == MissionType.Defense) {
 				if (missionParameters.missionDuration >= 300) {
 					missionParameters.timeBonus = 3500;

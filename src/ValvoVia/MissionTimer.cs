@@ -55,6 +55,7 @@ namespace ValvoVia
 				// was not over.
 				Singleton<ObjectivesManager>.Instance.OnTimeUp();
 			}
+			isRunning_CoTimer = false;
 		}
 		
 		public float GetTimeRemaining()

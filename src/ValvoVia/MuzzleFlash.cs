@@ -22,6 +22,12 @@ namespace ValvoVia {
             }
         }
 
+        // A disable stops the coroutine, so the flag is cleared for the next flash.
+        void OnDisable()
+        {
+            isRunning_coMuzzleFlash = false;
+        }
+
         public void HideMuzzleFlash()
         {
             gameObject.renderer.enabled = false;

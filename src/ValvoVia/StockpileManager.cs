@@ -153,11 +153,10 @@ namespace ValvoVia
 		{
 			bool isSidearmEquipped = false;
 
-			// This scans all equipped weapons, not only pistols, so any selected weapon suppresses
-			// the NOSIDEARM default.
+			// Only a selected pistol suppresses the NOSIDEARM default.
 			foreach (Weapon weap in CarriedEquipmentManager.Instance.GetEquippedWeaponsList ())
 			{
-				if(DBManager.isSelected(weap.productId))
+				if(weap.GetIsPistol() && DBManager.isSelected(weap.productId))
 				{
 					isSidearmEquipped = true;
 					break;
@@ -176,7 +175,7 @@ namespace ValvoVia
 
 			foreach (Weapon weap in CarriedEquipmentManager.Instance.GetEquippedWeaponsList ())
 			{
-				if(DBManager.isSelected(weap.productId))
+				if(!weap.GetIsPistol() && DBManager.isSelected(weap.productId))
 				{
 					isPrimaryEquipped = true;
 					break;

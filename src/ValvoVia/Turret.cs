@@ -42,9 +42,8 @@ namespace ValvoVia {
         public override void Init() {
             if (!isInitialized) {
                 Load();
-                // Only the yaw is restored. The x and z passed in are quaternion components of
-                // this transform, not Euler angles.
-                swivelNode.transform.localRotation = Quaternion.Euler(transform.localRotation.x, turretStats.TurretYRotation, transform.localRotation.z);
+                // Only the yaw is restored; pitch and roll are this transform's own.
+                swivelNode.transform.localRotation = Quaternion.Euler(transform.localEulerAngles.x, turretStats.TurretYRotation, transform.localEulerAngles.z);
                 aimer.Init();
                 limiter.Init();
                 targeter.Init();

@@ -1016,6 +1016,12 @@ namespace ValvoVia
             isRunning_CoRecoil = false;
             isRunning_CoReload = false;
             isRunning_CoAttack = false;
+            // A reload cut short leaves its flags set, which would refuse every later reload.
+            isReloadInProgress = false;
+            if (activeWeapon != null)
+            {
+                activeWeapon.IsReloadInProgress = false;
+            }
         }
 
 
@@ -1079,7 +1085,8 @@ namespace ValvoVia
                 return;
             }
 
-            if (isAttackDisabled)
+            // A disabled attack refuses a press but still takes the release.
+            if (isAttackDisabled && isAttacking)
             {
                 return;
             }
@@ -1532,7 +1539,7 @@ namespace ValvoVia
                 {
                     isRecoiling = false;
 
-                    if (activeWeapon == primaryWeapon)
+                    if (activeWeapon == primaryWeapon || activeWeapon == secondaryWeapon)
                     {
                         if (activeWeapon.GetIsAutomatic())
                         {
@@ -1773,11 +1780,10 @@ namespace ValvoVia
         {
             Debug.Log("GrenadeToss called by WeaponsLoadout");
 
-            // decrement ammo
-            Singleton<ArsenalManager>.instance.DecrementQuantityOfAmmoProdId( "Grenade", 1 );
-
             if (!isRunning_CoUninterruptibleAction)
             {
+                // decrement ammo only for a toss that happens
+                Singleton<ArsenalManager>.instance.DecrementQuantityOfAmmoProdId( "Grenade", 1 );
                 StartCoroutine( CoGrenadeToss() );
             }
 

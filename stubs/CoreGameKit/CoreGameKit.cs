@@ -11,7 +11,6 @@ public class KillerInt
     int value;
     public KillerInt(int v) { value = v; }
     public int Value { get { return value; } set { this.value = value; } }
-    public int selfValue { get { return value; } }
 }
 
 public class WorldVariableModifier { }
