@@ -68,25 +68,27 @@ namespace Game.Tests
             Assert.Equal("", LoadoutManager.Instance.GetWeaponPrimary());
         }
 
-        [Fact]
-        public void TheStashSelectsTheEmptyChoiceOfTheSlotTheLoadoutLeavesEmpty()
+        /// <summary>Through the menu (which saves the loadout) back into the world, then at the open stash.</summary>
+        static void BackAtTheStash(Play play)
         {
-            Play play = WeaponTests.WithRifle();
             play.Game.Call("PanelManager.QuitToMenu");
             play.Game.Wait(1);
             play.ToWorld();
             play.Game.Enter("EquipmentStash");
             play.Game.Call("MenuManager.Use");
+        }
+
+        [Fact]
+        public void TheStashSelectsTheEmptyChoiceOfTheSlotTheLoadoutLeavesEmpty()
+        {
+            Play play = WeaponTests.WithRifle();
+            BackAtTheStash(play);
             Assert.True(DBManager.isSelected("NOSIDEARM"));
             Assert.False(DBManager.isSelected("NOPRIMARY"));
 
             play = new Play().ToWorld();
             LoadoutManager.Instance.SetSidearm("M9");
-            play.Game.Call("PanelManager.QuitToMenu");
-            play.Game.Wait(1);
-            play.ToWorld();
-            play.Game.Enter("EquipmentStash");
-            play.Game.Call("MenuManager.Use");
+            BackAtTheStash(play);
             Assert.True(DBManager.isSelected("M9"));
             Assert.True(DBManager.isSelected("NOPRIMARY"));
         }
