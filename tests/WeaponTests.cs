@@ -85,7 +85,7 @@ namespace Game.Tests
             Assert.Equal("M4", Weapons.GetActiveWeapon().productId);
             play.Game.Call("WeaponManager.Reload");
             play.Game.Wait(3);
-            Animator animator = Play.Get<WeaponManager>().animator;
+            Animator animator = Weapons.animator;
             animator.triggers.Clear();
             play.Game.Call("WeaponManager.Attack");
             play.Game.Wait(0.5f);
