@@ -6,7 +6,7 @@ public class EquipItems : MonoBehaviour
 {
 	private InvBaseItem[] 	equippedBaseItemsArray;
 	private InvEquipment    invEquipment;
-	private int				lastSlotId;
+	private int				slotCount;
 	private bool			isInitialized;
 
 	void Awake () 
@@ -18,8 +18,8 @@ public class EquipItems : MonoBehaviour
 		}
 		
 		// Six equipment slots, indices 0 to 5, matching the first six InvBaseItem.Slot values.
-		lastSlotId = 6;
-		equippedBaseItemsArray = new InvBaseItem[lastSlotId];
+		slotCount = 6;
+		equippedBaseItemsArray = new InvBaseItem[slotCount];
 
 	}
 
@@ -29,7 +29,7 @@ public class EquipItems : MonoBehaviour
 		{
 			EquipManager.instance.DeactivateAllEquippables();
 			
-			for (int i = 0; i < lastSlotId; i++)
+			for (int i = 0; i < slotCount; i++)
 			{
 				// Saved data is keyed by the slot's enum name, and each value is a product id; a
 				// missing key leaves the slot empty.

@@ -156,8 +156,8 @@ public class NPCKillableListener : KillableListener
             if( LevelManager.Instance.GetIsInitialized() )
             {
                 // add health by days elapsed
-                int fewerDaysElapsed = Random.Range( ( int )( 0.35f * DayAndTimeManager.Instance.GetDaysElapsed() ), DayAndTimeManager.Instance.GetDaysElapsed() );
-                srcKillable.hitPoints.Value = srcKillable.hitPoints.Value + fewerDaysElapsed;
+                int bonusHitPoints = Random.Range( ( int )( 0.35f * DayAndTimeManager.Instance.GetDaysElapsed() ), DayAndTimeManager.Instance.GetDaysElapsed() );
+                srcKillable.hitPoints.Value = srcKillable.hitPoints.Value + bonusHitPoints;
             }
 
             // Layer 1 is zeroed while hidden. CoBringToLife sets it back to 1.

@@ -57,12 +57,11 @@ public class PlayerKillableListener : KillableListener
         // play hit sound
         AudioManager.PlaySound( "playerHit" );
 
-        // The HUD gets current over max hit points as floats, for example 45 / 100 gives 0.45. The
-        // casts avoid integer division, which would give 0.
         animator.SetTrigger( "trHit" );
 
-        // update hud
-        UIManager.Instance.GetPanelManager().GetHUDPanel().SetLifeAmount( ( ( float )srcKillable.CurrentHitPoints) / ( float )srcKillable.maxHitPoints.Value );
+        // The HUD gets current over max hit points as floats, for example 45 / 100 gives 0.45. The
+        // cast avoids integer division, which would give 0.
+        UIManager.Instance.GetPanelManager().GetHUDPanel().SetLifeAmount( ( float )srcKillable.CurrentHitPoints / srcKillable.maxHitPoints.Value );
     }
     
     // Do something when a damage prefab spawns based on killable's damage prefab settings. This is useful to override when a basic class doesn't know about effects as an example.

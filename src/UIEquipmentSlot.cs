@@ -83,13 +83,13 @@ public class UIEquipmentSlot : UIItemSlot
 			else if ( (UICamera.lastHit.collider != null) && UICamera.lastHit.collider.CompareTag("EquipmentSlot") )
 			{
 				// Assumes every EquipmentSlot-tagged collider carries a UIEquipmentSlot.
-				UIEquipmentSlot drag_slot = UICamera.lastHit.collider.gameObject.GetComponent<UIEquipmentSlot>();
+				UIEquipmentSlot dropSlot = UICamera.lastHit.collider.gameObject.GetComponent<UIEquipmentSlot>();
 				
 				// all this is necessary because lastHit.collider is not accurate if the user lifts up on a different slot
 				// than the one where they picked up the item
 				
 				// we're over the correct collider, continue on, since the collider is the one corresponding to folder in origin
-				if (drag_slot.slot == originSlot)
+				if (dropSlot.slot == originSlot)
 				{
 					OnDrop( null );
 				}
