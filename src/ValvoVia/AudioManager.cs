@@ -69,15 +69,13 @@ namespace ValvoVia {
         public static PlaySoundResult PlaySound(string soundName)
         {
             if (AudioManager.isMute) return null;
-            PlaySoundResult result = MasterAudio.PlaySound(soundName, 1f);
-            return result;
+            return MasterAudio.PlaySound(soundName, 1f);
         }
 
         public static PlaySoundResult PlaySound(string soundName, float pitch)
         {
             if (AudioManager.isMute) return null;
-            PlaySoundResult result = MasterAudio.PlaySound(soundName, 1f, pitch);
-            return result;
+            return MasterAudio.PlaySound(soundName, 1f, pitch);
         }
 
         public static void PlaySoundOnGameObject(string soundName, GameObject targetGameObject)
@@ -143,7 +141,7 @@ namespace ValvoVia {
 
         public void Load()
         {
-            AudioManager.AudioParameters ap = (AudioManager.AudioParameters)DataManager.Load("AudioParameters");
+            AudioParameters ap = (AudioParameters)DataManager.Load("AudioParameters");
             if (ap == null)
             {
                 ap = new AudioParameters();

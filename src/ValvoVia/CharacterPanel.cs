@@ -84,9 +84,8 @@ namespace ValvoVia
             string ammoText = string.Empty;
             string amountText = string.Empty;
 
-            Dictionary<string, int> dictionary;
-            dictionary = Singleton<ArmsManifest>.Instance.GetAmmoProdIdItemIdTable();
-            foreach (KeyValuePair<string, int> kvp in dictionary)
+            Dictionary<string, int> ammoProdIdItemIdTable = Singleton<ArmsManifest>.Instance.GetAmmoProdIdItemIdTable();
+            foreach (KeyValuePair<string, int> kvp in ammoProdIdItemIdTable)
             {
                 int ammoItemId = kvp.Value;
                 // Entries with item ids of 99800 and above are backpack items and are left out.
@@ -105,8 +104,7 @@ namespace ValvoVia
 
         private void DisplayActiveQuests()
         {
-            List<Quest> activeQuests;
-            activeQuests = Singleton<QuestManager>.Instance.GetActiveQuests();
+            List<Quest> activeQuests = Singleton<QuestManager>.Instance.GetActiveQuests();
 
             string questsActive = string.Empty;
             foreach (Quest quest in activeQuests)
@@ -118,8 +116,7 @@ namespace ValvoVia
 
         private void DisplayCompletedQuests()
         {
-            List<Quest> completedQuests;
-            completedQuests = Singleton<QuestManager>.Instance.GetCompletedQuests();
+            List<Quest> completedQuests = Singleton<QuestManager>.Instance.GetCompletedQuests();
 
             string questsCompleted = string.Empty;
             foreach (Quest quest in completedQuests)

@@ -45,23 +45,17 @@ namespace ValvoVia {
 
         public string GetString(string key)
         {
-            string value = string.Empty;
-            value = PlayerPrefs.GetString(key);
-            return value;
+            return PlayerPrefs.GetString(key);
         }
 
         public float GetFloat(string key)
         {
-            float value = 0;
-            value = PlayerPrefs.GetFloat(key);
-            return value;
+            return PlayerPrefs.GetFloat(key);
         }
 
         public int GetInt(string key)
         {
-            int value = 0;
-            value = PlayerPrefs.GetInt(key);
-            return value;
+            return PlayerPrefs.GetInt(key);
         }
 
         public void SetString(string key, string value)

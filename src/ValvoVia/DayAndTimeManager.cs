@@ -134,13 +134,13 @@ namespace ValvoVia
 			}
 			else if(timeVal < 720.0f)
 			{
-				sb.Append((int)timeVal / 60).ToString();
+				sb.Append((int)timeVal / 60);
 				sb.Append(" AM");
 			}
 			else
 			{
 				// For example, 900 gives 15 % 12 = 3 PM.
-				sb.Append((int)timeVal / 60 % 12).ToString();
+				sb.Append((int)timeVal / 60 % 12);
 				sb.Append(" PM");
 			}
 			

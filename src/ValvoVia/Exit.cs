@@ -57,8 +57,7 @@ namespace ValvoVia
 			}
 			waitTimer = Time.time;
 
-			bool wasApproved = true;
-			wasApproved = !IsEnemyNearby(); 			// if no enemy is near then player may proceed
+			bool wasApproved = !IsEnemyNearby(); 			// if no enemy is near then player may proceed
 
 			if (wasApproved) 
 			{

@@ -273,8 +273,7 @@ namespace ValvoVia {
         /// Missing save data starts the gate closed with 100 hit points.
         /// </summary>
         public override void Load() {
-            object data = DataManager.Load(gateName);
-            GateStats tempGateStats = (GateStats)data;
+            GateStats tempGateStats = (GateStats)DataManager.Load(gateName);
             if(tempGateStats == null) {
                 tempGateStats = new GateStats();
 

@@ -233,8 +233,7 @@ namespace ValvoVia {
 		}
 
 		public override void Load() {
-			object data = DataManager.Load("GeneratorStorage");
-			GeneratorStorage tempGeneratorStorage = (GeneratorStorage)data;
+			GeneratorStorage tempGeneratorStorage = (GeneratorStorage)DataManager.Load("GeneratorStorage");
 			if(tempGeneratorStorage == null) {
 				tempGeneratorStorage = new GeneratorStorage();
 

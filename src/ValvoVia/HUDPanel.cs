@@ -48,8 +48,8 @@ namespace ValvoVia
         /// </summary>
         public void SetAmmoAmount(int ammoAmount, int magCapacity)
         {
-            float temp = magCapacity / 100f;
-            imageAmmoBandolier.fillAmount = (float)ammoAmount / (float)magCapacity * temp;
+            float capacityScale = magCapacity / 100f;
+            imageAmmoBandolier.fillAmount = (float)ammoAmount / magCapacity * capacityScale;
         }
 
         public void SetAmmoAmount(int ammoAmount)
@@ -206,10 +206,10 @@ namespace ValvoVia
             Sprite result = imageWeapon.sprite;
             for (int i=0; i<weaponSprites.Length; i++)
             {
-                Sprite value = weaponSprites[i];
-                if (value.name.Equals(key))
+                Sprite sprite = weaponSprites[i];
+                if (sprite.name.Equals(key))
                 {
-                    result = value;
+                    result = sprite;
                     break;
                 }
             }

@@ -188,14 +188,14 @@ namespace ValvoVia
         {
             SoundChime();
             HideMainMenu();
-            quitPanel.gameObject.SetActive(true);
+            quitPanel.SetActive(true);
         }
 
         public void HideQuitPanel()
         {
             SoundChime();
             ShowMainMenu();
-            quitPanel.gameObject.SetActive(false);
+            quitPanel.SetActive(false);
         }
 
         public void Exit()

@@ -74,7 +74,7 @@ namespace ValvoVia {
         }
 
         public void RefreshUILifebar() {
-            Singleton<UIManager>.Instance.GetPanelManager().GetHUDPanel().SetLifeAmount((float)playerKillable.CurrentHitPoints/ (float)playerKillable.maxHitPoints.Value);
+            Singleton<UIManager>.Instance.GetPanelManager().GetHUDPanel().SetLifeAmount((float)playerKillable.CurrentHitPoints / playerKillable.maxHitPoints.Value);
         }
 
         public void MakeInvincible(bool status) {
@@ -142,7 +142,7 @@ namespace ValvoVia {
                         // The saved stats are updated together with the live hit points so that a
                         // save keeps the healed value.
                         Singleton<PlayerManager>.Instance.GetPlayerStats().SetCurrentHitpoints(playerKillable.CurrentHitPoints);
-                        Singleton<UIManager>.Instance.GetPanelManager().GetHUDPanel().SetLifeAmount((float)playerKillable.CurrentHitPoints / (float)playerKillable.maxHitPoints.Value);
+                        Singleton<UIManager>.Instance.GetPanelManager().GetHUDPanel().SetLifeAmount((float)playerKillable.CurrentHitPoints / playerKillable.maxHitPoints.Value);
                         backpack.DecrementFood(1);
                     }
                 }

@@ -37,7 +37,6 @@ namespace ValvoVia {
 
         private TurretStats turretStats;
         private int tempAmount;
-        private PlaySoundResult generatorSoundResult;
 
         public override void Init() {
             if (!isInitialized) {
