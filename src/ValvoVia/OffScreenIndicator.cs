@@ -122,9 +122,9 @@ namespace ValvoVia
             isRunning_CoUpdateIndicator = false;
         }
 
-        public void SetTarget(GameObject gameObject)
+        public void SetTarget(GameObject target)
         {
-            targetGameObject = gameObject;
+            targetGameObject = target;
 
             if (targetGameObject != null && !isRunning_CoUpdateIndicator)
             {

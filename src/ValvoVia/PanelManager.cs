@@ -259,8 +259,8 @@ namespace ValvoVia {
 			Debug.Log("Before: " + Singleton<DayAndTimeManager>.Instance.GetCurrentTime());
 			// Rounds the time down to a whole multiple of 60 before saving, e.g. 754.5 becomes 12
 			// * 60 = 720. The cast truncates toward zero.
-			int mins = (int)(Singleton<DayAndTimeManager>.Instance.GetCurrentTime()/60f);
-			Singleton<DayAndTimeManager>.Instance.SetCurrentTime(mins * 60f);
+			int hours = (int)(Singleton<DayAndTimeManager>.Instance.GetCurrentTime()/60f);
+			Singleton<DayAndTimeManager>.Instance.SetCurrentTime(hours * 60f);
 			Debug.Log("After: " + Singleton<DayAndTimeManager>.Instance.GetCurrentTime());
 			Singleton<DayAndTimeManager>.Instance.Save();
 

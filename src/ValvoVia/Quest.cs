@@ -141,12 +141,12 @@ namespace ValvoVia
 				questData.IsActive = false;
 			// Iterates manual triggers as QuestItem, which works because QuestItemTrigger derives
 			// from QuestItem.
-			foreach (QuestItem qIELI in manualTriggers) {
-				qIELI.SetCompleted();
+			foreach (QuestItem qI in manualTriggers) {
+				qI.SetCompleted();
 			}
 
-			foreach (QuestItem qIELI in questItems) {
-				qIELI.SetCompleted();
+			foreach (QuestItem qI in questItems) {
+				qI.SetCompleted();
 			}
 		}
 

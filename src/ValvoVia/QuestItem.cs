@@ -89,9 +89,9 @@ namespace ValvoVia
 		}
 
 		private bool IsDriverActivated () {
-			foreach (string nam in Singleton<QuestManager>.Instance.GetActivatedDriverNames(questIdentifier)) {
+			foreach (string driverName in Singleton<QuestManager>.Instance.GetActivatedDriverNames(questIdentifier)) {
 				// Compares the GameObject name, so drivers need unique names within a quest.
-				if (name.Equals (nam)) {
+				if (name.Equals (driverName)) {
 					return true;
 				}
 			}

@@ -147,20 +147,18 @@ namespace ValvoVia
 			} else if (camX > 60 && camX <= 180) {
 				camX = 60f;
 			}
-			Vector3 tmp = new Vector3(camX, transform.localEulerAngles.y, 0f);
-			
-			transform.localEulerAngles = tmp;
+			transform.localEulerAngles = new Vector3(camX, transform.localEulerAngles.y, 0f);
 
 		}
 		
 		Vector2 FixedTouchDelta(Touch passedTouch) {
 			// Scales the delta by frame time over touch time so drag speed does not depend on how
 			// often touch events arrive.
-			float _adjDelta = Time.deltaTime / passedTouch.deltaTime;
+			float deltaScale = Time.deltaTime / passedTouch.deltaTime;
 			// A zero touch time gives infinity, and zero over zero gives NaN; either would corrupt
 			// the delta, so those cases fall back to an unscaled delta.
-			if(_adjDelta == 0 || float.IsNaN(_adjDelta) || float.IsInfinity(_adjDelta)) _adjDelta = 1f;
-			return passedTouch.deltaPosition * _adjDelta;
+			if(deltaScale == 0 || float.IsNaN(deltaScale) || float.IsInfinity(deltaScale)) deltaScale = 1f;
+			return passedTouch.deltaPosition * deltaScale;
 		}
 		
 		void Update()
