@@ -206,9 +206,8 @@ namespace ValvoVia
 		
 		private MissionType GetRandomMissionType()
 		{
-			MissionType result;			
 			// The cast assumes the enum values run 0 to Length - 1 with no gaps.
-			result = (MissionType)Random.Range(0, missionTypeArray.Length);
+			MissionType result = (MissionType)Random.Range(0, missionTypeArray.Length);
 			// Newbie overrides come first; otherwise types above the player's reputation are
 			// swapped for easier ones at 25, 15 and 10.
 			if (isNewbieMission && Singleton<PlayerManager>.Instance.GetPlayerStats().GetPlayerReputation() <= 5) {
@@ -227,8 +226,7 @@ namespace ValvoVia
 
 		public Resistance GetRandomResistance()
 		{
-			Resistance result;
-			result = (Resistance)Random.Range(0, resistanceArray.Length);
+			Resistance result = (Resistance)Random.Range(0, resistanceArray.Length);
 			if (isNewbieMission && Singleton<PlayerManager>.Instance.GetPlayerStats().GetPlayerReputation() <= 5) {
 				result = Resistance.Light;
 			} 
@@ -237,9 +235,8 @@ namespace ValvoVia
 
 		private TerrainType GetRandomTerrainType()
 		{
-			TerrainType result;
 			// Same contiguous 0-based enum assumption as the mission type roll.
-			result = (TerrainType)Random.Range(0, terrainTypeArray.Length);
+			TerrainType result = (TerrainType)Random.Range(0, terrainTypeArray.Length);
 			if (isNewbieMission && Singleton<PlayerManager>.Instance.GetPlayerStats().GetPlayerReputation() <= 5) {
 				result = TerrainType.TrainingCamp;
 			}
@@ -261,9 +258,9 @@ namespace ValvoVia
 		protected virtual int GetRandomReward()
 		{
 			int startingWage = 400;
-			float repCoefficient = 1.2f + ((float)missionParameters.reputationRequired / (float)15);
-			float missionTypeCoefficient = 1 + ((float)missionParameters.missionType / (float)missionTypeArray.Length);
-			float resistanceCoefficient = 1 + ((float)missionParameters.resistance / (float)resistanceArray.Length);
+			float repCoefficient = 1.2f + (missionParameters.reputationRequired / 15f);
+			float missionTypeCoefficient = 1 + ((float)missionParameters.missionType / missionTypeArray.Length);
+			float resistanceCoefficient = 1 + ((float)missionParameters.resistance / resistanceArray.Length);
 			int reward = (int)(startingWage * repCoefficient * missionTypeCoefficient * resistanceCoefficient);
 			if (missionParameters.missionType == MissionType.Sabotage) {
 				// Sabotage loses 1000 but never pays below 500.
@@ -328,7 +325,7 @@ namespace ValvoVia
 			// Defaults when nothing is saved; the large negative required reputation lets any
 			// player accept the mission.
 			if (mp == null) {
-				mp = new Mission.MissionParameters();
+				mp = new MissionParameters();
 				mp.missionTitle = "Mission";
 				mp.missionDescription = "Mission Title";
 				mp.reputationRequired = -9999;

@@ -164,7 +164,7 @@ public class MissionDebrief : MonoBehaviour {
 		careerHits = SIS.DBManager.GetPlayerData("CareerHits").AsInt;
 		labelCareerPercent.text = (string)SIS.DBManager.GetPlayerData("CareerPercent");
 		// Guards against dividing by zero when no shots were fired.
-		careerPercent = careerShots > 0 ? (float)careerHits / (float)careerShots : 0.0f;
+		careerPercent = careerShots > 0 ? (float)careerHits / careerShots : 0.0f;
 		SIS.DBManager.SetPlayerData("CareerPercent", new SimpleJSON.JSONData(careerPercent));
 		if (careerShots > 500) {
 			if (careerPercent >= .4f) {
@@ -192,8 +192,8 @@ public class MissionDebrief : MonoBehaviour {
 		string cutOffString = savedLast5String;
 		if (cutOffString != null && cutOffString.Length > 0) {
 			string[] strings = cutOffString.Split(':');
-			int count = strings.Length - 1;
-			if (count >= 4) {
+			int separatorCount = strings.Length - 1;
+			if (separatorCount >= 4) {
 				int lastIndex = cutOffString.LastIndexOf(":");
 				if (lastIndex > 0) {
 					cutOffString = cutOffString.Substring(0, lastIndex);

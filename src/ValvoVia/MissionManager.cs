@@ -68,8 +68,7 @@ namespace ValvoVia
 		
 		public string GetCurrentMissionTitle()
 		{
-			string missionTitle = currentMission.thisMissionTitle;
-			return missionTitle;
+			return currentMission.thisMissionTitle;
 		}
 		
 		public string GetCurrentMissionDescription()
@@ -78,7 +77,7 @@ namespace ValvoVia
 			missionDescription = missionDescription + "\n";
 			// Uses the mission's full duration, not the live timer, so 300 seconds prints as
 			// "5:00".
-			missionDescription = missionDescription + "\n Mission Time: " + Singleton<MissionTimer>.Instance.GetFormattedTimeRemaining((float)currentMission.thisMissionDuration) + " min";
+			missionDescription = missionDescription + "\n Mission Time: " + Singleton<MissionTimer>.Instance.GetFormattedTimeRemaining(currentMission.thisMissionDuration) + " min";
 			missionDescription = missionDescription + "\n Reputation Gain: " + currentMission.thisReputationGain;
 			missionDescription = missionDescription + "\n";
 			missionDescription = missionDescription + "\n Your Rep (" + Singleton<PlayerManager>.Instance.GetPlayerStats().GetPlayerReputation() + ") Bonus: $" + currentMission.thisReputationBonus;

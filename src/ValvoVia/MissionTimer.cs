@@ -75,11 +75,9 @@ namespace ValvoVia
 		{
 			string formattedTime = ((int)(newTimer / 60)).ToString(); 		// convert s to m
 			int seconds = ((int)newTimer % 60); 							// get excess seconds to create colon
-			string secondsStr = ((int)(seconds)).ToString(); 				// toString format for excess seconds
+			string secondsStr = seconds.ToString(); 				// toString format for excess seconds
 			if(seconds < 10) secondsStr = "0" + secondsStr; 				// add a 0 for formatting if below 10 s
-			string formattedTimeStr = formattedTime + ":" + secondsStr; 	// put it all together
-			
-			return formattedTimeStr;
+			return formattedTime + ":" + secondsStr; 	// put it all together
 		}
 		
 		#endregion

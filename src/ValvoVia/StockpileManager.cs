@@ -14,8 +14,6 @@ namespace ValvoVia
 	/// </summary>
 	public class StockpileManager : Singleton<StockpileManager>
 	{
-		static Dictionary<string, int> im;
-
 		protected override void Awake()
 		{
 			base.Awake();
@@ -192,7 +190,7 @@ namespace ValvoVia
 		{
 			foreach (KeyValuePair<string, int> pair in ArmsManifest.instance.GetAmmoProdIdItemIdTable())
 			{
-				string productId = pair.Key.ToString();
+				string productId = pair.Key;
 
 				RefreshIAPItem(productId);
 			}

@@ -111,7 +111,7 @@ namespace ValvoVia
             // Each key is an ammo product id; the int value is not used here.
             foreach(KeyValuePair<string,int> kvp in Singleton<ArmsManifest>.Instance.GetAmmoProdIdItemIdTable())
             {
-                string prodId = kvp.Key.ToString(); // indexer takes KEY
+                string prodId = kvp.Key; // indexer takes KEY
                 RefreshIAPItem(prodId);
             }
         }
