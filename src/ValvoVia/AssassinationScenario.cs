@@ -21,8 +21,8 @@ namespace ValvoVia {
                 mountainBlocker.SetActive(true);
             }
             // The boss prefab must carry AssassinationObjective, or the Register call throws.
-            Transform poolBossInstance = PoolBoss.SpawnInPool(boss.transform, spawnPointEnemies[Random.Range(0, spawnPointEnemies.Length)].transform.position, transform.rotation);
-            AssassinationObjective assassinationObjectiveInstance = poolBossInstance.GetComponent<AssassinationObjective>();
+            Transform bossInstance = PoolBoss.SpawnInPool(boss.transform, spawnPointEnemies[Random.Range(0, spawnPointEnemies.Length)].transform.position, transform.rotation);
+            AssassinationObjective assassinationObjectiveInstance = bossInstance.GetComponent<AssassinationObjective>();
             assassinationObjectiveInstance.Register();
 
             Singleton<EnemiesManager>.Instance.IsDistanceCheckEnabled = true;

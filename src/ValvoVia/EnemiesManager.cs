@@ -149,10 +149,10 @@ namespace ValvoVia
 				}
 			
 				// raycast
-				int onlyFloorLayer = (1 << LayerMask.NameToLayer("Floor")) | (1 << LayerMask.NameToLayer("Default")) | (1 << LayerMask.NameToLayer("Decor")) | (1 << LayerMask.NameToLayer("Barrier"));
+				int raycastLayerMask = (1 << LayerMask.NameToLayer("Floor")) | (1 << LayerMask.NameToLayer("Default")) | (1 << LayerMask.NameToLayer("Decor")) | (1 << LayerMask.NameToLayer("Barrier"));
 				Ray screenRay = Camera.main.ScreenPointToRay(rayOrigin);
 				RaycastHit hit;
-				if(Physics.Raycast(screenRay, out hit, 100, onlyFloorLayer))
+				if(Physics.Raycast(screenRay, out hit, 100, raycastLayerMask))
 				{
 					if(hit.collider.gameObject.layer == LayerMask.NameToLayer("Floor"))
 					{
@@ -320,13 +320,13 @@ namespace ValvoVia
 			{
 				if(enemy.gameObject.activeSelf && enemy.IsAlive())
 				{
-					Vector3 alignAmount = enemy.GetCharacter().transform.position - explosionPosition;
+					Vector3 explosionToEnemy = enemy.GetCharacter().transform.position - explosionPosition;
 					// Compares squared distances to avoid a square root; a radius of 4 covers a
 					// squared distance of up to 16.
-					float distance = alignAmount.sqrMagnitude;
+					float squaredDistance = explosionToEnemy.sqrMagnitude;
 					
 					// if a zombie is close enough for effect, animate the zombie's death sequence
-					if(distance < killRadius * killRadius)
+					if(squaredDistance < killRadius * killRadius)
 					{
 						if(Random.Range(0,2) == 0)
 						{

@@ -17,12 +17,12 @@ namespace ValvoVia
 			{
 				// Children that are already inactive are not found by the default
 				// GetComponentsInChildren call.
-				Armor[] weaponsArray = GetComponentsInChildren<Armor>();
+				Armor[] armorArray = GetComponentsInChildren<Armor>();
 
-				foreach (Armor weap in weaponsArray)
+				foreach (Armor armor in armorArray)
 				{
-					equippedArmorList.Add(weap);
-					weap.gameObject.SetActive(false);
+					equippedArmorList.Add(armor);
+					armor.gameObject.SetActive(false);
 				}
 
 				isInitialized = true;

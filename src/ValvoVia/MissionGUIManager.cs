@@ -58,7 +58,7 @@ namespace ValvoVia
 		public void ActivateRandomMissions()
 		{
 			int numberActivated = 0;
-			bool firstMission = false;
+			bool isFirstMissionShown = false;
 			for (int i = 0; i < missionList.Count; i++) {
 				Mission currentMission = missionList[i];
 				GameObject go = currentMission.gameObject;
@@ -73,12 +73,12 @@ namespace ValvoVia
 					NGUITools.SetActive(go, true);
 					currentMission.Randomize();
 					// Only the first shown mission is selected and fills the panels.
-					if (!firstMission)
+					if (!isFirstMissionShown)
 					{
 						PlaceSelectionFXPrefab(go.transform.position);
 						RefreshMissionPanelValues(currentMission);
 						RefreshFakePanelValues(currentMission);
-						firstMission = true;
+						isFirstMissionShown = true;
 					}
 					numberActivated += 1;
 				}

@@ -52,9 +52,9 @@ namespace ValvoVia
             return spawnedRocket;
         }
 
-        public void DeSpawn(GameObject gameObject)
+        public void DeSpawn(GameObject spawnedObject)
         {
-            gameObject.SetActive(false);
+            spawnedObject.SetActive(false);
         }
     }
 }

@@ -321,9 +321,7 @@ namespace ValvoVia
 
         public GameObject SpawnGrenade( Vector3 spawnPoint )
         {
-            GameObject grenade;
-            grenade = GrenadeSpawner.instance.Spawn( spawnPoint );
-            return grenade;
+            return GrenadeSpawner.instance.Spawn( spawnPoint );
         }
 
 
@@ -715,13 +713,13 @@ namespace ValvoVia
         // find equipped weapon slot and swap
         public void PickupWeapon( GameObject weaponGameobject )
         {
-            Weapon grWeapon = weaponGameobject.GetComponent<Weapon>();
-            string pickupProductId = grWeapon.productId;
+            Weapon groundWeapon = weaponGameobject.GetComponent<Weapon>();
+            string pickupProductId = groundWeapon.productId;
 
             // The ground weapon is despawned before equipping. Its productId and magazine ammo are
             // read first because they are needed afterwards.
             WeaponSpawner.instance.DeSpawn( weaponGameobject );
-            EquipNewWeapon( pickupProductId, grWeapon.GetMagAmmo() );
+            EquipNewWeapon( pickupProductId, groundWeapon.GetMagAmmo() );
         }
 
 
@@ -1198,7 +1196,7 @@ namespace ValvoVia
                     animator.SetBool("isPistol", false);
                     animator.SetBool("isRifle", false);
 
-                    // melee is dereferenced without a null check here and at lines 1137 and 1141,
+                    // melee is dereferenced without a null check here and in the two branches below,
                     // so this coroutine assumes a melee weapon is always assigned.
                     switchWeaponId = melee.itemId;
                     newWeaponType = WeaponType.Melee;
@@ -1595,8 +1593,8 @@ namespace ValvoVia
 
 
             // Auto-reload runs only after isRunning_CoRecoil is cleared. Reload() refuses to start
-            // while that flag is set, so moving this check above line 1500 would stop the reload
-            // from ever starting.
+            // while that flag is set, so moving this check above the line that clears it would stop
+            // the reload from ever starting.
             if (GetActiveWeapon().GetMagAmmo() <= 0)
             {
                 Debug.Log( "Mag empty, auto-reloading..." );
@@ -1818,7 +1816,7 @@ namespace ValvoVia
             float tempTimer = Time.time;
             float smoothLayerBlend = 0f;
             // Over 0.65 s the weight climbs by elapsed frame time, so it reaches roughly 0.65
-            // rather than 1 by the end. Line 1725 then sets it to 0.75.
+            // rather than 1 by the end. The line after the loop then sets it to 0.75.
             while (Time.time < tempTimer + 0.65f)
             {
                 smoothLayerBlend += Time.deltaTime;

@@ -51,9 +51,9 @@ namespace ValvoVia
             }
         }
 
-        public void DeSpawn(GameObject gameObject)
+        public void DeSpawn(GameObject spawnedObject)
         {
-            gameObject.SetActive(false);
+            spawnedObject.SetActive(false);
         }
     }
 }
