@@ -285,7 +285,8 @@ namespace ValvoVia
 
         // Success means every extraction objective was met: reputation and cash from the mission
         // are granted. Anything else costs 1 reputation.
-        if(Singleton<ObjectivesManager>.Instance.IsAllExfilObjectivesMet())
+        bool isSuccess = Singleton<ObjectivesManager>.Instance.IsAllExfilObjectivesMet();
+        if(isSuccess)
         	{
 	          	if(VoiceManager.instance != null)
 	          		{
@@ -310,7 +311,7 @@ namespace ValvoVia
   			Singleton<PlayerManager>.Instance.GetPlayerStats().DecrementPlayerReputation(1);
         	}
 
-		SaveMissionResults(Singleton<ObjectivesManager>.Instance.IsAllExfilObjectivesMet());
+		SaveMissionResults(isSuccess);
 		// The mission is over, so its result is kept and leaving it now is no abort.
 		Singleton<PlayerManager>.Instance.GetPlayerStats().SetLevelLastVisited("Badlands");
 		Singleton<PlayerManager>.Instance.SaveAll();
